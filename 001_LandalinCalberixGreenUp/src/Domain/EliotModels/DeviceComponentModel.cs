@@ -1,0 +1,13 @@
+using Landalin.Calberix.GreenUp.Domain.EliotModels.Notifications;
+
+namespace Landalin.Calberix.GreenUp.Domain.EliotModels
+{
+	public class DeviceComponentModel
+	{
+		public string Name { get; set; }
+
+		public string FirmwareVersion { get; set; }
+
+		public string HardwareVersion { get; set; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace Landalin.Calberix.GreenUp.Domain.EliotModels
+{
+	public class RemovePlantResponse
+	{
+	}
+}

@@ -1,0 +1,25 @@
+using FreshMvvm;
+using Landalin.Calberix.GreenUp.Core.UI.PageModels;
+using Landalin.Calberix.GreenUp.Providers.Contracts;
+
+namespace Landalin.Calberix.GreenUp.Helpers
+{
+    public static class NavigationHelper
+    {
+        /// <summary>
+        /// Opens the main container when a current station is set, otherwise the add-station flow.
+        /// Either way the root navigation is replaced.
+        /// </summary>
+        public static void FirstNavigation(PageModelBase page)
+        {
+            var dataProvider = FreshIOC.Container.Resolve<IDataProvider>();
+            if (dataProvider.CurrentStation != null)
+            {
+                page.CoreMethods.SwitchOutRootNavigation("MainContainer");
+                return;
+            }
+            page.CoreMethods.SwitchOutRootNavigation("AddStationContainer");
+            return;
+        }
+    }
+}

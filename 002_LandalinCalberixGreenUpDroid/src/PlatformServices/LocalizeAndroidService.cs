@@ -1,0 +1,26 @@
+using System.Globalization;
+using System.Threading;
+using Java.Util;
+
+using Landalin.Calberix.GreenUp.Services.Contracts;
+
+namespace Landalin.Calberix.GreenUp.Droid.PlatformServices
+{
+    /// <summary>
+    /// Sets the culture for the .NET thread and the Java default locale together.
+    /// </summary>
+    public class LocalizeAndroidService : ILocalize
+    {
+        //sets the locale of the running app
+        public void SetLocale(CultureInfo ci)
+        {
+            if (ci != null)
+            {
+                Thread.CurrentThread.CurrentCulture = ci;
+                Thread.CurrentThread.CurrentUICulture = ci;
+                // Java locale tags use an underscore, for example "pt-BR" becomes "pt_BR".
+                Locale.Default = new Locale(ci.ToString().Replace("-", "_"));
+            }
+        }
+    }
+}

@@ -1,0 +1,83 @@
+using Android.Bluetooth;
+using System.Collections.Generic;
+
+namespace Landalin.Calberix.GreenUp.Droid.Queue
+{
+    /// <summary>
+    /// FIFO of pending GATT operations, so a caller can issue them one at a time; the queue itself
+    /// does not run them.
+    /// </summary>
+    public class BLEQueue
+    {
+        public const int ITEM_TYPE_WRITE = 0;
+        public const int ITEM_TYPE_READ = 1;
+        public const int ITEM_TYPE_NOTIFICATION = 2;
+
+        private readonly LinkedList<QueueItem> queueItems = new LinkedList<QueueItem>();
+        private QueueItem lastItem;
+
+        public void AddWrite(BluetoothGattCharacteristic characteristic, byte[] data)
+        {
+            // The payload is stored on the characteristic object now, so a later write queued for
+            // the same characteristic replaces data that has not gone out yet.
+            characteristic.SetValue(data);
+            var writeQueueItem = new QueueItem()
+            {
+                ItemType = ITEM_TYPE_WRITE,
+                Characteristic = characteristic
+            };
+            queueItems.AddLast(writeQueueItem);
+        }
+
+        public void AddRead(BluetoothGattCharacteristic characteristic)
+        {
+            var writeQueueItem = new QueueItem()
+            {
+                ItemType = ITEM_TYPE_READ,
+                Characteristic = characteristic
+            };
+            queueItems.AddLast(writeQueueItem);
+        }
+
+        /// <summary>
+        /// The enabled flag is not stored in the item, so callers cannot tell an enable request
+        /// from a disable request.
+        /// </summary>
+        public void AddNotification(BluetoothGattCharacteristic characteristic, bool enabled)
+        {
+            var writeQueueItem = new QueueItem()
+            {
+                ItemType = ITEM_TYPE_NOTIFICATION,
+                Characteristic = characteristic
+            };
+            queueItems.AddLast(writeQueueItem);
+        }
+
+        /// <summary>
+        /// Removes and returns the head, or null when empty; the item is kept so GetLastItem can
+        /// return it, and it becomes null once the queue runs dry.
+        /// </summary>
+        public QueueItem GetNextItem()
+        {
+            lastItem = (queueItems == null) || (queueItems.Count == 0) ? null : queueItems.First.Value;
+            if (lastItem != null)
+            {
+                queueItems.RemoveFirst();
+            }
+            return lastItem;
+        }
+
+        public QueueItem GetLastItem()
+        {
+            return lastItem;
+        }
+
+        /// <summary>
+        /// Returns the number of pending items, not a bool; zero means the queue is empty.
+        /// </summary>
+        public int HasItems()
+        {
+            return queueItems.Count;
+        }
+    }
+}
