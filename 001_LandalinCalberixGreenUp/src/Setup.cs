@@ -265,7 +265,7 @@ namespace Landalin.Calberix.GreenUp
             {
                 // Any other MSAL error signs the user out and reruns the checks with the same
                 // isAppStarted.
-                eliotService.DisconnectUser();
+                eliotService.DisconnectUser(null);
                 return await GetNextNavigation(isAppStarted);
             }
         }

@@ -3,6 +3,36 @@ using System;
 namespace Landalin.Calberix.GreenUp.Annotations
 {
     /// <summary>
+    ///     Indicates that the value of the marked element could never be <c>null</c>.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter | AttributeTargets.Property |
+                    AttributeTargets.Delegate | AttributeTargets.Field | AttributeTargets.Event)]
+    public sealed class NotNullAttribute : Attribute { }
+
+    /// <summary>
+    ///     Indicates that the value of the marked element could be <c>null</c> sometimes.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter | AttributeTargets.Property |
+                    AttributeTargets.Delegate | AttributeTargets.Field | AttributeTargets.Event)]
+    public sealed class CanBeNullAttribute : Attribute { }
+
+    /// <summary>
+    ///     Indicates that the method is used to notify that some property value changed.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute
+    {
+        public NotifyPropertyChangedInvocatorAttribute() { }
+
+        public NotifyPropertyChangedInvocatorAttribute(string parameterName)
+        {
+            ParameterName = parameterName;
+        }
+
+        public string ParameterName { get; private set; }
+    }
+
+    /// <summary>
     ///     Indicates how method, constructor invocation, or property access
     ///     over collection type affects the contents of the collection.
     /// </summary>

@@ -5,7 +5,6 @@ using System.Linq;
 using Landalin.Calberix.GreenUp.Providers.Contracts;
 using System.Collections.Generic;
 using Landalin.Calberix.GreenUp.Domain.EliotModels;
-using Landalin.Calberix.GreenUp.UI.Extensions;
 using FreshMvvm;
 
 namespace Landalin.Calberix.GreenUp.Helpers

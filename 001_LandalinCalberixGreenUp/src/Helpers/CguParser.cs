@@ -2,7 +2,6 @@ using Landalin.Calberix.GreenUp.UI.Screens.Models;
 using MvvmHelpers;
 using System.IO;
 using System.Xml;
-using Landalin.Calberix.GreenUp.UI.Extensions;
 
 namespace Landalin.Calberix.GreenUp.Helpers
 {

@@ -1,5 +1,4 @@
 using System;
-using Landalin.Calberix.GreenUp.UI.Extensions;
 using FreshMvvm;
 using Landalin.Calberix.GreenUp.Core.UI.Pages;
 using Landalin.Calberix.GreenUp.Core.UI.PageModels;
@@ -12,7 +11,7 @@ namespace Landalin.Calberix.GreenUp.Helpers
         /// Resolves the popup's page model from the container and pairs it with a page found by
         /// FreshMvvm's naming convention.
         /// </summary>
-        public static PopupPageBase ResolvePopup<T>(object data) where T : PopupPageModelBase
+        public static PopupPageBase ResolvePopup<T>(this object data) where T : PopupPageModelBase
         {
             var popupPageModel = FreshIOC.Container.Resolve(typeof(T)) as PopupPageModelBase;
             return ResolvePopupPageModel(typeof(T), data, popupPageModel);

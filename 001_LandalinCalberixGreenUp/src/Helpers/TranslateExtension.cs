@@ -7,12 +7,10 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms;
 
 using FreshMvvm;
-using Landalin.Calberix.GreenUp.Common.LogHelpers;
 using Landalin.Calberix.GreenUp.UI.Resources.Locations;
 using Landalin.Calberix.GreenUp.Services.Contracts;
 using Landalin.Calberix.GreenUp.Providers.Contracts;
 using Landalin.Calberix.GreenUp.Providers;
-using Landalin.Calberix.GreenUp.Models.Configuration;
 using Landalin.Calberix.GreenUp.Domain.Enums;
 
 namespace Landalin.Calberix.GreenUp.Helpers {

@@ -446,7 +446,7 @@ namespace Landalin.Calberix.GreenUp.Providers
         /// </summary>
         public async Task<ReferenceBorne> GetReferenceBorne(StationEntity stationEntity)
         {
-            return await GetProperty<ReferenceBorne>(stationEntity, CodesRegistre.Reference,
+            return await GetProperty<ReferenceBorne>(stationEntity, CodesRegistre.ReferenceBorne,
                  bytes => (ReferenceBorne)BitConverter.ToUInt16(bytes.Reverse().ToArray(), 0));
         }
 
@@ -470,13 +470,13 @@ namespace Landalin.Calberix.GreenUp.Providers
         /// </summary>
         public async Task<bool> GetKitComStatusBorne(StationEntity stationEntity)
         {
-            return await GetProperty<bool>(stationEntity, CodesRegistre.GetInfosKit,
+            return await GetProperty<bool>(stationEntity, CodesRegistre.PresenceKitCom,
                 bytes => BitConverter.ToBoolean(bytes, 0));
         }
 
         public async Task<AutomationModeCapacities> GetNumeroAutomationCapacity(StationEntity stationEntity)
         {
-            return await GetProperty<AutomationModeCapacities>(stationEntity, CodesRegistre.GetPlantInformation,
+            return await GetProperty<AutomationModeCapacities>(stationEntity, CodesRegistre.AutoModePossibilite,
                                   bytes => (AutomationModeCapacities)bytes[0]);
         }
 
@@ -487,13 +487,13 @@ namespace Landalin.Calberix.GreenUp.Providers
 
         public async Task<ChargeStatus> GetStatusChargeBorne(StationEntity stationEntity)
         {
-            return await GetProperty<ChargeStatus>(stationEntity, CodesRegistre.GetChargingStatus,
+            return await GetProperty<ChargeStatus>(stationEntity, CodesRegistre.EtatCharge,
                                          bytes => (ChargeStatus)bytes[0]);
         }
 
         public async Task<ErreurCodification> GetErrorCodificationBorne(StationEntity stationEntity)
         {
-            return await GetProperty<ErreurCodification>(stationEntity, CodesRegistre.GetErrorCodification,
+            return await GetProperty<ErreurCodification>(stationEntity, CodesRegistre.ErreurCodification,
                                          bytes => (ErreurCodification)bytes[0]);
         }
 
@@ -504,24 +504,24 @@ namespace Landalin.Calberix.GreenUp.Providers
 
         public async Task<EtatBorne> GetStatusBorne(StationEntity stationEntity)
         {
-            return await GetProperty<EtatBorne>(stationEntity, CodesRegistre.StationState,
+            return await GetProperty<EtatBorne>(stationEntity, CodesRegistre.EtatBorne,
                 bytes => (EtatBorne)bytes[0]);
         }
 
         public async Task<bool> GetLancerChargeBorne(StationEntity stationEntity)
         {
-            return await GetProperty<bool>(stationEntity, CodesRegistre.StartCharging,
+            return await GetProperty<bool>(stationEntity, CodesRegistre.Charge,
                                      bytes => BitConverter.ToBoolean(bytes, 0));
         }
 
         public async Task<List<byte>> GetChargingCourantBorne(StationEntity stationEntity)
         {
-            return await GetProperty<List<byte>>(stationEntity, CodesRegistre.ChargingCurrent, (bytes) => bytes.ToList());
+            return await GetProperty<List<byte>>(stationEntity, CodesRegistre.CourantCharge, (bytes) => bytes.ToList());
         }
 
         public async Task<ModeCharge> GetChargingModeBorne(StationEntity stationEntity)
         {
-            return await GetProperty<ModeCharge>(stationEntity, CodesRegistre.ChargingMode,
+            return await GetProperty<ModeCharge>(stationEntity, CodesRegistre.ModeCharge,
                 (bytes) => (ModeCharge)bytes[0]);
         }
 
@@ -650,42 +650,42 @@ namespace Landalin.Calberix.GreenUp.Providers
 
         public async Task<EtatBorne> SetStatusBorne(StationEntity stationEntity, EtatBorne newEtat)
         {
-            return await SetProperty(stationEntity, CodesRegistre.StationState, newEtat,
+            return await SetProperty(stationEntity, CodesRegistre.EtatBorne, newEtat,
                                      (etat) => new[] { (byte)etat },
                                      (retour) => (EtatBorne)retour[0]);
         }
 
         public async Task<byte> SetCourantBorne(StationEntity stationEntity, byte newCourant)
         {
-            return await SetProperty(stationEntity, CodesRegistre.ChargingCurrent, newCourant,
+            return await SetProperty(stationEntity, CodesRegistre.CourantCharge, newCourant,
                                      (b) => new[] { b },
                                      (bytes) => bytes[0]);
         }
 
         public async Task<ModeCharge> SetChargingModeBorne(StationEntity stationEntity, ModeCharge newModeCharge)
         {
-            return await SetProperty(stationEntity, CodesRegistre.ChargingMode, newModeCharge,
+            return await SetProperty(stationEntity, CodesRegistre.ModeCharge, newModeCharge,
                                      (mode) => new[] { (byte)mode },
                                      (bytes) => (ModeCharge)bytes[0]);
         }
 
         public async Task<bool> SetCharge(StationEntity stationEntity, bool newChargeValue)
         {
-            return await SetProperty(stationEntity, CodesRegistre.StartCharging, newChargeValue,
+            return await SetProperty(stationEntity, CodesRegistre.Charge, newChargeValue,
                                      (charge) => new[] { Convert.ToByte(charge) },
                                      (bytes) => Convert.ToBoolean(bytes[0]));
         }
 
         public async Task<bool> SetDerogationCharge(StationEntity stationEntity, bool newDerogationChargeValue)
         {
-            return await SetProperty(stationEntity, CodesRegistre.EnergyDerogation, newDerogationChargeValue,
+            return await SetProperty(stationEntity, CodesRegistre.DerogationCharge, newDerogationChargeValue,
                                      (derogation) => new[] { Convert.ToByte(derogation) },
                                      (bytes) => Convert.ToBoolean(bytes[0]));
         }
 
         public async Task<KitCom> SetNetworkUsed(StationEntity stationEntity, KitCom networkToUse)
         {
-            return await SetProperty(stationEntity, CodesRegistre.TypeKit, networkToUse,
+            return await SetProperty(stationEntity, CodesRegistre.ReseauKitComUtilise, networkToUse,
                             (mode) => new[] { (byte)mode },
                             (bytes) => (KitCom)bytes[0]);
         }
@@ -721,7 +721,7 @@ namespace Landalin.Calberix.GreenUp.Providers
             {
                 try
                 {
-                    var command = new BluetoothCommand<PingValue>(CodesFonction.Ping, CodesRegistre.Ping, PingValue.ClientValue);
+                    var command = new BluetoothCommand<PingValue>(CodesFonction.Special, (CodesRegistre)CodeSpecialRegistre.Ping, PingValue.ClientValue);
 
                     var commandResult =
                         await SendCommand(stationEntity, command.BuildTrameCommand((value) => new[] { (byte)value }), true, null, useQueue);
@@ -744,7 +744,7 @@ namespace Landalin.Calberix.GreenUp.Providers
         /// </summary>
         public async Task<bool> ResetBorne(StationEntity stationEntity, bool useQueue = true)
         {
-            BluetoothCommand<byte> command = new BluetoothCommand<byte>(CodesFonction.Ping, CodesRegistre.Reset, (byte)1);
+            BluetoothCommand<byte> command = new BluetoothCommand<byte>(CodesFonction.Special, (CodesRegistre)CodeSpecialRegistre.Reset, (byte)1);
             var commandResult = await SendCommand(stationEntity, command.BuildTrameCommand((value) => new[] { value }), true, null, useQueue);
 
             await Task.Delay(_waitAfterReset);
@@ -759,7 +759,7 @@ namespace Landalin.Calberix.GreenUp.Providers
         /// </summary>
         public async Task DecommissionnerBorne(StationEntity stationEntity, bool useQueue = true)
         {
-            BluetoothCommand<byte[]> command = new BluetoothCommand<byte[]>(CodesFonction.Ping, CodesRegistre.Unregister, HexadecimalHelper.ToByteArray(stationEntity.DeviceId));
+            BluetoothCommand<byte[]> command = new BluetoothCommand<byte[]>(CodesFonction.Special, (CodesRegistre)CodeSpecialRegistre.Decommissioning, HexadecimalHelper.ToByteArray(stationEntity.DeviceId));
 
             var result = await
                 SendCommand(stationEntity, command.BuildTrameCommand(data => command.Data), true, null, useQueue);
@@ -970,7 +970,7 @@ namespace Landalin.Calberix.GreenUp.Providers
         {
             for (var index = 0; index < _commandSTKRetryLimit; index++)
             {
-                var command = new BluetoothCommand<byte[]>(CodesFonction.Read, CodesRegistre.EnterUpdateMode, new byte[] { 2 });
+                var command = new BluetoothCommand<byte[]>(CodesFonction.Read, CodesRegistre.LancerMiseAJour, new byte[] { 2 });
                 var commandResult = await SendCommand(stationEntity, command.BuildTrameCommand((byte[] bytes) => bytes),
                     waitForQueue: true, dontStopIfUpdateModeDetected: true);
 

@@ -186,7 +186,7 @@ namespace Landalin.Calberix.GreenUp.Services
             // The mock token is not a JWT, so it is never decoded and the country falls back to
             // the culture.
             if (authenticationResult != null && authenticationResult.Token != "MOCK_TOKEN")
-                jsonPayload = JsonWebToken.DecodeToObject(authenticationResult.Token, string.Empty, false) as Dictionary<string, object>;
+                jsonPayload = JWT.Builder.JwtBuilder.Create().DoNotVerifySignature().Decode<Dictionary<string, object>>(authenticationResult.Token);
 
             // The country claim wins when present. Otherwise the country comes from the current
             // culture, so UserCountry is set on every call, even when no token was acquired.

@@ -1,6 +1,5 @@
 using Landalin.Calberix.GreenUp.Core.UI.Containers;
 using Landalin.Calberix.GreenUp.Core.UI.PageModels;
-using Landalin.Calberix.GreenUp.Helpers.FreshMvvm;
 using Landalin.Calberix.GreenUp.Services.Contracts;
 using Landalin.Calberix.GreenUp.UI.Screens.PageModels;
 using FreshMvvm;

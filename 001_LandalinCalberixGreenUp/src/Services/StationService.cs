@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Landalin.Calberix.GreenUp.Domain;
 using Landalin.Calberix.GreenUp.Domain.BluetoothCommand.Base;
-using Landalin.Calberix.GreenUp.Domain.BluetoothCommand.Commands;
 using Landalin.Calberix.GreenUp.Domain.Enums;
 using Landalin.Calberix.GreenUp.Domain.Exceptions.Bluetooth;
 using Landalin.Calberix.GreenUp.Helpers;

@@ -1,5 +1,4 @@
 using System.Net.Http;
-using Landalin.Calberix.GreenUp.Core.Api;
 using Landalin.Calberix.GreenUp.Domain.EliotModels;
 using Landalin.Calberix.GreenUp.Core.ParamModels;
 using Newtonsoft.Json;

@@ -4,7 +4,6 @@ using System.Dynamic;
 using System.Linq.Expressions;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Landalin.Calberix.GreenUp.Core.Api;
 using Landalin.Calberix.GreenUp.Domain.EliotModels;
 using Landalin.Calberix.GreenUp.Domain.EliotModels.Exceptions;
 using MvvmHelpers;

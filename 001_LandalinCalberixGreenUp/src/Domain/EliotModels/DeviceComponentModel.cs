@@ -1,4 +1,3 @@
-using Landalin.Calberix.GreenUp.Domain.EliotModels.Notifications;
 
 namespace Landalin.Calberix.GreenUp.Domain.EliotModels
 {

@@ -14,6 +14,11 @@ namespace Landalin.Calberix.GreenUp.Domain.Enums
         EnCharge = 0x04,
         ChargeTerminee = 0x05,
         ErreurResetable = 0x10,
-        ErreurNonResetable = 0x11
+        ErreurNonResetable = 0x11,
+
+        /// <summary>
+        /// Set by the app, never sent by a station: the status of a station in firmware-update mode.
+        /// </summary>
+        Inconnu = 0xFF
     }
 }

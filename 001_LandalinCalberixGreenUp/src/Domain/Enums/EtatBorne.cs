@@ -6,6 +6,11 @@ namespace Landalin.Calberix.GreenUp.Domain.Enums
     public enum EtatBorne
     {
         Inactif = 0,
-        Actif = 1
+        Actif = 1,
+
+        /// <summary>
+        /// Set by the app, never sent by a station: the state of a station in firmware-update mode.
+        /// </summary>
+        Inconnu = 0xFF
     }
 }

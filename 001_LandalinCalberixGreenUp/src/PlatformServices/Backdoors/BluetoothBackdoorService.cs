@@ -5,6 +5,7 @@ using Landalin.Calberix.GreenUp.Domain;
 using Landalin.Calberix.GreenUp.PlatformServices.Contracts;
 using Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors
 {

@@ -8,10 +8,10 @@ namespace Landalin.Calberix.GreenUp.Services.Contracts
         Task OnLoadDataError(System.Exception exception);
         Task ShowOhOhPopup(string icon, string text);
 
-        PopupPageModelBase PushPopup<T>(object data) where T : PopupPageModelBase;
+        PopupPageModelBase PushPopup<T>(object data = null) where T : PopupPageModelBase;
 
         Task<bool> ShowConfirmPopup(string text, bool showSecondaryButton);
-        Task<bool> ShowConfirmPopup<T>(object data) where T : PopupPageModelBase;
+        Task<bool> ShowConfirmPopup<T>(object data = null) where T : PopupPageModelBase;
         /// <summary>
         /// TResult must be a reference type, and the picker model must derive from
         /// PickerPageModelBase for that same TResult.

@@ -1,8 +1,8 @@
-using Landalin.Calberix.GreenUp.Framework;
 using Landalin.Calberix.GreenUp.UI.Renderers;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using CheckBox = Landalin.Calberix.GreenUp.UI.Renderers.CheckBox;
 
 namespace Landalin.Calberix.GreenUp.UI.UserControls
 {

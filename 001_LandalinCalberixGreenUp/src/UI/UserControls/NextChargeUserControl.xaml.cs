@@ -5,7 +5,6 @@ using Landalin.Calberix.GreenUp.Domain;
 using Landalin.Calberix.GreenUp.Domain.Enums;
 using Landalin.Calberix.GreenUp.Helpers.Enum;
 using Landalin.Calberix.GreenUp.Helpers.SafeFormsCommand;
-using Landalin.Calberix.GreenUp.UI.Messages;
 using Landalin.Calberix.GreenUp.UI.Resources.Other;
 using Landalin.Calberix.GreenUp.UI.UserControls.Model;
 using FreshMvvm;

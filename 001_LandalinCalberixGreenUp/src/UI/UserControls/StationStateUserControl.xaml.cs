@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using Landalin.Calberix.GreenUp.Config;
 using Landalin.Calberix.GreenUp.Helpers.SafeFormsCommand;
 using Xamarin.CustomControls;
 using Xamarin.Forms;
@@ -12,7 +11,17 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
     {
         #region Properties
 
-        public static BindableProperty TapMainLayoutProperty = BindableProperty.Create("TapMainLayout", typeof(ICommand), typeof(StationStateUserControl), propertyChanged: TapMainLayoutPropertyChanged);
+        /// <summary>
+        /// The binding defaults to two-way, so a command set on the control flows back to the bound
+        /// source. When unset, the command is null.
+        /// </summary>
+        public static BindableProperty TapMainLayoutProperty = BindableProperty.Create("TapMainLayout", typeof(ICommand), typeof(StationStateUserControl), defaultBindingMode: BindingMode.TwoWay, propertyChanged: TapMainLayoutPropertyChanged);
+
+        private static void TapMainLayoutPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var control = (StationStateUserControl)bindable;
+            control.OnPropertyChanged("TapView");
+        }
 
         public ICommand TapMainLayout
         {

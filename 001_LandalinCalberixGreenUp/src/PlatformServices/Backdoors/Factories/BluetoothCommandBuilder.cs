@@ -42,13 +42,13 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
         {
             switch (_lastCommand[1])
             {
-                case (byte)CodesFonction.In://Lecture de la station
+                case (byte)CodesFonction.Read://Lecture de la station
                     return BuildReadResult(ref commandType);
 
-                case (byte)CodesFonction.Out://Ecriture sur la station
+                case (byte)CodesFonction.Write://Ecriture sur la station
                     return BuildWriteResult();
 
-                case (byte)CodesFonction.Reset:
+                case (byte)CodesFonction.Special:
                     return BuildSpecialResult(ref commandType);
 
                 // An unknown function code stops in an attached debugger, and the caller then
@@ -67,108 +67,107 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
 
             switch (key)
             {
-                case (byte)CodesRegistre.DeviceName:
+                case (byte)CodesRegistre.NomBorne:
                     // The reply is re-encoded from the stored name, so it carries what was kept
                     // rather than the raw request bytes.
                     _stationEntityForGetResult.DeviceName = HexadecimalHelper.ToUTF8String(_lastCommand);
                     return new BluetoothCommand<string>(
-                        CodesFonction.Out,
-                        CodesRegistre.DeviceName,
+                        CodesFonction.Write,
+                        CodesRegistre.NomBorne,
                         _stationEntityForGetResult.DeviceName).BuildTrameCommand(data => Encoding.UTF8.GetBytes(data));
 
-                case (byte)CodesRegistre.DateAjoutUser:
-                case (byte)CodesRegistre.RechercheMAJ:
-                case (byte)CodesRegistre.EnregistrerPresenceAutomatisme:
-                case (byte)CodesRegistre.EnregistrerHorsPresenceAutomatisme:
-                case (byte)CodesRegistre.EnregistrerTerminalBluetooth:
-                case (byte)CodesRegistre.GestionTerminaux:
-                    // These registers change no station state. The one-byte reply tells whether
-                    // the station already holds a plant or device id. Pairing clears both ids,
-                    // which makes this answer NotClientValue.
-                    var codeTransfertTerminal = _stationEntityForGetResult.PlantId != null || _stationEntityForGetResult.DeviceId != null
-                      ? (byte)PingValue.ClientValue
-                      : (byte)PingValue.NotClientValue;
+                case (byte)CodesRegistre.PrimaryKey:
+                case (byte)CodesRegistre.IdPlant:
+                case (byte)CodesRegistre.IdDevice:
+                case (byte)CodesRegistre.SecondaryKey:
+                case (byte)CodesRegistre.IotHubUrl:
+                case (byte)CodesRegistre.HardwareId:
+                    // These registers change no station state. The one-byte reply is Success
+                    // while the station holds no plant or device id, and Fail once it does.
+                    var codeTransfertTerminal = _stationEntityForGetResult.PlantId == null && _stationEntityForGetResult.DeviceId == null
+                      ? (byte)TransfertTerminalCode.Success
+                      : (byte)TransfertTerminalCode.Fail;
 
-                    var functionCode = (byte)CodesFonction.Out;
+                    var functionCode = (byte)CodesFonction.Write;
                     // Same byte as key; the reply echoes the register that was requested.
                     var key2 = _lastCommand[2];
                     return new BluetoothCommand<List<byte>>(
                         (CodesFonction)functionCode,
                         (CodesRegistre)key2,
-                        new List<byte> { codeTransfertTerminal }).BuildTrameCommand();
+                        new List<byte> { codeTransfertTerminal }).BuildTrameCommand(data => data.ToArray());
 
                 case (byte)CodesRegistre.EtatBorne:
                     // Only the first data byte is used. An empty data block makes this index
                     // throw.
                     _stationEntityForGetResult.EtatBorne = (EtatBorne)GetLastDataBytes()[0];
                     return new BluetoothCommand<EtatBorne>(
-                        CodesFonction.Out,
+                        CodesFonction.Write,
                         CodesRegistre.EtatBorne,
                         _stationEntityForGetResult.EtatBorne).BuildTrameCommand(data => BitConverter.GetBytes((int)data).Take(1).ToArray());
 
-                case (byte)CodesRegistre.CourantAssigne:
+                case (byte)CodesRegistre.CourantCharge:
                     // The reply below carries the CourantCharge bytes, not the value just stored.
                     // A read of this register sends those bytes followed by CourantAssigne.
                     _stationEntityForGetResult.CourantAssigne = GetLastDataBytes().ToList().First();
 
                     return new BluetoothCommand<List<byte>>(
-                        CodesFonction.Out,
-                        CodesRegistre.CourantAssigne,
+                        CodesFonction.Write,
+                        CodesRegistre.CourantCharge,
                         _stationEntityForGetResult.CourantCharge).BuildTrameCommand(data => data.ToArray()).ToArray();
                 case (byte)CodesRegistre.ModeCharge:
                     _stationEntityForGetResult.ModeCharge = (ModeCharge)GetLastDataBytes()[0];
                     return new BluetoothCommand<ModeCharge>(
-                        CodesFonction.Out,
+                        CodesFonction.Write,
                         CodesRegistre.ModeCharge,
                         _stationEntityForGetResult.ModeCharge).BuildTrameCommand(data => BitConverter.GetBytes((int)data).Take(1).ToArray());
 
-                case (byte)CodesRegistre.ParametreChargeDifferee:
+                case (byte)CodesRegistre.ValeurPlanning:
 
                     _stationEntityForGetResult.Planning = new BornePlanning().BuildFromBytes(GetLastDataBytes());
 
                     return new BluetoothCommand<BornePlanning>(
-                        CodesFonction.Out,
-                        CodesRegistre.ParametreChargeDifferee,
+                        CodesFonction.Write,
+                        CodesRegistre.ValeurPlanning,
                         _stationEntityForGetResult.Planning).BuildTrameCommand(data => data.BuildBytes());
 
-                case (byte)CodesRegistre.LancerCharge:
+                case (byte)CodesRegistre.Charge:
                     // Any nonzero first data byte reads as true. ChargeStatus must be set after
                     // LancerCharge because it is derived from it.
                     _stationEntityForGetResult.LancerCharge = BitConverter.ToBoolean(GetLastDataBytes(), 0);
-                    _stationEntityForGetResult.ChargeStatus = _stationEntityForGetResult.LancerCharge ? ChargeStatus.Car_Connected : ChargeStatus.Software_Locked;
+                    _stationEntityForGetResult.ChargeStatus = _stationEntityForGetResult.LancerCharge ? ChargeStatus.EnCharge : ChargeStatus.BrancheEnAttente_StartStop;
                     return new BluetoothCommand<bool>(
-                        CodesFonction.Out,
-                        CodesRegistre.LancerCharge,
+                        CodesFonction.Write,
+                        CodesRegistre.Charge,
                         _stationEntityForGetResult.LancerCharge).BuildTrameCommand(numero => new[] { Convert.ToByte(numero) });
 
-                case (byte)CodesRegistre.ValidationChargeDifferee:
+                case (byte)CodesRegistre.DerogationCharge:
                     // This register changes no state; the reply reports LancerChargeDiffere as it
                     // stands.
                     return new BluetoothCommand<bool>(
-                        CodesFonction.Out,
-                        CodesRegistre.ValidationChargeDifferee,
+                        CodesFonction.Write,
+                        CodesRegistre.DerogationCharge,
                         _stationEntityForGetResult.LancerChargeDiffere).BuildTrameCommand(numero => new[] { Convert.ToByte(numero) });
 
                 // Answered with the PresenceKitCom register code, not this one, and the stored
                 // value is left untouched.
                 case KitComWriteRegistre:
                     return new BluetoothCommand<bool>(
-                        CodesFonction.Out,
+                        CodesFonction.Write,
                         CodesRegistre.PresenceKitCom, _stationEntityForGetResult.PresenceKitCom)
                         .BuildTrameCommand(numero => new[] { Convert.ToByte(numero) });
 
-                case (byte)CodesRegistre.WifiSsidNetwork:
+                case (byte)CodesRegistre.NomWifi:
                     _stationEntityForGetResult.ReseauWifi = HexadecimalHelper.ToUTF8String(_lastCommand);
                     return new BluetoothCommand<string>(
-                        CodesFonction.Out,
-                        CodesRegistre.WifiSsidNetwork,
+                        CodesFonction.Write,
+                        CodesRegistre.NomWifi,
                         _stationEntityForGetResult.ReseauWifi).BuildTrameCommand(data => Encoding.UTF8.GetBytes(data));
 
-                case (byte)CodesRegistre.WifiKey:
+                case (byte)CodesRegistre.ClefWifi:
                     _stationEntityForGetResult.ClefWifi = HexadecimalHelper.ToUTF8String(_lastCommand);
                     return new BluetoothCommand<string>(
-                        CodesFonction.Out,
-                        CodesRegistre.WifiKey,
+                        CodesFonction.Write,
+                        CodesRegistre.ClefWifi,
                         _stationEntityForGetResult.ClefWifi).BuildTrameCommand(data => Encoding.UTF8.GetBytes(data));
 
                 default:
@@ -181,79 +180,79 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
         {
             switch (_lastCommand[2])
             {
-                case (byte)CodesRegistre.DeviceName:
+                case (byte)CodesRegistre.NomBorne:
                     return new BluetoothCommand<string>(
-                        CodesFonction.In,
-                        CodesRegistre.DeviceName,
+                        CodesFonction.Read,
+                        CodesRegistre.NomBorne,
                         _stationEntityForGetResult.DeviceName).BuildTrameCommand(data => Encoding.UTF8.GetBytes(data));
                 case (byte)CodesRegistre.NumeroSerie:
                     return new BluetoothCommand<long>(
-                        CodesFonction.In,
+                        CodesFonction.Read,
                         CodesRegistre.NumeroSerie,
                         _stationEntityForGetResult.NumeroSerie)
                         .BuildTrameCommand(data => BitConverter.GetBytes(data).Take(3).Reverse().ToArray());
-                case (byte)CodesRegistre.PointSide:
+                case (byte)CodesRegistre.ChargingPointSide:
                     return new BluetoothCommand<ChargingPointSide>(
-                        CodesFonction.In,
-                        CodesRegistre.PointSide, _stationEntityForGetResult.PointSide)
+                        CodesFonction.Read,
+                        CodesRegistre.ChargingPointSide, _stationEntityForGetResult.PointSide)
                         .BuildTrameCommand(data => BitConverter.GetBytes((int)data).Take(1).ToArray());
 
                 case (byte)CodesRegistre.ReferenceBorne:
                     return new BluetoothCommand<ReferenceBorne>(
-                        CodesFonction.In,
+                        CodesFonction.Read,
                         CodesRegistre.ReferenceBorne, _stationEntityForGetResult.ReferenceBorne)
                         .BuildTrameCommand(data => BitConverter.GetBytes((int)data).Take(2).Reverse().ToArray());
 
                 case (byte)CodesRegistre.NumeroTracabilite:
                     return new BluetoothCommand<NumeroTracabilite>(
-                        CodesFonction.In,
+                        CodesFonction.Read,
                         CodesRegistre.NumeroTracabilite,
                         _stationEntityForGetResult.NumeroTracabilite)
                         .BuildTrameCommand(numero => numero.BuildBytes());
 
-                case (byte)CodesRegistre.FirmwareVersion:
+                case (byte)CodesRegistre.VersionFirmware:
                     return new BluetoothCommand<BorneFirmwareVersion>(
-                        CodesFonction.In,
-                        CodesRegistre.FirmwareVersion, _stationEntityForGetResult.VersionLogicielle)
+                        CodesFonction.Read,
+                        CodesRegistre.VersionFirmware, _stationEntityForGetResult.VersionLogicielle)
                         .BuildTrameCommand(version => version.BuildBytes());
 
-                case (byte)CodesRegistre.HardwareVersion:
+                case (byte)CodesRegistre.VersionHardware:
                     return new BluetoothCommand<BorneHardwareVersion>(
-                        CodesFonction.In,
-                        CodesRegistre.HardwareVersion, _stationEntityForGetResult.VersionMaterielle)
+                        CodesFonction.Read,
+                        CodesRegistre.VersionHardware, _stationEntityForGetResult.VersionMaterielle)
                         .BuildTrameCommand(version => version.BuildBytes());
 
                 case (byte)CodesRegistre.PresenceKitCom:
                     return new BluetoothCommand<bool>(
-                        CodesFonction.In,
+                        CodesFonction.Read,
                         CodesRegistre.PresenceKitCom, _stationEntityForGetResult.PresenceKitCom)
                         .BuildTrameCommand(numero => new[] { Convert.ToByte(numero) });
 
-                case (byte)CodesRegistre.AutomationCapacity:
+                case (byte)CodesRegistre.AutoModePossibilite:
                     return new BluetoothCommand<AutomationModeCapacities>(
-                        CodesFonction.In,
-                        CodesRegistre.AutomationCapacity, _stationEntityForGetResult.AutomationCapacity)
+                        CodesFonction.Read,
+                        CodesRegistre.AutoModePossibilite, _stationEntityForGetResult.AutomationCapacity)
                         .BuildTrameCommand(data => BitConverter.GetBytes((int)((byte)data)).Take(1).ToArray());
 
                 case (byte)CodesRegistre.EtatCharge:
                     return new BluetoothCommand<ChargeStatus>(
-                        CodesFonction.In,
+                        CodesFonction.Read,
                         CodesRegistre.EtatCharge, _stationEntityForGetResult.ChargeStatus)
                         .BuildTrameCommand(data => BitConverter.GetBytes((int)data).Take(1).ToArray());
 
-                case (byte)CodesRegistre.ErrorCodification:
+                case (byte)CodesRegistre.ErreurCodification:
                     return new BluetoothCommand<ErreurCodification>(
-                        CodesFonction.In,
-                        CodesRegistre.ErrorCodification, _stationEntityForGetResult.ErrorCodification)
+                        CodesFonction.Read,
+                        CodesRegistre.ErreurCodification, _stationEntityForGetResult.ErrorCodification)
                         .BuildTrameCommand(data => BitConverter.GetBytes((int)data).Take(1).ToArray());
 
                 case (byte)CodesRegistre.EtatBorne:
                     return new BluetoothCommand<EtatBorne>(
-                        CodesFonction.In,
+                        CodesFonction.Read,
                         CodesRegistre.EtatBorne, _stationEntityForGetResult.EtatBorne)
                         .BuildTrameCommand(data => BitConverter.GetBytes((int)data).Take(1).ToArray());
 
-                case (byte)CodesRegistre.CourantAssigne:
+                case (byte)CodesRegistre.CourantCharge:
 
                     // Copies the list so that appending CourantAssigne leaves the station's
                     // CourantCharge unchanged. A null CourantCharge throws here.
@@ -262,67 +261,67 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
                     curent.Add(_stationEntityForGetResult.CourantAssigne);
 
                     return new BluetoothCommand<List<byte>>(
-                        CodesFonction.In,
-                        CodesRegistre.CourantAssigne,
+                        CodesFonction.Read,
+                        CodesRegistre.CourantCharge,
                         curent).BuildTrameCommand(data => data.ToArray()).ToArray();
 
                 case (byte)CodesRegistre.ModeCharge:
                     return new BluetoothCommand<ModeCharge>(
-                        CodesFonction.In,
+                        CodesFonction.Read,
                         CodesRegistre.ModeCharge,
                         _stationEntityForGetResult.ModeCharge)
                         .BuildTrameCommand(data => BitConverter.GetBytes((int)data).Take(1).ToArray());
 
-                case (byte)CodesRegistre.ParametreChargeDifferee:
+                case (byte)CodesRegistre.ValeurPlanning:
                     return new BluetoothCommand<BornePlanning>(
-                        CodesFonction.In,
-                        CodesRegistre.ParametreChargeDifferee,
+                        CodesFonction.Read,
+                        CodesRegistre.ValeurPlanning,
                         _stationEntityForGetResult.Planning)
                         .BuildTrameCommand(data => data.BuildBytes());
-                case (byte)CodesRegistre.WifiSsidNetwork:
+                case (byte)CodesRegistre.NomWifi:
                     return new BluetoothCommand<string>(
-                        CodesFonction.In,
-                        CodesRegistre.WifiSsidNetwork,
+                        CodesFonction.Read,
+                        CodesRegistre.NomWifi,
                         _stationEntityForGetResult.ReseauWifi).BuildTrameCommand(data => Encoding.UTF8.GetBytes(data));
 
-                case (byte)CodesRegistre.WifiKey:
+                case (byte)CodesRegistre.ClefWifi:
                     return new BluetoothCommand<string>(
-                        CodesFonction.In,
-                        CodesRegistre.WifiKey,
+                        CodesFonction.Read,
+                        CodesRegistre.ClefWifi,
                         _stationEntityForGetResult.ClefWifi).BuildTrameCommand(data => Encoding.UTF8.GetBytes(data));
 
-                case (byte)CodesRegistre.LancerCharge:
+                case (byte)CodesRegistre.Charge:
                     return new BluetoothCommand<bool>(
-                        CodesFonction.In,
-                        CodesRegistre.LancerCharge,
+                        CodesFonction.Read,
+                        CodesRegistre.Charge,
                         _stationEntityForGetResult.LancerCharge)
                         .BuildTrameCommand(numero => new[] { Convert.ToByte(numero) });
 
-                case (byte)CodesRegistre.CodesTransfertTerminal:
+                case (byte)CodesRegistre.LancerMiseAJour:
                     // Flags the exchange as STK; the reply carries no data.
                     commandType = BluetoothCommandType.STK;
                     return new BluetoothCommand<byte[]>(
-                        CodesFonction.In,
-                        CodesRegistre.CodesTransfertTerminal)
+                        CodesFonction.Read,
+                        CodesRegistre.LancerMiseAJour)
                         .BuildTrameCommand();
 
-                case (byte)CodesRegistre.RapportDerniereCharge:
+                case (byte)CodesRegistre.InfoDernierCharge:
                     return new BluetoothCommand<RapportCharge>(
-                        CodesFonction.In,
-                        CodesRegistre.RapportDerniereCharge,
+                        CodesFonction.Read,
+                        CodesRegistre.InfoDernierCharge,
                         _stationEntityForGetResult.RapportDerniereCharge)
                         .BuildTrameCommand(rapport => rapport.BuildBytes());
 
-                case (byte)CodesRegistre.DeviceAddress:
+                case (byte)CodesRegistre.MacAdresse:
                     return new BluetoothCommand<byte[]>(
-                        CodesFonction.In,
-                        CodesRegistre.DeviceAddress,
+                        CodesFonction.Read,
+                        CodesRegistre.MacAdresse,
                         _stationEntityForGetResult.DeviceAddress)
                         .BuildTrameCommand(adress => HexadecimalHelper.UTF8StringToByteArray(HexadecimalHelper.ToHexString(adress, string.Empty)));
 
                 case (byte)CodesRegistre.HardwareId:
                     return new BluetoothCommand<byte[]>(
-                        CodesFonction.In,
+                        CodesFonction.Read,
                         CodesRegistre.HardwareId,
                         _stationEntityForGetResult.HardwareId)
                         .BuildTrameCommand(id => HexadecimalHelper.UTF8StringToByteArray(HexadecimalHelper.ToHexString(id, string.Empty)));
@@ -337,33 +336,33 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
         {
             switch (_lastCommand[2])
             {
-                case (byte)CodesRegistre.Ping:
-                    // Only a station waiting for a firmware update answers NotClientValue. Every
-                    // other state answers ClientValue and switches the exchange to STK.
+                case (byte)CodeSpecialRegistre.Ping:
+                    // A station waiting for a firmware update answers ClientValue and switches the
+                    // exchange to STK. Every other state answers BorneValue.
                     var pingValue = _stationEntityForGetResult.ErrorCodification != ErreurCodification.WaitingFirmwareUpdate
-                        ? PingValue.ClientValue
-                        : PingValue.NotClientValue;
+                        ? PingValue.BorneValue
+                        : PingValue.ClientValue;
                     if (pingValue == PingValue.ClientValue)
                         commandType = BluetoothCommandType.STK;
 
                     return new BluetoothCommand<PingValue>(
-                        CodesFonction.Reset,
-                        CodesRegistre.Ping, pingValue).BuildTrameCommand(value => new[] { (byte)value });
+                        CodesFonction.Special,
+                        (CodesRegistre)CodeSpecialRegistre.Ping, pingValue).BuildTrameCommand(value => new[] { (byte)value });
 
-                case (byte)CodesRegistre.DebutCharge:
+                case (byte)CodeSpecialRegistre.Reset:
                     // The request frame itself is returned as the reply, as the same array
                     // instance.
                     _stationEntityForGetResult.ChargeStatus = ChargeStatus.EnCharge;
                     return this._lastCommand;
 
-                case (byte)CodesRegistre.TentativeAppairageTerminalBluetooth:
+                case (byte)CodeSpecialRegistre.Decommissioning:
                     // Clearing both ids makes later writes to the terminal registers answer
-                    // NotClientValue. The pairing attempt is always answered with Fail.
+                    // Success again. The decommissioning is answered with Success.
                     _stationEntityForGetResult.DeviceId = null;
                     _stationEntityForGetResult.PlantId = null;
                     return new BluetoothCommand<byte>(
-                        CodesFonction.Reset,
-                        CodesRegistre.TentativeAppairageTerminalBluetooth, (byte)TransfertTerminalCode.Fail).BuildTrameCommand(value => new[] { value });
+                        CodesFonction.Special,
+                        (CodesRegistre)CodeSpecialRegistre.Decommissioning, (byte)TransfertTerminalCode.Success).BuildTrameCommand(value => new[] { value });
 
                 default:
                     Debugger.Break();

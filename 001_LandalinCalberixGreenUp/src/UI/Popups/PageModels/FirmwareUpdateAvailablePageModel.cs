@@ -2,7 +2,6 @@ using System.Windows.Input;
 using Landalin.Calberix.GreenUp.Core.UI.PageModels;
 using Landalin.Calberix.GreenUp.Helpers.SafeFormsCommand;
 using Landalin.Calberix.GreenUp.UI.Popups.Models;
-using Landalin.Calberix.GreenUp.UI.Popups.Views;
 using Rg.Plugins.Popup.Services;
 
 namespace Landalin.Calberix.GreenUp.UI.Popups.PageModels

@@ -7,7 +7,6 @@ using Landalin.Calberix.GreenUp.Domain;
 using Landalin.Calberix.GreenUp.Helpers.SafeFormsCommand;
 using Landalin.Calberix.GreenUp.Services.Contracts;
 using Landalin.Calberix.GreenUp.UI.Popups.Models;
-using Landalin.Calberix.GreenUp.UI.Popups.Views;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 

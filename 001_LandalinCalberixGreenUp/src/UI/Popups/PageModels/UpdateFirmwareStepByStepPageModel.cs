@@ -6,7 +6,6 @@ using Landalin.Calberix.GreenUp.Providers;
 using Landalin.Calberix.GreenUp.Providers.Contracts;
 using Landalin.Calberix.GreenUp.Services.Contracts;
 using Landalin.Calberix.GreenUp.UI.Popups.Models;
-using Landalin.Calberix.GreenUp.UI.Popups.Views;
 using JWT;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;

@@ -1,6 +1,7 @@
 using System.CodeDom.Compiler;
 using System.Runtime.CompilerServices;
 using Landalin.Calberix.GreenUp.Core.UI.Pages;
+using Xamarin.Forms;
 namespace Landalin.Calberix.GreenUp.UI.Popups.Pages
 {
 	public partial class CreateNewProgramPage : PopupPageBase

@@ -1,4 +1,3 @@
-using Landalin.Calberix.GreenUp.UI.Resources.Text;
 using Rg.Plugins.Popup.Animations;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

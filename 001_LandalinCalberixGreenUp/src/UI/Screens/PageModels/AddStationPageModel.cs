@@ -4,15 +4,12 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Landalin.Calberix.GreenUp.Core.UI.PageModels;
 using Landalin.Calberix.GreenUp.Domain;
-using Landalin.Calberix.GreenUp.Domain.Badges;
-using Landalin.Calberix.GreenUp.Domain.Command;
 using Landalin.Calberix.GreenUp.Domain.Exceptions.Bluetooth;
 using Landalin.Calberix.GreenUp.Helpers.SafeFormsCommand;
 using Landalin.Calberix.GreenUp.Services.Contracts;
 using Landalin.Calberix.GreenUp.UI.Popups.Models;
 using Landalin.Calberix.GreenUp.PlatformServices.Contracts;
 using Landalin.Calberix.GreenUp.UI.Popups.PageModels;
-using Landalin.Calberix.GreenUp.UI.Screens.Contents;
 using Landalin.Calberix.GreenUp.UI.Screens.Models;
 using MvvmHelpers;
 using Landalin.Calberix.GreenUp.Core;
@@ -296,7 +293,7 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
 
             try
             {
-                using(new ScreenUnavailabilityContext(this, busy: true))
+                using(new ScreenUnavailabilityContext(this, isBusy: true))
                     SelectedStation = await _stationService.GetCommissionningStationInfo(SelectedStation);
             }
             catch (BluetoothCommandNotSupportedException)

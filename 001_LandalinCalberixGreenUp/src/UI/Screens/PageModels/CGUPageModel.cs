@@ -17,6 +17,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Application = Xamarin.Forms.Application;
+using HttpClient = System.Net.Http.HttpClient;
 
 namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
 {

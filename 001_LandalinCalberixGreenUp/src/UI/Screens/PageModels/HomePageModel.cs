@@ -650,7 +650,7 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
                     _lastLoadedStationEntity = CurrentStation;
                     _lastLoadedStationEntity.EtatBorne = CurrentStation.EtatBorne = EtatBorne.Inconnu;
                     _lastLoadedStationEntity.ChargeStatus = CurrentStation.ChargeStatus = ChargeStatus.Inconnu;
-                    _lastLoadedStationEntity.ErrorCodification = CurrentStation.ErrorCodification = ErreurCodification.Inconnu;
+                    _lastLoadedStationEntity.ErrorCodification = CurrentStation.ErrorCodification = ErreurCodification.WaitingFirmwareUpdate;
                     RaisePropertyChanged(nameof(CurrentStation));
                     _continueRefreshData = false;
                     await OnLoadDataError(e);

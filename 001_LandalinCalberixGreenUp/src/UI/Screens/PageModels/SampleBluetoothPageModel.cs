@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Input;
 using Landalin.Calberix.GreenUp.Core.UI.PageModels;
 using Landalin.Calberix.GreenUp.Domain;
-using Landalin.Calberix.GreenUp.Domain.LoggerHeaders;
 using Landalin.Calberix.GreenUp.Helpers;
 using Landalin.Calberix.GreenUp.Helpers.SafeFormsCommand;
 using Landalin.Calberix.GreenUp.Providers.Contracts;

@@ -123,7 +123,7 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
                 if (SamplePickerModel == null)
                     SamplePickerModel = new CreatePlantPickerModel();
 
-                var pickerModel = await _uiService.ShowPicker<CreatePlantPickerPageModel, CreatePlantPickerModel>();
+                var pickerModel = await _uiService.ShowPicker<CreatePlantPickerPageModel, CreatePlantPickerModel>(SamplePickerModel);
                 if (pickerModel != null)
                 {
                     // OnPickerReturn is async void. Its failures are handled inside it and do not

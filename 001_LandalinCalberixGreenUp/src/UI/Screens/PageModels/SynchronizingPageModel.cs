@@ -132,7 +132,7 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
 
         private void SwapSyncStateBtnCommandExecute()
         {
-            SyncState = SyncState == SyncState.Synching ? SyncState.Synched : SyncState.Synching;
+            SyncState = SyncState == SyncState.Synching ? SyncState.Completed : SyncState.Synching;
         }
 
         #endregion

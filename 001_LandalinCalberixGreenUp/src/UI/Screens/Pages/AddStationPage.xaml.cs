@@ -5,7 +5,6 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.Pages
     using Xamarin.Forms.Xaml;
     using Landalin.Calberix.GreenUp.Helpers;
     using Landalin.Calberix.GreenUp.UI.Resources.Other;
-    using Landalin.Calberix.GreenUp.ViewModels.Screens.Pages;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
 	

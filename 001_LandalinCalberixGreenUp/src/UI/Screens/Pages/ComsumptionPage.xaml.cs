@@ -1,7 +1,4 @@
-using Landalin.Calberix.GreenUp.Domain.Services;
 using Landalin.Calberix.GreenUp.Core.UI.Pages;
-using Landalin.Calberix.GreenUp.Domain.Domains;
-using Landalin.Calberix.GreenUp.UI.EventBus.Events;
 
 using FreshMvvm;
 using Xamarin.Forms.Xaml;

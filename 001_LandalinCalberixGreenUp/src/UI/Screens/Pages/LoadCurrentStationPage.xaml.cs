@@ -1,5 +1,4 @@
 using Landalin.Calberix.GreenUp.Core.UI.Pages;
-using Landalin.Calberix.GreenUp.UI.Resources.Languages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

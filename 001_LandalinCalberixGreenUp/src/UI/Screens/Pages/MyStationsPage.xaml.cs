@@ -1,0 +1,14 @@
+using Landalin.Calberix.GreenUp.Core.UI.Pages;
+using Xamarin.Forms.Xaml;
+
+namespace Landalin.Calberix.GreenUp.UI.Screens.Pages
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MyStationsPage : PageBase
+    {
+        public MyStationsPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
