@@ -957,6 +957,8 @@ namespace Landalin.Calberix.GreenUp.Providers
             }
             catch (Exception)
             {
+                // Cleared so a failed probe leaves later notifications to the normal parser.
+                _waitingSTKResult = null;
                 return false;
             }
         }
@@ -1019,6 +1021,7 @@ namespace Landalin.Calberix.GreenUp.Providers
             _outputService.Info("info", $"Flash page size: {pageLength}.");
 
             _writeFlashModeCurrentSequenceNumber = 0;
+            deviceDelayForTrameLattency = 0;
 
             int offset = 0;
             while (offset < sizeToWrite)
@@ -1086,6 +1089,7 @@ namespace Landalin.Calberix.GreenUp.Providers
             }
 
             _outputService.Info("info", $"{sizeToWrite} bytes written to flash memory!");
+            deviceDelayForTrameLattency = 0;
         }
 
         /// <summary>

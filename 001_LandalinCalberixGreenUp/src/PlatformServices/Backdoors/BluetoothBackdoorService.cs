@@ -154,6 +154,8 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors
         public void BD_ConnectDevice(string param)
         {
             _connectedDevice = BluetoothDeviceBuilder.BuildFromFormattedString(param);
+            // Each connection starts in the normal protocol, whatever the previous station left.
+            _commandType = BluetoothCommandType.Normal;
             OnBluetoothDeviceConnected?.Invoke(this, _connectedDevice);
         }
 

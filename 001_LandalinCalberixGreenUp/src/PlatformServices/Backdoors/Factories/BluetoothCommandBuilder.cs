@@ -70,7 +70,7 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
                 case (byte)CodesRegistre.NomBorne:
                     // The reply is re-encoded from the stored name, so it carries what was kept
                     // rather than the raw request bytes.
-                    _stationEntityForGetResult.DeviceName = HexadecimalHelper.ToUTF8String(_lastCommand);
+                    _stationEntityForGetResult.DeviceName = HexadecimalHelper.ToUTF8String(GetLastDataBytes());
                     return new BluetoothCommand<string>(
                         CodesFonction.Write,
                         CodesRegistre.NomBorne,
@@ -106,14 +106,14 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
                         _stationEntityForGetResult.EtatBorne).BuildTrameCommand(data => BitConverter.GetBytes((int)data).Take(1).ToArray());
 
                 case (byte)CodesRegistre.CourantCharge:
-                    // The reply below carries the CourantCharge bytes, not the value just stored.
-                    // A read of this register sends those bytes followed by CourantAssigne.
+                    // The reply echoes the value just stored. A read of this register sends the
+                    // CourantCharge bytes followed by CourantAssigne.
                     _stationEntityForGetResult.CourantAssigne = GetLastDataBytes().ToList().First();
 
-                    return new BluetoothCommand<List<byte>>(
+                    return new BluetoothCommand<byte>(
                         CodesFonction.Write,
                         CodesRegistre.CourantCharge,
-                        _stationEntityForGetResult.CourantCharge).BuildTrameCommand(data => data.ToArray()).ToArray();
+                        _stationEntityForGetResult.CourantAssigne).BuildTrameCommand(data => new[] { data });
                 case (byte)CodesRegistre.ModeCharge:
                     _stationEntityForGetResult.ModeCharge = (ModeCharge)GetLastDataBytes()[0];
                     return new BluetoothCommand<ModeCharge>(
@@ -141,30 +141,36 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
                         _stationEntityForGetResult.LancerCharge).BuildTrameCommand(numero => new[] { Convert.ToByte(numero) });
 
                 case (byte)CodesRegistre.DerogationCharge:
-                    // This register changes no state; the reply reports LancerChargeDiffere as it
-                    // stands.
+                    // Stored as LancerChargeDiffere, which the reply echoes.
+                    _stationEntityForGetResult.LancerChargeDiffere = BitConverter.ToBoolean(GetLastDataBytes(), 0);
                     return new BluetoothCommand<bool>(
                         CodesFonction.Write,
                         CodesRegistre.DerogationCharge,
                         _stationEntityForGetResult.LancerChargeDiffere).BuildTrameCommand(numero => new[] { Convert.ToByte(numero) });
 
-                // Answered with the PresenceKitCom register code, not this one, and the stored
-                // value is left untouched.
+                // The network kit chosen is echoed; the stored PresenceKitCom is left untouched.
                 case KitComWriteRegistre:
-                    return new BluetoothCommand<bool>(
+                    return new BluetoothCommand<byte>(
                         CodesFonction.Write,
-                        CodesRegistre.PresenceKitCom, _stationEntityForGetResult.PresenceKitCom)
-                        .BuildTrameCommand(numero => new[] { Convert.ToByte(numero) });
+                        CodesRegistre.ReseauKitComUtilise, GetLastDataBytes()[0])
+                        .BuildTrameCommand(kit => new[] { kit });
+
+                // The clock is not kept; the written value is echoed.
+                case (byte)CodesRegistre.Horloge:
+                    return new BluetoothCommand<byte[]>(
+                        CodesFonction.Write,
+                        CodesRegistre.Horloge, GetLastDataBytes())
+                        .BuildTrameCommand(data => data);
 
                 case (byte)CodesRegistre.NomWifi:
-                    _stationEntityForGetResult.ReseauWifi = HexadecimalHelper.ToUTF8String(_lastCommand);
+                    _stationEntityForGetResult.ReseauWifi = HexadecimalHelper.ToUTF8String(GetLastDataBytes());
                     return new BluetoothCommand<string>(
                         CodesFonction.Write,
                         CodesRegistre.NomWifi,
                         _stationEntityForGetResult.ReseauWifi).BuildTrameCommand(data => Encoding.UTF8.GetBytes(data));
 
                 case (byte)CodesRegistre.ClefWifi:
-                    _stationEntityForGetResult.ClefWifi = HexadecimalHelper.ToUTF8String(_lastCommand);
+                    _stationEntityForGetResult.ClefWifi = HexadecimalHelper.ToUTF8String(GetLastDataBytes());
                     return new BluetoothCommand<string>(
                         CodesFonction.Write,
                         CodesRegistre.ClefWifi,
@@ -319,6 +325,23 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
                         _stationEntityForGetResult.DeviceAddress)
                         .BuildTrameCommand(adress => HexadecimalHelper.UTF8StringToByteArray(HexadecimalHelper.ToHexString(adress, string.Empty)));
 
+                case (byte)CodesRegistre.Horloge:
+                    return new BluetoothCommand<BorneHorloge>(
+                        CodesFonction.Read,
+                        CodesRegistre.Horloge, BorneHorloge.Now())
+                        .BuildTrameCommand(horloge => horloge.BuildBytes());
+
+                // A station holds no id or key until it is commissioned: each reads as zeros.
+                case (byte)CodesRegistre.PrimaryKey:
+                case (byte)CodesRegistre.IdPlant:
+                case (byte)CodesRegistre.IdDevice:
+                case (byte)CodesRegistre.SecondaryKey:
+                    var commissioned = _stationEntityForGetResult.PlantId != null || _stationEntityForGetResult.DeviceId != null;
+                    return new BluetoothCommand<string>(
+                        CodesFonction.Read,
+                        (CodesRegistre)_lastCommand[2], commissioned ? "1" : "00000000")
+                        .BuildTrameCommand(data => Encoding.UTF8.GetBytes(data));
+
                 case (byte)CodesRegistre.HardwareId:
                     return new BluetoothCommand<byte[]>(
                         CodesFonction.Read,
@@ -371,8 +394,8 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
         }
         #endregion
         /// <summary>
-        /// Copies Length - 5 bytes starting at index 3. For example, a 7-byte frame gives the bytes
-        /// at indices 3 and 4. A frame shorter than 6 bytes gives an empty array, so callers that
+        /// Copies the Length - 6 data bytes starting at index 3. For example, a 7-byte frame gives
+        /// the byte at index 3. A frame of 6 bytes or less gives an empty array, so callers that
         /// read [0] would throw.
         /// </summary>
         private byte[] GetLastDataBytes()
@@ -380,7 +403,7 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
             var result = new List<byte>();
 
             var LastCommandIndex = TrameDataStartingIndex;
-            while (result.Count <= _lastCommand.Length - TrameNondataSize)
+            while (result.Count < _lastCommand.Length - TrameNondataSize)
             {
                 result.Add(_lastCommand[LastCommandIndex]);
                 LastCommandIndex++;

@@ -35,7 +35,7 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
                     return BuildFromStringAndAddChecksum("1B0100020E1300");
                 case 0x01:
                     commandType = BluetoothCommandType.STK;
-                    return BuildFromStringAndAddChecksum("1B0100080102030405060708");
+                    return BuildFromStringAndAddChecksum("1B01000B0E0100080102030405060708");
                 default:
                     return BuildFromStringAndAddChecksum("1B0100010ECE");
             }
