@@ -43,7 +43,7 @@ namespace Landalin.Calberix.GreenUp.Droid
 		[Java.Interop.Export("BluetoothBackdoor_AddAvailableDevice")]
 		public void BluetoothBackdoorAddDevice(string device)
 		{
-			FreshIOC.Container.Resolve<BluetoothReceiver>().BD_AddAvailableDevice(device);
+			FreshIOC.Container.Resolve<Landalin.Calberix.GreenUp.PlatformServices.Backdoors.BluetoothReceiver>().BD_AddAvailableDevice(device);
 		}
 
 		[Java.Interop.Export("SettingsBackdoor_ClearCache")]

@@ -291,6 +291,19 @@ namespace Landalin.Calberix.GreenUp.Providers
 
             }
 
+            // GREENUP_ELIOT_URL (e.g. http://127.0.0.1:5080/) sends the API and AD calls to that
+            // server instead: only scheme, host and port change, each path keeps its trailing slash.
+            string eliotUrl = System.Environment.GetEnvironmentVariable("GREENUP_ELIOT_URL");
+            if (!string.IsNullOrEmpty(eliotUrl))
+            {
+                Uri server = new Uri(eliotUrl);
+                Func<string, string> moved = url => new UriBuilder(url) { Scheme = server.Scheme, Host = server.Host, Port = server.Port }.Uri.AbsoluteUri;
+                settings.Api.EndPointDataService = moved(settings.Api.EndPointDataService);
+                settings.Api.EndPointDevice = moved(settings.Api.EndPointDevice);
+                settings.Api.EndPointCGU = moved(settings.Api.EndPointCGU);
+                settings.AD.Authority = moved(settings.AD.Authority);
+            }
+
             return settings;
         }
 

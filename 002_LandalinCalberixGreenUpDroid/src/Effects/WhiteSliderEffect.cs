@@ -13,6 +13,10 @@ namespace Landalin.Calberix.GreenUp.Droid.Effects
     /// </summary>
     public class WhiteSliderEffect : PlatformEffect
     {
+        protected override void OnAttached()
+        {
+        }
+
         protected override void OnDetached()
         {
         }

@@ -101,7 +101,7 @@ namespace Landalin.Calberix.GreenUp.Droid.PlatformServices
                 }
                 else
                 {
-                    await _uiService.ShowConfirmPopup(GreenUpLoc.NeedForLocation, cancelButton: false);
+                    await _uiService.ShowConfirmPopup(GreenUpLoc.NeedForLocation, showSecondaryButton: false);
                     CrossPermissions.Current.OpenAppSettings();
                     return false;
                 }

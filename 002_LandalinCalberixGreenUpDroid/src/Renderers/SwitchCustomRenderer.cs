@@ -13,7 +13,7 @@ using Landalin.Calberix.GreenUp.UI.Renderers;
 using Landalin.Calberix.GreenUp.UI.UserControls;
 using Color = Android.Graphics.Color;
 
-[assembly: ExportRenderer(typeof(Switch), typeof(SwitchCustomRenderer))]
+[assembly: ExportRenderer(typeof(Xamarin.Forms.Switch), typeof(SwitchCustomRenderer))]
 
 namespace Landalin.Calberix.GreenUp.Droid.Renderers
 {

@@ -1,0 +1,85 @@
+// Stand-in for the Android half of Xamarin.Forms (Xamarin.Forms.Platform.Android, not served by NuGet here): Forms.Init, ExportRenderer and the activity that loads the Forms application.
+using System;
+using Android.App;
+using Android.Content;
+using Android.OS;
+
+namespace Xamarin.Forms
+{
+    public static class Forms
+    {
+        /// <summary>The context given to Init (the main activity).</summary>
+        public static Context Context { get; private set; }
+        public static bool IsInitialized { get; private set; }
+
+        /// <summary>
+        /// Runs at each Init, after Context is set. // filled by the host task: the headless Device.PlatformServices,
+        /// the ISystemResourcesProvider and the renderer/effect registration go here.
+        /// </summary>
+        public static Action<Context> Initializing { get; set; }
+
+        public static void Init(Context activity, Bundle bundle)
+        {
+            Context = activity ?? throw new ArgumentNullException(nameof(activity));
+            Initializing?.Invoke(activity);
+            IsInitialized = true;
+        }
+    }
+
+    /// <summary>[assembly: ExportRenderer(typeof(FormsElement), typeof(Renderer))].</summary>
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class ExportRendererAttribute : HandlerAttribute
+    {
+        public ExportRendererAttribute(Type handler, Type target) : base(handler, target) { }
+        public ExportRendererAttribute(Type handler, Type target, Type[] supportedVisuals) : base(handler, target, supportedVisuals) { }
+    }
+}
+
+namespace Xamarin.Forms.Platform.Android
+{
+    /// <summary>
+    /// The activity hosting a Forms application. LoadApplication makes it Application.Current; then, as Forms does on
+    /// Android, the first OnStart sends Start, OnPause sends Sleep, and OnResume after a pause sends Resume.
+    /// </summary>
+    public class FormsAppCompatActivity : Activity
+    {
+        private Application _application;
+        private bool _started, _paused;
+
+        public static int ToolbarResource { get; set; }
+        public static int TabLayoutResource { get; set; }
+
+        /// <summary>The application given to LoadApplication.</summary>
+        public Application FormsApplication => _application;
+
+        protected void LoadApplication(Application application)
+        {
+            _application = application ?? throw new ArgumentNullException(nameof(application));
+            Xamarin.Forms.Application.SetCurrentApplication(application);
+        }
+
+        protected override void OnStart()
+        {
+            base.OnStart();
+            if (_started || _application == null) return;
+            _started = true;
+            _application.SendStart();
+        }
+
+        protected override void OnPause()
+        {
+            base.OnPause();
+            if (_application == null) return;
+            _paused = true;
+            _application.SendSleep();
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            if (!_paused || _application == null) return;
+            _paused = false;
+            _application.SendResume();
+        }
+    }
+}
