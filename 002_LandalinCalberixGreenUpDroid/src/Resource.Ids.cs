@@ -18,6 +18,40 @@ namespace Landalin.Calberix.GreenUp.Droid
             public const int picto_synchro = 2130837513;
             public const int picto_weblogo_large = 2130837514;
             public const int TopBarColor = 2130837515;
+            public const int background = 2130837516;
+            public const int picto_battery = 2130837517;
+            public const int picto_btn_large_back = 2130837518;
+            public const int picto_btn_large_delete = 2130837519;
+            public const int picto_btn_large_ok = 2130837520;
+            public const int picto_btn_modal_back = 2130837521;
+            public const int picto_btn_modal_close = 2130837522;
+            public const int picto_btn_navbar_edit = 2130837523;
+            public const int picto_btn_navbar_info = 2130837524;
+            public const int picto_btn_small_add = 2130837525;
+            public const int picto_btn_small_down = 2130837526;
+            public const int picto_btn_small_up = 2130837527;
+            public const int picto_car_large = 2130837528;
+            public const int picto_home_btn_directcharge = 2130837529;
+            public const int picto_home_btn_eco = 2130837530;
+            public const int picto_home_btn_newprogram = 2130837531;
+            public const int picto_home_btn_programed = 2130837532;
+            public const int picto_home_charge = 2130837533;
+            public const int picto_home_ok = 2130837534;
+            public const int picto_home_power = 2130837535;
+            public const int picto_home_reset = 2130837536;
+            public const int picto_home_stop = 2130837537;
+            public const int picto_modal_bluetooth = 2130837538;
+            public const int picto_modal_ohoh = 2130837539;
+            public const int picto_mystations_problem = 2130837540;
+            public const int picto_mystations_waiting = 2130837541;
+            public const int picto_off_large = 2130837542;
+            public const int picto_ready_large = 2130837543;
+            public const int picto_tuto_complete = 2130837544;
+            public const int picto_tuto_connexion = 2130837545;
+            public const int picto_tuto_history = 2130837546;
+            public const int picto_tuto_info = 2130837547;
+            public const int picto_tuto_programs = 2130837548;
+            public const int picto_waiting_large = 2130837549;
 
             private Drawable()
             {

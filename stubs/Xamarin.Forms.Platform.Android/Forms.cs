@@ -1,4 +1,4 @@
-// Stand-in for the Android half of Xamarin.Forms (Xamarin.Forms.Platform.Android, not served by NuGet here): Forms.Init, ExportRenderer and the activity that loads the Forms application.
+// Stand-in for the Android half of Xamarin.Forms (Xamarin.Forms.Platform.Android, not served by NuGet here): Forms.Init (headless platform setup), ExportRenderer and the activity that loads the Forms application.
 using System;
 using Android.App;
 using Android.Content;
@@ -13,15 +13,19 @@ namespace Xamarin.Forms
         public static bool IsInitialized { get; private set; }
 
         /// <summary>
-        /// Runs at each Init, after Context is set. // filled by the host task: the headless Device.PlatformServices,
-        /// the ISystemResourcesProvider and the renderer/effect registration go here.
+        /// What Forms' Android platform sets up: the headless platform services (Android, the main thread's queue,
+        /// timers), the device, the system resources, then the renderers, effects and dependencies the loaded
+        /// assemblies export (the activity's own assembly first).
         /// </summary>
-        public static Action<Context> Initializing { get; set; }
-
         public static void Init(Context activity, Bundle bundle)
         {
             Context = activity ?? throw new ArgumentNullException(nameof(activity));
-            Initializing?.Invoke(activity);
+            if (IsInitialized) return;
+            Device.PlatformServices = new Platform.Android.HeadlessPlatformServices(activity.GetType().Assembly);
+            Device.Info = new Platform.Android.HeadlessDeviceInfo();
+            Device.SetIdiom(TargetIdiom.Phone);
+            DependencyService.Register<Internals.ISystemResourcesProvider, Platform.Android.SystemResourcesProvider>();
+            Internals.Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
             IsInitialized = true;
         }
     }

@@ -96,6 +96,32 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
+    /// <summary>
+    /// The renderer of a view no renderer is exported for, with the native control a stock renderer uses: an EditText
+    /// for text input and pickers, a TextView for labels and buttons, a Switch, an ImageView; none for layouts.
+    /// </summary>
+    internal sealed class DefaultRenderer : ViewRenderer<View, AView>
+    {
+        public DefaultRenderer(Context context) : base(context) { }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<View> e)
+        {
+            base.OnElementChanged(e);
+            if (Control != null || e.NewElement == null) return;
+            switch (e.NewElement)
+            {
+                case Entry _: case Editor _: case Picker _: case DatePicker _: case TimePicker _: case SearchBar _:
+                    SetNativeControl(new EditText(Context)); break;
+                case Label _: case Button _:
+                    SetNativeControl(new TextView(Context)); break;
+                case Switch _:
+                    SetNativeControl(new global::Android.Widget.Switch(Context)); break;
+                case Image _:
+                    SetNativeControl(new ImageView(Context)); break;
+            }
+        }
+    }
+
     /// <summary>A TextView showing the Label's Text, colour and size.</summary>
     public class LabelRenderer : ViewRenderer<Label, TextView>
     {

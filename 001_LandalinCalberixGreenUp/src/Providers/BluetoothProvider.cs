@@ -176,7 +176,7 @@ namespace Landalin.Calberix.GreenUp.Providers
             if (addEndOfTrame)
             {
                 commandBytes.Add(0xFF);
-                var crcBytes = HexadecimalHelper.HexStringToByteArray(CRCHelper.ModRTU_CRC(commandBytes.ToArray()).ToString("X"));
+                var crcBytes = HexadecimalHelper.HexStringToByteArray(CRCHelper.ModRTU_CRC(commandBytes.ToArray()).ToString("X4"));
                 commandBytes.AddRange(crcBytes);
             }
 

@@ -5,7 +5,7 @@ using Xamarin.Forms.Platform.Android;
 using Landalin.Calberix.GreenUp.Droid.Effects;
 using Color = Android.Graphics.Color;
 
-[assembly: ExportEffect(typeof(EntryNoLineEffect), nameof(Landalin.Calberix.GreenUp.Droid.Effects) + "." + nameof(EntryNoLineEffect))]
+[assembly: ExportEffect(typeof(EntryNoLineEffect), nameof(EntryNoLineEffect))]
 namespace Landalin.Calberix.GreenUp.Droid.Effects
 {
     /// <summary>

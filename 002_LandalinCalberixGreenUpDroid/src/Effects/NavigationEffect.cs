@@ -4,8 +4,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Color = Android.Graphics.Color;
 
-[assembly: ResolutionGroupName("GreenUp")]
-[assembly: ExportEffect(typeof(NavigationEffect), nameof(Landalin.Calberix.GreenUp.Droid.Effects) + "." + nameof(NavigationEffect))]
+[assembly: ResolutionGroupName("GreenUpEffects")]
+[assembly: ExportEffect(typeof(NavigationEffect), nameof(NavigationEffect))]
 namespace Landalin.Calberix.GreenUp.Droid.Effects
 {
     /// <summary>

@@ -7,7 +7,7 @@ using Xamarin.Forms.Platform.Android;
 using Landalin.Calberix.GreenUp.Droid.Effects;
 using Color = Android.Graphics.Color;
 
-[assembly: ExportEffect(typeof(PickerNoLineEffect), nameof(Landalin.Calberix.GreenUp.Droid.Effects) + "." + nameof(PickerNoLineEffect))]
+[assembly: ExportEffect(typeof(PickerNoLineEffect), nameof(PickerNoLineEffect))]
 namespace Landalin.Calberix.GreenUp.Droid.Effects
 {
     /// <summary>

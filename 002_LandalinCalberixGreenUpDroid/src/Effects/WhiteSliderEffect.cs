@@ -5,7 +5,7 @@ using Landalin.Calberix.GreenUp.Droid.Effects;
 using Android.Graphics;
 using Android.Widget;
 
-[assembly: ExportEffect(typeof(WhiteSliderEffect), nameof(Landalin.Calberix.GreenUp.Droid.Effects) + "." + nameof(WhiteSliderEffect))]
+[assembly: ExportEffect(typeof(WhiteSliderEffect), nameof(WhiteSliderEffect))]
 namespace Landalin.Calberix.GreenUp.Droid.Effects
 {
     /// <summary>

@@ -18,15 +18,20 @@ namespace Landalin.Calberix.GreenUp.Droid.Queue
 
         public void AddWrite(BluetoothGattCharacteristic characteristic, byte[] data)
         {
-            // The payload is stored on the characteristic object now, so a later write queued for
-            // the same characteristic replaces data that has not gone out yet.
-            characteristic.SetValue(data);
-            var writeQueueItem = new QueueItem()
+            // The payload stays with the item; it is put on the shared characteristic only when the
+            // item is taken for sending (GetNextItem), so queued writes keep their own bytes.
+            var writeQueueItem = new WriteQueueItem()
             {
                 ItemType = ITEM_TYPE_WRITE,
-                Characteristic = characteristic
+                Characteristic = characteristic,
+                Data = data
             };
             queueItems.AddLast(writeQueueItem);
+        }
+
+        private class WriteQueueItem : QueueItem
+        {
+            public byte[] Data;
         }
 
         public void AddRead(BluetoothGattCharacteristic characteristic)
@@ -64,6 +69,8 @@ namespace Landalin.Calberix.GreenUp.Droid.Queue
             {
                 queueItems.RemoveFirst();
             }
+            if (lastItem is WriteQueueItem write)
+                write.Characteristic.SetValue(write.Data);
             return lastItem;
         }
 

@@ -78,8 +78,8 @@ namespace Landalin.Calberix.GreenUp.Droid.Renderers
                 {
                     //Load as Type Drawable
                     var drawable = typeof(Resource.Drawable);
-                    //Load resource from file (must be in drawable folder)
-                    var resourceID = (int)drawable.GetField(((FileImageSource)ImageSource).File).GetValue(null);
+                    //Load resource from file (must be in drawable folder, named without its extension)
+                    var resourceID = (int)drawable.GetField(System.IO.Path.GetFileNameWithoutExtension(((FileImageSource)ImageSource).File)).GetValue(null);
                     //Save stream as byte array
                     bytes = Utils.GetBytesFromStreamAsync(this.Resources.OpenRawResource(resourceID));
                 }

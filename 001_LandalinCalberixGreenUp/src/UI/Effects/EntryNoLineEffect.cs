@@ -7,7 +7,7 @@ public class EntryNoLineEffect : RoutingEffect
     /// <summary>
     /// The id must match the resolution group and export name of the platform effect.
     /// </summary>
-    public EntryNoLineEffect() : base($"GreenUp.Effects.{nameof(EntryNoLineEffect)}")
+    public EntryNoLineEffect() : base($"GreenUpEffects.{nameof(EntryNoLineEffect)}")
     {
     }
     

@@ -7,7 +7,7 @@ internal class NavigationEffect : RoutingEffect
     /// <summary>
     /// The id must match the resolution group and export name of the platform effect.
     /// </summary>
-    public NavigationEffect() : base($"GreenUp.Effects.{nameof(NavigationEffect)}")
+    public NavigationEffect() : base($"GreenUpEffects.{nameof(NavigationEffect)}")
     {
     }
 }

@@ -7,7 +7,7 @@ namespace Landalin.Calberix.GreenUp.UI.Effects
         /// <summary>
         /// The id must match the resolution group and export name of the platform effect.
         /// </summary>
-        public PickerNoLineEffect() : base($"GreenUp.Effects.{nameof(PickerNoLineEffect)}")
+        public PickerNoLineEffect() : base($"GreenUpEffects.{nameof(PickerNoLineEffect)}")
         {
         }
     }

@@ -7,7 +7,7 @@ namespace Landalin.Calberix.GreenUp.UI.Effects
         /// <summary>
         /// The id must match the resolution group and export name of the platform effect.
         /// </summary>
-        public WhiteSliderEffect() : base($"GreenUp.Effects.{nameof(WhiteSliderEffect)}")
+        public WhiteSliderEffect() : base($"GreenUpEffects.{nameof(WhiteSliderEffect)}")
         {
         }
     }
