@@ -1,7 +1,7 @@
 // Stand-in for Android's Bluetooth LE API (Xamarin.Android's Mono.Android, not served by NuGet here): the adapter, LE scan, GATT client and its callbacks as the Android head calls them, over peripherals "in reach" that the host or a test puts there (BluetoothPeripheral, the stand-in's own hook).
 //
 // What it does as Android does:
-// - The adapter is on at start; Enable/Disable switch it through TurningOn/TurningOff (about 100 ms). Turning off stops the scans and drops every link.
+// - The adapter is on at start (off when GREENUP_BLUETOOTH=off); Enable/Disable switch it through TurningOn/TurningOff (about 100 ms). Turning off stops the scans and drops every link.
 // - StartLeScan reports every peripheral in reach that advertises one of the filter's services, again at each advertising interval, until StopLeScan.
 // - ConnectGatt returns the client at once; OnConnectionStateChange(Connected) follows when the peripheral is in reach (else Disconnected after 30 s).
 // - One GATT operation at a time per client: while one is in flight, the next returns false. Each goes over the air in one connection interval,
@@ -55,7 +55,8 @@ namespace Android.Bluetooth
 
         public static BluetoothAdapter DefaultAdapter { get; } = new BluetoothAdapter();
 
-        public State State { get; private set; } = State.On;
+        /// <summary>On at start, unless GREENUP_BLUETOOTH is "off" (the phone's Bluetooth switched off before the app starts).</summary>
+        public State State { get; private set; } = Environment.GetEnvironmentVariable("GREENUP_BLUETOOTH") == "off" ? State.Off : State.On;
         public bool IsEnabled => State == State.On;
 
         /// <summary>Time between two reports of the same peripheral during a scan.</summary>
