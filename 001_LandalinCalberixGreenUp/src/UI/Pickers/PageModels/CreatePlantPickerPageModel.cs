@@ -157,7 +157,9 @@ namespace Landalin.Calberix.GreenUp.UI.Pickers.PageModels
             }
         }
         
-        private string _selectedTypePlant;
+        // The popup has no control that sets this; it starts as the type shown (PlantType), or
+        // Validate would stay disabled.
+        private string _selectedTypePlant = PlantType.House.ToString();
 
         public string SelectedTypePlant
         {
