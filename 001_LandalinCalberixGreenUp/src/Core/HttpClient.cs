@@ -194,7 +194,7 @@ namespace Landalin.Calberix.GreenUp.Core
                 { "requestMethod", requestMessage.Method.ToString() }
             };
 
-            if (firstCompletedTask == requestTask)
+            if (firstCompletedTask == requestTask && !requestTask.IsFaulted)
             {
                 // The response body is read here for logging; callers that read it again get it
                 // from the same content.
@@ -211,8 +211,9 @@ namespace Landalin.Calberix.GreenUp.Core
             // so neither keeps running.
             cancellationTokenSource.Cancel(throwOnFirstException: false);
 
-            // The timeout is reported only after the event is logged and the send is cancelled.
-            if (firstCompletedTask == timeoutTask)
+            // The timeout, like a send that failed (server unreachable), is reported only after the
+            // event is logged and the send is cancelled.
+            if (firstCompletedTask == timeoutTask || requestTask.IsFaulted)
             {
                 throw new EliotConnectivityException();
             }

@@ -126,8 +126,7 @@ namespace Landalin.Calberix.GreenUp.Providers
             var requestTask = SendAsync(requestMessage, cancellationTokenSource.Token);
             var timeoutTask = Task.Delay(RequestTimeout, cancellationTokenSource.Token);
 
-            // WhenAny does not rethrow; a failed send surfaces later through Result or the final
-            // await.
+            // WhenAny does not rethrow; a failed send is reported below like a timeout.
             var firstCompletedTask = await Task.WhenAny(requestTask, timeoutTask);
 
             stopWatch.Stop();
@@ -151,7 +150,7 @@ namespace Landalin.Calberix.GreenUp.Providers
 
             // Status and response body are added only when the send finished first; a timed-out
             // call logs neither.
-            if (firstCompletedTask == requestTask)
+            if (firstCompletedTask == requestTask && !requestTask.IsFaulted)
             {
                 var responseContent = await requestTask.Result.Content.ReadAsStringAsync();
                 properties.Add("responseStatusCode", requestTask.Result.StatusCode.ToString());
@@ -166,15 +165,14 @@ namespace Landalin.Calberix.GreenUp.Providers
             cancellationTokenSource.Cancel(false);
 
 
-            // Callers see EliotConnectivityException on timeout rather than a cancellation
-            // exception from the abandoned send.
-            if (firstCompletedTask == timeoutTask)
+            // Callers see EliotConnectivityException on timeout, or when the send failed (server
+            // unreachable), rather than the send's own exception.
+            if (firstCompletedTask == timeoutTask || requestTask.IsFaulted)
             {
                 throw new EliotConnectivityException();
             }
 
-            // The task has already completed here; awaiting it rethrows any send exception
-            // unwrapped.
+            // The send has completed here, so this returns without waiting.
             return await requestTask;
         }
 
