@@ -62,7 +62,7 @@ namespace Microsoft.Identity.Client
     {
         public string Email, Name, Country, ObjectId;
 
-        /// <summary>The local account: GREENUP_SIGNIN_EMAIL (default user@example.com) and GREENUP_SIGNIN_COUNTRY (default FR); the object id is derived from the email.</summary>
+        /// <summary>The local account: GREENUP_SIGNIN_EMAIL (default user@example.com) and GREENUP_SIGNIN_COUNTRY (default France: the app reads the country claim as a country name); the object id is derived from the email.</summary>
         public static Account FromEnvironment()
         {
             string Env(string name, string fallback) { var v = Environment.GetEnvironmentVariable(name); return string.IsNullOrWhiteSpace(v) ? fallback : v.Trim(); }
@@ -72,7 +72,7 @@ namespace Microsoft.Identity.Client
                 {
                     Email = email,
                     Name = email.Split('@')[0],
-                    Country = Env("GREENUP_SIGNIN_COUNTRY", "FR"),
+                    Country = Env("GREENUP_SIGNIN_COUNTRY", "France"),
                     ObjectId = new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(email.ToLowerInvariant()))).ToString()
                 };
         }
