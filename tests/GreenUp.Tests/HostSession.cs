@@ -18,6 +18,7 @@ namespace GreenUp.Tests
         private readonly Process _process;
         private readonly StringBuilder _output = new StringBuilder();
         private readonly DirectoryInfo _data;
+        private int _read; // output up to here was returned by an earlier action
 
         public HostSession(IDictionary<string, string> environment = null, DirectoryInfo data = null)
         {
@@ -31,6 +32,7 @@ namespace GreenUp.Tests
             };
             start.Environment["GREENUP_DATA_DIR"] = _data.FullName;
             start.Environment["GREENUP_ELIOT_URL"] = "http://127.0.0.1:9/";
+            start.Environment.Remove("GREENUP_SIGNIN_CANCEL"); // StartTests sets it in this process for a while
             foreach (var variable in environment ?? new Dictionary<string, string>())
                 start.Environment[variable.Key] = variable.Value;
             _process = Process.Start(start);
@@ -49,8 +51,8 @@ namespace GreenUp.Tests
         /// <summary>Sends one command and waits until the host has read the next line, so the action is over.</summary>
         public string Do(string command, int timeoutSeconds = 60)
         {
-            int mark;
-            lock (_output) mark = _output.Length;
+            // From the end of the last action's answer, so a screen the app printed on its own in between is seen.
+            int mark = _read;
             if (command != null) _process.StandardInput.WriteLine(command);
             _process.StandardInput.WriteLine("?");
             var until = DateTime.UtcNow.AddSeconds(timeoutSeconds);
@@ -61,6 +63,7 @@ namespace GreenUp.Tests
                 var end = text.IndexOf("commands:", StringComparison.Ordinal);
                 if (end >= 0)
                 {
+                    _read = mark + end + "commands:".Length;
                     // A screen starts at its page line; "(screen unchanged)" keeps the last one.
                     var printed = text.Substring(0, end);
                     var page = printed.StartsWith("== ") ? 0 : printed.IndexOf("\n== ", StringComparison.Ordinal);
