@@ -217,5 +217,20 @@ namespace GreenUp.Tests
                 host.WaitFor("Unable to reach the online service. Check your internet connection.");
             }
         }
+
+        [Fact]
+        public void WithBluetoothOffTheAppAsksToTurnItOnThenFindsTheStations()
+        {
+            using (var server = new EliotServer())
+            {
+                server.AcceptTerms("radio@example.com");
+                using (var host = new HostSession(new Dictionary<string, string> { ["GREENUP_ELIOT_URL"] = server.Url, ["GREENUP_SIGNIN_EMAIL"] = "radio@example.com", ["GREENUP_BLUETOOTH"] = "off" }))
+                {
+                    host.WaitFor("Bluetooth is off. Turn it on");
+                    host.Tap("Button: Turn on");
+                    PickStation(host);
+                }
+            }
+        }
     }
 }
