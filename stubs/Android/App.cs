@@ -9,7 +9,7 @@
 //   nothing is started (a Debug line says so). The intent carries the Action or the ActivityType to create.
 // - Context.GetSystemService(name) gives one shared object per name for the whole process: BluetoothManager, PowerManager (wake locks),
 //   ClipboardManager (PrimaryClip), LocationManager (SetProviderEnabled is what the location settings screen does).
-// - PackageManager.SystemFeatures (bluetooth_le and gps at start) answers HasSystemFeature; PackageInfo comes from the entry assembly version.
+// - PackageManager.SystemFeatures (bluetooth_le and gps at start; no bluetooth_le when GREENUP_NO_BLE=1) answers HasSystemFeature; PackageInfo comes from the entry assembly version.
 // - Resources.RawResourceProvider gives the bytes of a resource id; the head ships no resource files, so by default every resource is empty.
 // - Context.GetSharedPreferences: see SharedPreferences.cs.
 using System;
@@ -244,8 +244,8 @@ namespace Android.Content.PM
 
         private PackageManager() { }
 
-        /// <summary>What this device has; a host may remove a feature (e.g. bluetooth_le) to show how the app copes.</summary>
-        public ISet<string> SystemFeatures { get; } = new HashSet<string> { FeatureBluetoothLe, FeatureLocationGps };
+        /// <summary>What this device has (GREENUP_NO_BLE=1: a phone without Bluetooth LE); a host may remove a feature to show how the app copes.</summary>
+        public ISet<string> SystemFeatures { get; } = new HashSet<string> { FeatureLocationGps, Environment.GetEnvironmentVariable("GREENUP_NO_BLE") == "1" ? FeatureLocationGps : FeatureBluetoothLe };
 
         public bool HasSystemFeature(string name) => SystemFeatures.Contains(name);
 

@@ -30,9 +30,7 @@ namespace Landalin.Calberix.GreenUp.Droid.PlatformServices
         public void Error(string tag, string message)
         {
             DateTime now = DateTime.Now;
-            // This overload treats tag as a format string and message as its argument, so braces
-            // in tag can throw FormatException.
-            System.Console.WriteLine(tag, message);
+            System.Console.WriteLine(string.Format("{0} : {1}", tag, message));
             _logs.Add(string.Format("{0:HH:mm:ss.fff}-{1} : {2}", now, tag, message));
         }
 

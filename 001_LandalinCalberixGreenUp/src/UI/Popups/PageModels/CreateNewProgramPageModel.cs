@@ -348,6 +348,7 @@ namespace Landalin.Calberix.GreenUp.UI.Popups.PageModels
                 // The index follows ItemsChargeMode: 0 is "end at" with a chosen level, and 1 is
                 // full charge.
                 CurrentPlanning.FullCharge = value == 1;
+                RaisePropertyChanged(nameof(IsValidateBtnEnabled));
                 RaisePropertyChanged();
             }
         }
@@ -356,11 +357,11 @@ namespace Landalin.Calberix.GreenUp.UI.Popups.PageModels
         {
             get
             {
-                // Disabled only when charging by level with repeat on and no day in JoursDebut.
-                // Every other combination is accepted.
+                // Disabled only when charging by level with repeat on and no day chosen. Every other
+                // combination is accepted.
                 return CurrentPlanning.FullCharge || !CurrentPlanning.FullCharge && !IsRepeat ||
                        !CurrentPlanning.FullCharge && IsRepeat &&
-                       CurrentPlanning.JoursDebut.Any();
+                       _weekDayDictionary.ContainsValue(true);
             }
         }
         
