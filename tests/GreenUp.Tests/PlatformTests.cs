@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+using Android.Bluetooth;
+using Android.Content;
+using Android.OS;
+using FreshMvvm;
+using Landalin.Calberix.GreenUp.Domain;
+using Landalin.Calberix.GreenUp.Droid;
+using Landalin.Calberix.GreenUp.Droid.PlatformServices;
+using Landalin.Calberix.GreenUp.Droid.Queue;
+using Landalin.Calberix.GreenUp.PlatformServices.Backdoors;
+using Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories;
+using Landalin.Calberix.GreenUp.PlatformServices.Backdoors.MockedData;
+using Landalin.Calberix.GreenUp.PlatformServices.Contracts;
+using Landalin.Calberix.GreenUp.Providers.Contracts;
+using Landalin.Calberix.GreenUp.Services.Contracts;
+using Plugin.CurrentActivity;
+using Station;
+using Xunit;
+
+namespace GreenUp.Tests
+{
+    /// <summary>The Android head's own services, joined as MainActivity joins them (see NormalModeApp).</summary>
+    [Collection(BluetoothNormalModeCollection.Name)]
+    public class PlatformTests
+    {
+        private readonly NormalModeApp _app;
+
+        public PlatformTests(NormalModeApp app) { _app = app; }
+
+        [Fact]
+        public void TheBleQueueGivesItsOperationsInOrderEachWriteWithItsOwnBytes()
+        {
+            var fifo = new BluetoothGattCharacteristic(Java.Util.UUID.FromString(Guid.NewGuid().ToString()), GattProperty.Write, GattPermission.Write);
+            var queue = new BLEQueue();
+            queue.AddWrite(fifo, new byte[] { 1 });
+            queue.AddRead(fifo);
+            queue.AddWrite(fifo, new byte[] { 2 });
+            queue.AddNotification(fifo, true);
+            Assert.Equal(4, queue.HasItems());
+
+            var taken = new List<string>();
+            for (QueueItem item; (item = queue.GetNextItem()) != null;)
+                taken.Add(item.ItemType + ":" + BitConverter.ToString(fifo.GetValue()));
+            Assert.Equal(new[] { "0:01", "1:01", "0:02", "2:02" }, taken);
+            Assert.Equal(0, queue.HasItems());
+            Assert.Null(queue.GetLastItem());
+        }
+
+        /// <summary>Typed values live in the shared preferences file until the test tool's export clears it.</summary>
+        [Fact]
+        public void SettingsKeepTheirTypesUntilTheTestToolClearsThem()
+        {
+            var settings = new SettingsAndroidService();
+            settings.AddOrUpdateValue("t.bool", true);
+            settings.AddOrUpdateValue("t.int", 7);
+            settings.AddOrUpdateValue("t.float", 0.5f);
+            settings.AddOrUpdateValue("t.string", "x");
+
+            var other = new SettingsAndroidService();
+            Assert.Equal((true, 7, 0.5f, "x"), (other.GetValueOrDefault("t.bool", false), other.GetValueOrDefault("t.int", 0),
+                other.GetValueOrDefault("t.float", 0f), other.GetValueOrDefault<string>("t.string")));
+            Assert.Equal(3, other.GetValueOrDefault("t.string", 3)); // read as another type: the default
+
+            new MainActivity().BluetoothBackdoorCleanCache(); // exported as SettingsBackdoor_ClearCache
+            Assert.Equal((false, 0, (string)null), (other.GetValueOrDefault("t.bool", false), other.GetValueOrDefault("t.int", 0), other.GetValueOrDefault<string>("t.string")));
+        }
+
+        [Fact]
+        public void TheTermsAcceptanceIsClearedWhenTheActivityPauses()
+        {
+            var data = FreshIOC.Container.Resolve<IDataProvider>();
+            data.CguAccepted = true;
+            new MainActivity().PerformPause();
+            Assert.False(data.CguAccepted);
+        }
+
+        [Fact]
+        public void TheTestToolAddsAStationTheSimulatedScanThenFinds()
+        {
+            var c = FreshIOC.Container;
+            c.Register<IBluetoothService, BluetoothBackdoorService>().AsSingleton();
+            try
+            {
+                var found = new TaskCompletionSource<string>();
+                var bluetooth = c.Resolve<IBluetoothService>();
+                bluetooth.OnBluetoothDeviceDetected += (s, station) => found.TrySetResult(station.ScanningName);
+
+                new MainActivity().BluetoothBackdoorAddDevice(new BluetoothDeviceBuilder(BorneOn.ModeOff()).Build());
+                bluetooth.StartSanBluetooth();
+
+                Assert.True(found.Task.Wait(5000));
+                Assert.Equal("[Mock] Off", found.Task.Result);
+            }
+            finally
+            {
+                c.Register<IBluetoothService, BluetoothAndroidService>().AsSingleton();
+            }
+        }
+
+        [Fact]
+        public void SetLocaleSetsTheCultureOfTheThreadAndJava()
+        {
+            var (culture, ui) = (Thread.CurrentThread.CurrentCulture, Thread.CurrentThread.CurrentUICulture);
+            try
+            {
+                new LocalizeAndroidService().SetLocale(new CultureInfo("fr"));
+                Assert.Equal(("fr", "fr", "fr"), (Thread.CurrentThread.CurrentCulture.Name, Thread.CurrentThread.CurrentUICulture.Name, Java.Util.Locale.Default.Language));
+            }
+            finally
+            {
+                (Thread.CurrentThread.CurrentCulture, Thread.CurrentThread.CurrentUICulture) = (culture, ui);
+            }
+        }
+
+        /// <summary>Log lines go to the console (logcat) and are kept for the telemetry until cleared.</summary>
+        [Fact]
+        public void ErrorLinesReachTheLogWithTheirMessage()
+        {
+            var output = new OutputAndroidService();
+            var console = Console.Out;
+            var written = new StringWriter();
+            Console.SetOut(written);
+            try
+            {
+                output.Info("FIFO", "FIFO READ : 01");
+                output.Error("GetAllModule Log", "{0} failed");
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Contains("GetAllModule Log : {0} failed" + Environment.NewLine, written.ToString());
+            Assert.Collection(output.GetAllLogs(), l => Assert.EndsWith("-FIFO : FIFO READ : 01", l), l => Assert.EndsWith("-GetAllModule Log : {0} failed", l));
+            output.Clear();
+            Assert.Empty(output.GetAllLogs());
+        }
+
+        /// <summary>About 4 s: the whole update of a station's firmware.</summary>
+        [Fact]
+        public async Task AWakeLockIsHeldWhileTheFirmwareIsWrittenAndReleasedAfter()
+        {
+            var station = new ChargingStation("059012-000901", "D4:CA:6E:AA:09:01", new Version(1, 0, 8), 901, 59012);
+            station.PutInReach();
+            var entity = await _app.Stations.GetBluetoothStationInfo(new StationEntity
+            {
+                ScanningName = station.Name, DeviceName = station.Name, DeviceAddress = new byte[] { 0xD4, 0xCA, 0x6E, 0xAA, 0x09, 0x01 }
+            });
+            var power = (PowerManager)Android.App.Application.Context.GetSystemService(Context.PowerService);
+            var held = new List<bool>();
+
+            Assert.True(await _app.Stations.UpdateStationFirmware(entity, _ => held.Add(power.IsAnyWakeLockHeld)));
+
+            Assert.Equal(8, held.Count);
+            Assert.DoesNotContain(false, held);
+            Assert.False(power.IsAnyWakeLockHeld);
+        }
+
+        [Fact]
+        public void TheClipboardGetsTheCopiedText()
+        {
+            // MainActivity's Forms.Init makes the activity Forms.Context.
+            var context = typeof(Xamarin.Forms.Forms).GetProperty("Context");
+            var before = context.GetValue(null);
+            context.SetValue(null, CrossCurrentActivity.Current.Activity);
+            try
+            {
+                FreshIOC.Container.Resolve<IApplicationService>().CopyTextToClipboard("token");
+            }
+            finally
+            {
+                context.SetValue(null, before);
+            }
+            var clipboard = (ClipboardManager)CrossCurrentActivity.Current.Activity.GetSystemService(Context.ClipboardService);
+            Assert.Equal("token", clipboard.PrimaryClip.Text);
+        }
+    }
+}
