@@ -86,7 +86,7 @@ namespace AndroidHost
         public void Tap(int number) => Act(number, item => item.Tap, null, "cannot be tapped");
         public void Type(int number, string text) => Act(number, item => item.Type, text, "takes no text");
 
-        /// <summary>The hardware back button: the top popup, else the page; when nothing handles it the activity finishes.</summary>
+        /// <summary>The hardware back button: the top popup, else the open menu, else the page; when nothing handles it the activity finishes.</summary>
         public void Back()
         {
             var printed = _screensPrinted;
@@ -101,6 +101,8 @@ namespace AndroidHost
                 var main = FormsApplication.Current?.MainPage;
                 var modal = main?.Navigation.ModalStack;
                 var root = modal?.Count > 0 ? modal[modal.Count - 1] : main;
+                // As Forms' Android flyout renderer does: back first closes the open menu.
+                if (root is FlyoutPage menu && menu.IsPresented) { menu.IsPresented = false; return; }
                 if (root != null && root.SendBackButtonPressed()) return;
                 if (modal?.Count > 0) main.Navigation.PopModalAsync();
                 else Finish();

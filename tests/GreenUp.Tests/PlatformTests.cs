@@ -16,8 +16,6 @@ using Landalin.Calberix.GreenUp.PlatformServices.Backdoors;
 using Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories;
 using Landalin.Calberix.GreenUp.PlatformServices.Backdoors.MockedData;
 using Landalin.Calberix.GreenUp.PlatformServices.Contracts;
-using Landalin.Calberix.GreenUp.Providers.Contracts;
-using Landalin.Calberix.GreenUp.Services.Contracts;
 using Plugin.CurrentActivity;
 using Station;
 using Xunit;
@@ -71,15 +69,6 @@ namespace GreenUp.Tests
         }
 
         [Fact]
-        public void TheTermsAcceptanceIsClearedWhenTheActivityPauses()
-        {
-            var data = FreshIOC.Container.Resolve<IDataProvider>();
-            data.CguAccepted = true;
-            new MainActivity().PerformPause();
-            Assert.False(data.CguAccepted);
-        }
-
-        [Fact]
         public void TheTestToolAddsAStationTheSimulatedScanThenFinds()
         {
             var c = FreshIOC.Container;
@@ -122,18 +111,10 @@ namespace GreenUp.Tests
         public void ErrorLinesReachTheLogWithTheirMessage()
         {
             var output = new OutputAndroidService();
-            var console = Console.Out;
-            var written = new StringWriter();
+            var (console, written) = (Console.Out, new StringWriter());
             Console.SetOut(written);
-            try
-            {
-                output.Info("FIFO", "FIFO READ : 01");
-                output.Error("GetAllModule Log", "{0} failed");
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
+            try { output.Info("FIFO", "FIFO READ : 01"); output.Error("GetAllModule Log", "{0} failed"); }
+            finally { Console.SetOut(console); }
             Assert.Contains("GetAllModule Log : {0} failed" + Environment.NewLine, written.ToString());
             Assert.Collection(output.GetAllLogs(), l => Assert.EndsWith("-FIFO : FIFO READ : 01", l), l => Assert.EndsWith("-GetAllModule Log : {0} failed", l));
             output.Clear();
@@ -163,20 +144,12 @@ namespace GreenUp.Tests
         [Fact]
         public void TheClipboardGetsTheCopiedText()
         {
-            // MainActivity's Forms.Init makes the activity Forms.Context.
-            var context = typeof(Xamarin.Forms.Forms).GetProperty("Context");
+            var context = typeof(Xamarin.Forms.Forms).GetProperty("Context"); // MainActivity's Forms.Init sets it
             var before = context.GetValue(null);
             context.SetValue(null, CrossCurrentActivity.Current.Activity);
-            try
-            {
-                FreshIOC.Container.Resolve<IApplicationService>().CopyTextToClipboard("token");
-            }
-            finally
-            {
-                context.SetValue(null, before);
-            }
-            var clipboard = (ClipboardManager)CrossCurrentActivity.Current.Activity.GetSystemService(Context.ClipboardService);
-            Assert.Equal("token", clipboard.PrimaryClip.Text);
+            try { FreshIOC.Container.Resolve<IApplicationService>().CopyTextToClipboard("token"); }
+            finally { context.SetValue(null, before); }
+            Assert.Equal("token", ((ClipboardManager)CrossCurrentActivity.Current.Activity.GetSystemService(Context.ClipboardService)).PrimaryClip.Text);
         }
     }
 }

@@ -139,6 +139,8 @@ namespace GreenUp.Tests
         {
             using (var host = TestSession(out _))
             {
+                host.Tap("Menu: Menu");
+                Assert.Contains("== Home (", host.Back()); // back closes the open menu
                 foreach (var (page, loaded) in new[] { ("My stations", "[Mock] Reset"), ("Consumption", "134 g"), ("Settings", "Slider: 1"), ("Home", "Edit program") })
                 {
                     host.Tap("Menu: Menu");
