@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using Landalin.Calberix.GreenUp.Domain;
+using Landalin.Calberix.GreenUp.UI.Screens.PageModels;
 using FreshMvvm;
 using Landalin.Calberix.GreenUp;
 using Landalin.Calberix.GreenUp.Navigation;
@@ -12,7 +15,9 @@ namespace GreenUp.Tests
     [Collection(StartedAppCollection.Name)]
     public class NavigationTests
     {
-        public NavigationTests(StartedApp app) { }
+        private readonly StartedApp _app;
+
+        public NavigationTests(StartedApp app) { _app = app; }
 
         private static string Next(bool isAppStarted = true) => Setup.GetNextNavigation(isAppStarted).GetAwaiter().GetResult();
 
@@ -48,6 +53,22 @@ namespace GreenUp.Tests
                 signIn.ReleaseToken();
                 Environment.SetEnvironmentVariable("GREENUP_SIGNIN_CANCEL", "1");
             }
+        }
+
+        /// <summary>Removing the last station saves an empty one: loading then opens adding a station, not Home.</summary>
+        [Fact]
+        public void LoadingWithoutASavedStationOpensAddingOne()
+        {
+            var data = FreshIOC.Container.Resolve<IDataProvider>();
+            data.StationList = new List<StationEntity>();
+            data.CurrentStation = null;
+            var model = (LoadCurrentStationPageModel)_app.OnMainThread(() => FreshPageModelResolver.ResolvePageModel<LoadCurrentStationPageModel>()).BindingContext;
+
+            // Nobody is signed in, so the refresh fails; the choice is made all the same.
+            Assert.ThrowsAny<Exception>(() => model.LoadDataAsync().GetAwaiter().GetResult());
+
+            Assert.Same(FreshIOC.Container.Resolve<IFreshNavigationService>(NavigationContainerName.AddStationContainer),
+                _app.OnMainThread(() => Xamarin.Forms.Application.Current.MainPage));
         }
     }
 }

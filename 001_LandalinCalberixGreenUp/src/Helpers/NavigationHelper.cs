@@ -13,7 +13,8 @@ namespace Landalin.Calberix.GreenUp.Helpers
         public static void FirstNavigation(PageModelBase page)
         {
             var dataProvider = FreshIOC.Container.Resolve<IDataProvider>();
-            if (dataProvider.CurrentStation != null)
+            // A station saved without a DeviceId (what clearing it saves) counts as none.
+            if (dataProvider.CurrentStation?.DeviceId != null)
             {
                 page.CoreMethods.SwitchOutRootNavigation("MainContainer");
                 return;
