@@ -18,6 +18,7 @@ namespace GreenUp.Tests
         private readonly Process _process;
         private readonly StringBuilder _output = new StringBuilder();
         private readonly DirectoryInfo _data;
+        private int _read;
 
         public HostSession(IDictionary<string, string> environment = null, DirectoryInfo data = null)
         {
@@ -50,7 +51,8 @@ namespace GreenUp.Tests
         public string Do(string command, int timeoutSeconds = 60)
         {
             int mark;
-            lock (_output) mark = _output.Length;
+            // What the app printed by itself since the last action (a screen it moved to) belongs to this one.
+            lock (_output) mark = _read;
             if (command != null) _process.StandardInput.WriteLine(command);
             _process.StandardInput.WriteLine("?");
             var until = DateTime.UtcNow.AddSeconds(timeoutSeconds);
@@ -61,10 +63,12 @@ namespace GreenUp.Tests
                 var end = text.IndexOf("commands:", StringComparison.Ordinal);
                 if (end >= 0)
                 {
-                    // A screen starts at its page line; "(screen unchanged)" keeps the last one.
+                    _read = mark + end + "commands:".Length;
+                    // The last screen printed starts at its page line (its popup follows); "(screen unchanged)" keeps it.
                     var printed = text.Substring(0, end);
-                    var page = printed.StartsWith("== ") ? 0 : printed.IndexOf("\n== ", StringComparison.Ordinal);
-                    if (page >= 0) Screen = printed.Substring(page).TrimStart('\n');
+                    var lines = printed.Split('\n');
+                    var page = Array.FindLastIndex(lines, l => l.StartsWith("== ") && !l.StartsWith("== popup"));
+                    if (page >= 0) Screen = string.Join("\n", lines.Skip(page));
                     return printed;
                 }
                 if (_process.HasExited) break;
