@@ -77,7 +77,7 @@ namespace GreenUp.Tests
             }
         }
 
-        /// <summary>About 45 s. The simulated stations run firmware 1.0.8, which has no provisioning registers yet.</summary>
+        /// <summary>About 30 s. The simulated stations run firmware 1.0.8, which has no provisioning registers yet.</summary>
         [Fact]
         public void AddingAStationUpdatesItsFirmwareThenCommissionsItInAPlant()
         {
@@ -138,7 +138,7 @@ namespace GreenUp.Tests
             }
         }
 
-        /// <summary>About 40 s: the provider waits 10 s after the reset, the home 10 s more.</summary>
+        /// <summary>About 45 s: the provider waits 10 s after the reset, the home 10 s more.</summary>
         [Fact]
         public void HomeResetsAStationInFaultThenRestartsItsRefresh()
         {
@@ -240,9 +240,9 @@ namespace GreenUp.Tests
             var waiting = BorneOn.ModeOn();
             waiting.DeviceAddress = new byte[] { 1, 2, 3, 4, 5, 6 };
             waiting.ErrorCodification = ErreurCodification.WaitingFirmwareUpdate;
-            var station = BorneOn.ModeOn();
-            station.VersionLogicielle = new BorneFirmwareVersion { MajorVersion = 1, MinorVersion = 1, BuildVersion = 44 };
-            new BluetoothReceiver(service).InitWithDevices(new[] { waiting, station });
+            StationEntity station = BorneOn.ModeOn(), commissioned = BorneOn.ModeOff();
+            station.VersionLogicielle = commissioned.VersionLogicielle = new BorneFirmwareVersion { MajorVersion = 1, MinorVersion = 1, BuildVersion = 44 };
+            new BluetoothReceiver(service).InitWithDevices(new[] { waiting, station, commissioned });
             var provider = new BluetoothProvider(service, null, new OutputAndroidService(), new AppSettingsProvider(), null);
 
             await Assert.ThrowsAsync<BluetoothBornInUpdateFirmwareMode>(() => provider.GetStatusBorne(waiting));
@@ -256,6 +256,9 @@ namespace GreenUp.Tests
             Assert.Equal(KitCom.Wifi, await provider.SetNetworkUsed(station, KitCom.Wifi));
             Assert.True(await provider.CheckDeviceId(station));
             await provider.SetDeviceId(station, "device-1");
+            // A station that holds a device id keeps it.
+            Assert.False(await provider.CheckDeviceId(commissioned));
+            await Assert.ThrowsAsync<BluetoothCommissionningAlreadyExists>(() => provider.SetDeviceId(commissioned, "device-2"));
         }
     }
 }
