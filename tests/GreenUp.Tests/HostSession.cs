@@ -18,7 +18,7 @@ namespace GreenUp.Tests
         private readonly Process _process;
         private readonly StringBuilder _output = new StringBuilder();
         private readonly DirectoryInfo _data;
-        private int _read; // output up to here was returned by an earlier action
+        private int _read;
 
         public HostSession(IDictionary<string, string> environment = null, DirectoryInfo data = null)
         {
@@ -51,8 +51,9 @@ namespace GreenUp.Tests
         /// <summary>Sends one command and waits until the host has read the next line, so the action is over.</summary>
         public string Do(string command, int timeoutSeconds = 60)
         {
-            // From the end of the last action's answer, so a screen the app printed on its own in between is seen.
-            int mark = _read;
+            int mark;
+            // What the app printed by itself since the last action (a screen it moved to) belongs to this one.
+            lock (_output) mark = _read;
             if (command != null) _process.StandardInput.WriteLine(command);
             _process.StandardInput.WriteLine("?");
             var until = DateTime.UtcNow.AddSeconds(timeoutSeconds);
@@ -64,10 +65,11 @@ namespace GreenUp.Tests
                 if (end >= 0)
                 {
                     _read = mark + end + "commands:".Length;
-                    // A screen starts at its page line; "(screen unchanged)" keeps the last one.
+                    // The last screen printed starts at its page line (its popup follows); "(screen unchanged)" keeps it.
                     var printed = text.Substring(0, end);
-                    var page = printed.StartsWith("== ") ? 0 : printed.IndexOf("\n== ", StringComparison.Ordinal);
-                    if (page >= 0) Screen = printed.Substring(page).TrimStart('\n');
+                    var lines = printed.Split('\n');
+                    var page = Array.FindLastIndex(lines, l => l.StartsWith("== ") && !l.StartsWith("== popup"));
+                    if (page >= 0) Screen = string.Join("\n", lines.Skip(page));
                     return printed;
                 }
                 if (_process.HasExited) break;
