@@ -199,8 +199,9 @@ namespace GreenUp.Tests
                 host.Tap("Menu: Menu");
                 Assert.DoesNotContain("My account", host.WaitFor("Item: Help"));
                 Assert.Contains("(opens http://www.vendor-es.example/asistencia-tecnica)", host.Tap("Item: Help"));
-                Menu(host, "Sign out");
-                host.WaitFor("== EliotLoginPage"); // which signs in again by itself
+                host.Tap("Menu: Menu");
+                host.WaitFor("Item: Sign out");
+                Assert.Contains("== EliotLoginPage", host.Tap("Item: Sign out")); // which signs in again by itself
             }
         }
 
