@@ -48,14 +48,6 @@ namespace Landalin.Calberix.GreenUp.Helpers.SafeFormsCommand
 
         public async void Execute(object parameter)
         {
-            await ExecuteAsync(parameter);
-        }
-
-        /// <summary>
-        /// Runs the delegate and returns once it has finished, its error already caught.
-        /// </summary>
-        public async Task ExecuteAsync(object parameter)
-        {
             try
             {
                 await _execute(parameter);
