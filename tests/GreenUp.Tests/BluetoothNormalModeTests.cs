@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -10,8 +11,7 @@ using Landalin.Calberix.GreenUp;
 using Landalin.Calberix.GreenUp.Domain;
 using Landalin.Calberix.GreenUp.Domain.Enums;
 using Landalin.Calberix.GreenUp.Domain.Exceptions.Bluetooth;
-using Landalin.Calberix.GreenUp.Droid.PlatformServices;
-using Landalin.Calberix.GreenUp.PlatformServices.Contracts;
+using Landalin.Calberix.GreenUp.Droid;
 using Landalin.Calberix.GreenUp.Providers.Contracts;
 using Landalin.Calberix.GreenUp.Services.Contracts;
 using Plugin.CurrentActivity;
@@ -37,14 +37,9 @@ namespace GreenUp.Tests
             App.MockBluetooth = App.MockEliot = App.UseMockedBluetoothData = App.UseMockedEliotData = false;
             CrossCurrentActivity.Current.Activity = CrossCurrentActivity.Current.Activity ?? new Android.App.Activity();
 
+            // MainActivity's own registrations, as its OnCreate makes them.
+            typeof(MainActivity).GetMethod("SetupIoC", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new MainActivity(), null);
             var c = FreshIOC.Container;
-            c.Register<ISettingsService, SettingsAndroidService>().AsSingleton();
-            c.Register<ISetupPlatformService, SetupPlatformAndroidService>().AsSingleton();
-            c.Register<IOutputService, OutputAndroidService>().AsSingleton();
-            c.Register<ILocalize, LocalizeAndroidService>().AsSingleton();
-            c.Register<IApplicationService, ApplicationAndroidService>().AsSingleton();
-            c.Register<IBluetoothService, BluetoothAndroidService>().AsSingleton();
-            Setup.InitializeIOC();
 
             Provider = c.Resolve<IBluetoothProvider>();
             Stations = c.Resolve<IStationService>();
