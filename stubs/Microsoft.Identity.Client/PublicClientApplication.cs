@@ -1,6 +1,7 @@
 // Stand-in for the old preview Microsoft.Identity.Client (B2C policy API; NuGet here serves only 4.x): a local sign-in service issuing unsigned JWTs for one local account.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -41,20 +42,58 @@ namespace Microsoft.Identity.Client
 
     /// <summary>
     /// The token cache, shared by every PublicClientApplication of the process and keyed by client id:
-    /// the signed-in account and its latest token per policy.
+    /// the signed-in account and its latest token per policy. As on a phone, the signed-in account of
+    /// each client id is kept between starts: a file "signin-{clientId}.txt" in the app's data folder
+    /// (GREENUP_DATA_DIR, default LocalApplicationData/GreenUp), read when the process starts.
     /// </summary>
     public class TokenCache
     {
+        private const string FilePrefix = "signin-", FileExtension = ".txt";
         internal static readonly TokenCache Shared = new TokenCache();
         internal class Entry { public Account Account; public readonly Dictionary<string, AuthenticationResult> Tokens = new Dictionary<string, AuthenticationResult>(); }
         internal readonly Dictionary<string, Entry> Entries = new Dictionary<string, Entry>();
 
-        private TokenCache() { }
+        private TokenCache()
+        {
+            var folder = DataFolder;
+            if (!Directory.Exists(folder)) return;
+            foreach (var file in Directory.GetFiles(folder, FilePrefix + "*" + FileExtension))
+            {
+                var clientId = Path.GetFileNameWithoutExtension(file).Substring(FilePrefix.Length);
+                var account = Account.FromLines(File.ReadAllLines(file));
+                if (account != null) Entries[clientId] = new Entry { Account = account };
+            }
+        }
+
+        private static string DataFolder
+        {
+            get
+            {
+                var dir = Environment.GetEnvironmentVariable("GREENUP_DATA_DIR");
+                return string.IsNullOrWhiteSpace(dir)
+                    ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GreenUp")
+                    : dir;
+            }
+        }
+
+        private static string FileOf(string clientId) => Path.Combine(DataFolder, FilePrefix + clientId + FileExtension);
+
+        /// <summary>Keeps the account signed in for this client id (called under the Entries lock).</summary>
+        internal static void Save(string clientId, Account account)
+        {
+            Directory.CreateDirectory(DataFolder);
+            File.WriteAllLines(FileOf(clientId), account.ToLines());
+        }
 
         /// <summary>Signs the account of this client id out: silent acquisition fails until the next interactive sign-in.</summary>
         public void Clear(string clientId)
         {
-            lock (Entries) Entries.Remove(clientId ?? "");
+            lock (Entries)
+            {
+                Entries.Remove(clientId ?? "");
+                var file = FileOf(clientId ?? "");
+                if (File.Exists(file)) File.Delete(file);
+            }
         }
     }
 
@@ -76,6 +115,12 @@ namespace Microsoft.Identity.Client
                     ObjectId = new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(email.ToLowerInvariant()))).ToString()
                 };
         }
+
+        /// <summary>The lines of the kept file: email, name, country, object id.</summary>
+        public string[] ToLines() => new[] { Email, Name, Country, ObjectId };
+
+        public static Account FromLines(string[] lines) =>
+            lines.Length < 4 ? null : new Account { Email = lines[0], Name = lines[1], Country = lines[2], ObjectId = lines[3] };
     }
 
     public class PublicClientApplication
@@ -123,7 +168,10 @@ namespace Microsoft.Identity.Client
             lock (TokenCache.Shared.Entries)
             {
                 if (options == UiOptions.ForceLogin || !TokenCache.Shared.Entries.TryGetValue(_clientId, out var entry))
+                {
                     TokenCache.Shared.Entries[_clientId] = entry = new TokenCache.Entry { Account = Account.FromEnvironment() };
+                    TokenCache.Save(_clientId, entry.Account);
+                }
                 return Task.FromResult(Issue(entry, authority, policy));
             }
         }

@@ -40,8 +40,11 @@ namespace GreenUp.Tests
             _process.ErrorDataReceived += (s, e) => { };
             _process.BeginOutputReadLine();
             _process.BeginErrorReadLine();
-            Do(null);
+            Started = Do(null);
         }
+
+        /// <summary>The screens printed from the start to the first action.</summary>
+        public string Started { get; }
 
         /// <summary>The last screen printed.</summary>
         public string Screen { get; private set; }

@@ -189,6 +189,27 @@ namespace GreenUp.Tests
             }
         }
 
+        /// <summary>
+        /// The sign-in stand-in keeps the account in the data folder: the next start needs no sign-in. Quitting paused the
+        /// activity, which cleared the terms flag (MainActivity.OnPause), so the terms page checks the consent first, then Home
+        /// opens on the saved station.
+        /// </summary>
+        [Fact]
+        public void AReturningUserStartsOnTheSavedStationWithoutSigningIn()
+        {
+            using (var server = new EliotServer())
+            {
+                DirectoryInfo data;
+                using (var host = Commissioned(server, "return@example.com")) data = host.Data;
+                using (var host = Host(server, "return@example.com", data))
+                {
+                    Assert.DoesNotContain("EliotLoginPage", host.Started);
+                    Assert.Contains("== CGUPage", host.Started);
+                    Assert.Contains("Tap: My station", host.WaitFor("Label: Mode"));
+                }
+            }
+        }
+
         /// <summary>My account is left out of the menu in the production environment of this build (Setup.cs).</summary>
         [Fact]
         public void TheMenuOpensTheSupportOfTheUsersCountryAndSignsOut()
