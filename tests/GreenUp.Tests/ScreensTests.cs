@@ -56,13 +56,14 @@ namespace GreenUp.Tests
                 Assert.Matches(@"Version\n\[\d+\] Label: 1\.0\.0", host.Screen);
                 host.Type("Slider", "3");
                 host.Type("Entry: \"0.12\"", "0.5");
-                host.Type("Picker: Language", "fr");
+                // The confirmation comes in the chosen language; the screens opened after it too.
+                Assert.Contains("Label: La langue a été modifiée.", host.Type("Picker: Language", "French"));
                 host.Tap("Button: OK");
                 host.Tap("Menu: Menu");
                 host.Tap("Item: Consumption");
                 // 0.358 kWh off-peak at 0.5, written as French numbers.
                 host.WaitFor("Label: 0,358 kWh");
-                Assert.Contains("Label: 0,4 kWh\n[5] Label: Energy\n[6] Label: 0,18\n[7] Label: Cost\n[8] Label: 134 g", host.Screen);
+                Assert.Contains("Label: 0,4 kWh\n[5] Label: Énergie\n[6] Label: 0,18\n[7] Label: Coût\n[8] Label: 134 g", host.Screen);
                 host.Tap("Menu: Menu");
                 host.Tap("Item: Settings");
                 host.WaitFor("Slider: 3"); // read back from the station
