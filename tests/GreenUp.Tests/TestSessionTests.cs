@@ -207,7 +207,7 @@ namespace GreenUp.Tests
                 host.WaitFor("Label: 32A");
                 Assert.Contains("Slider: 3", host.Screen);
                 Assert.Contains("Entry: \"0.21\"", host.Screen);
-                host.Type("Picker: Language", "fr");
+                host.Type("Picker: Language", "French");
                 host.WaitFor("SimpleConfirmationPopupPage");
             }
         }
