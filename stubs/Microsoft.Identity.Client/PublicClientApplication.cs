@@ -36,7 +36,7 @@ namespace Microsoft.Identity.Client
 
         /// <summary>An unsigned JWT ("alg":"none").</summary>
         public string Token { get; }
-        /// <summary>In local time, so ExpiresOn.DateTime compares with DateTime.Now.</summary>
+        /// <summary>In UTC, as the sign-in service gives it.</summary>
         public DateTimeOffset ExpiresOn { get; }
     }
 
@@ -178,7 +178,7 @@ namespace Microsoft.Identity.Client
 
         private AuthenticationResult Issue(TokenCache.Entry entry, string authority, string policy)
         {
-            var now = DateTimeOffset.Now;
+            var now = DateTimeOffset.UtcNow;
             var expires = now + Lifetime;
             var a = entry.Account;
             var payload = "{" + string.Join(",", new[]

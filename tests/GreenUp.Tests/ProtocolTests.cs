@@ -84,8 +84,8 @@ namespace GreenUp.Tests
 
             Assert.Equal(7.75, rapport.HP_ConsommationHoraire);
             Assert.Equal(2.5, rapport.HC_ConsommationHoraire);
-            Assert.Equal(19.1m, rapport.Energy);
-            Assert.Equal(6418m, rapport.Co2);
+            Assert.Equal(10.2m, rapport.Energy);
+            Assert.Equal(3427m, rapport.Co2);
             Assert.Equal(new byte[] { 2, 30, 1, 15, 0x0C, 0x1C, 0x07, 0xD0 }, rapport.BuildBytes());
         }
     }

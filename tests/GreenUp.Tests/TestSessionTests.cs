@@ -8,6 +8,7 @@ using Landalin.Calberix.GreenUp.Domain.Enums;
 using Landalin.Calberix.GreenUp.Domain.Exceptions.Bluetooth;
 using Landalin.Calberix.GreenUp.Droid.PlatformServices;
 using Landalin.Calberix.GreenUp.PlatformServices.Backdoors;
+using Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories;
 using Landalin.Calberix.GreenUp.PlatformServices.Backdoors.MockedData;
 using Landalin.Calberix.GreenUp.Providers;
 using Xunit;
@@ -242,8 +243,14 @@ namespace GreenUp.Tests
             waiting.ErrorCodification = ErreurCodification.WaitingFirmwareUpdate;
             StationEntity station = BorneOn.ModeOn(), commissioned = BorneOn.ModeOff();
             station.VersionLogicielle = commissioned.VersionLogicielle = new BorneFirmwareVersion { MajorVersion = 1, MinorVersion = 1, BuildVersion = 44 };
-            new BluetoothReceiver(service).InitWithDevices(new[] { waiting, station, commissioned });
+            var receiver = new BluetoothReceiver(service);
+            receiver.InitWithDevices(new[] { waiting, station, commissioned });
             var provider = new BluetoothProvider(service, null, new OutputAndroidService(), new AppSettingsProvider(), null);
+            // A station added afterwards joins the array given at start.
+            var added = BorneOn.ModeOn();
+            added.DeviceAddress = new byte[] { 6, 5, 4, 3, 2, 1 };
+            receiver.BD_AddAvailableDevice(new BluetoothDeviceBuilder(added).Build());
+            Assert.Equal(PingValue.BorneValue, await provider.PingBorne(added));
 
             await Assert.ThrowsAsync<BluetoothBornInUpdateFirmwareMode>(() => provider.GetStatusBorne(waiting));
 

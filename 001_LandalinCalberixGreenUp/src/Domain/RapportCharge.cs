@@ -28,11 +28,10 @@ namespace Landalin.Calberix.GreenUp.Domain
         private float NombreHeureTotal => HP_NombreHeure + HC_NombreHeure + ((HP_NombreMinutes + HC_NombreMinutes) / 60f);
         private double ConsommationTotal => HC_Consommation + HP_Consommation;
         /// <summary>
-        /// Sum of both powers times the sum of both durations. With 3.1 kW for 2 h 30 and 2.0 kW
-        /// for 1 h 15, (5.1 × 3.75) = 19.125 gives 19.1, and Co2 is 19.1 × 336 = 6417.6, rounded to
-        /// 6418.
+        /// Each power times its own duration, summed. With 3.1 kW for 2 h 30 and 2.0 kW for 1 h 15,
+        /// 7.75 + 2.5 = 10.25 gives 10.2, and Co2 is 10.2 × 336 = 3427.2, rounded to 3427.
         /// </summary>
-        public decimal Energy => Math.Round((decimal)(ConsommationTotal * NombreHeureTotal), 1);
+        public decimal Energy => Math.Round((decimal)(HP_ConsommationHoraire + HC_ConsommationHoraire), 1);
         public decimal Co2 => Math.Round(Energy * 336, 0);
 
         /// <summary>
@@ -66,8 +65,8 @@ namespace Landalin.Calberix.GreenUp.Domain
         /// </summary>
         public override byte[] BuildBytes()
         {
-            var HC_ConsoBytes = BitConverter.GetBytes((short)(HC_Consommation * WtoKwRation)).Reverse().ToArray();
-            var HP_ConsoBytes = BitConverter.GetBytes((short)(HP_Consommation * WtoKwRation)).Reverse().ToArray();
+            var HC_ConsoBytes = BitConverter.GetBytes((short)Math.Round(HC_Consommation * WtoKwRation)).Reverse().ToArray();
+            var HP_ConsoBytes = BitConverter.GetBytes((short)Math.Round(HP_Consommation * WtoKwRation)).Reverse().ToArray();
 
             return new[] { HP_NombreHeure, HP_NombreMinutes, HC_NombreHeure, HC_NombreMinutes, HP_ConsoBytes[0], HP_ConsoBytes[1], HC_ConsoBytes[0], HC_ConsoBytes[1] };
         }

@@ -532,6 +532,7 @@ namespace Landalin.Calberix.GreenUp.Domain
             OnPropertyChanged(prefix + nameof(ErrorDetected));
             OnPropertyChanged(prefix + nameof(ModeChageEditable));
             OnPropertyChanged(prefix + nameof(CanChargeNow));
+            OnPropertyChanged(prefix + nameof(MayChargeNow));
             OnPropertyChanged(prefix + nameof(CanStopCharge));
             OnPropertyChanged(prefix + nameof(CanPowerOff));
             OnPropertyChanged(prefix + nameof(CanPowerOn));
@@ -589,8 +590,9 @@ namespace Landalin.Calberix.GreenUp.Domain
         }
         public override int GetHashCode()
         {
-            // The hash uses only the address's hex text.
-            return DeviceAddress.ToHexString().GetHashCode();
+            // Equals compares addresses or, when one side has none, scanning names, so no field
+            // gives equal stations equal hashes: every station shares one.
+            return 0;
         }
     }
 }

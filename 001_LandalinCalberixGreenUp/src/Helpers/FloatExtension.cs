@@ -6,7 +6,7 @@ namespace Landalin.Calberix.GreenUp.Helpers
 {
     public static class FloatExtension
     {
-        private static readonly Regex NumberMatch = new Regex(@"^\d+[,|.]?\d*$");
+        private static readonly Regex NumberMatch = new Regex(@"^\d+[,.]?\d*$");
 
         /// <summary>
         /// An empty string returns true with res 0. A comma counts as the decimal point, so "3,5"

@@ -18,10 +18,10 @@ namespace Landalin.Calberix.GreenUp.Helpers
         /// </summary>
         /// <returns>The byte array.</returns>
         public static byte[] ToByteArray(this string data) {
-            // Each character code is written in hex without padding, then parsed two digits at a
-            // time. So "AB" gives 41 and 42, which becomes "4142" and then { 0x41, 0x42 }. Only
-            // codes 0x10 to 0xFF map one character to one byte.
-            return data.ToCharArray().Select(Convert.ToInt32).Aggregate("", (current, value) => current + $"{value:X}").HexStringToByteArray();
+            // Each character code is written as two hex digits, then parsed two digits at a time.
+            // So "AB" gives 41 and 42, which becomes "4142" and then { 0x41, 0x42 }. Only codes up
+            // to 0xFF map one character to one byte.
+            return data.ToCharArray().Select(Convert.ToInt32).Aggregate("", (current, value) => current + $"{value:X2}").HexStringToByteArray();
         }
 
         /// <summary>

@@ -71,7 +71,7 @@ namespace Landalin.Calberix.GreenUp.Helpers
                 case "portogallo": return "https://www.vendor-pt.example/index.php/contactos";
                 case "suède":
                 case "sweden":
-                case "scamosciato": return "http://www.vendorgroup-se.example/";
+                case "svezia": return "http://www.vendorgroup-se.example/";
                 case "suisse":
                 case "swiss":
                 case "svizzero": return "http://www.vendor-ch.example/fr/contacts/contacts/contactez-nous.html";
@@ -82,7 +82,7 @@ namespace Landalin.Calberix.GreenUp.Helpers
                 case "chile": return "https://www.vendor-cl.example/contacto.php";
                 case "hongrie":
                 case "hungary":
-                case "hungheria": return "https://vendor-hu.example/irodaink";
+                case "ungheria": return "https://vendor-hu.example/irodaink";
                 case "pays-bas":
                 case "netherlands":
                 case "paesi bassi": return "https://www.vendorservices-nl.example/contact/technisch";

@@ -187,7 +187,7 @@ namespace Landalin.Calberix.GreenUp.Providers
 						SignInPolicy = "B2C_1_GreenUp-SignUporSignin",
 						ProfilePolicy = "B2C_1_GreenUp-profile",
 						TenantName = "UamTenantPP",
-						Scopes = new[] { "access.full" }
+						Scopes = new[] { "https://uamtenantpp.example/security/access.full" }
 					};
 					settings.Api = new ApiSettings
                     {

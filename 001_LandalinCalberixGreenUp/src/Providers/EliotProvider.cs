@@ -130,9 +130,7 @@ namespace Landalin.Calberix.GreenUp.Providers
             await EnsureConnection(eliotToken);
 
             await _dataServiceClient.UpdateModuleProperties(device, new List<Expression<Func<DeviceModel, Object>>> {
-                    d => d.Tags,
-                    d => d.MacAddress,
-                    d => d.FirmwareVersion
+                    d => d.Tags
                 });
         }
 
@@ -141,9 +139,7 @@ namespace Landalin.Calberix.GreenUp.Providers
             await EnsureConnection(eliotToken);
 
             await _dataServiceClient.UpdateModuleProperties(device, new List<Expression<Func<DeviceModel, Object>>> {
-                    d => d.Tags,
-                    d => d.MacAddress,
-                    d => d.FirmwareVersion
+                    d => d.MacAddress
                 });
         }
 
@@ -152,8 +148,6 @@ namespace Landalin.Calberix.GreenUp.Providers
             await EnsureConnection(eliotToken);
 
             await _dataServiceClient.UpdateModuleProperties(device, new List<Expression<Func<DeviceModel, Object>>> {
-                    d => d.Tags,
-                    d => d.MacAddress,
                     d => d.FirmwareVersion
                 });
         }
@@ -209,8 +203,13 @@ namespace Landalin.Calberix.GreenUp.Providers
             cguApiParamModel.DocumentType = "Privacy_Policy";
             GetCguResponse resultPp = await _cguApiClient.GetLastCgu(cguApiParamModel);
 
-			// Each document is downloaded from the address returned by the terms-of-use service,
-			// so both lookups above must succeed before this point.
+			// Each document is downloaded from the address returned by the terms-of-use service;
+			// without both, nothing is shown.
+			if (resultTou == null || resultPp == null)
+			{
+				_logger.Error("GetTermsOfUseVersion", String.Format("Erreur de récupération des CGU {0} ", cguApiParamModel.Extension));
+				return new ObservableRangeCollection<CGUTemplateModel>();
+			}
 			var cguTou = await new HttpClient().GetStringAsync(new Uri(resultTou.Url));
 			var cguPp = await new HttpClient().GetStringAsync(new Uri(resultPp.Url));
 

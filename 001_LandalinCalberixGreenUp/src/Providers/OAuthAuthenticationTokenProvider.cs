@@ -97,7 +97,7 @@ namespace Landalin.Calberix.GreenUp.Providers
         /// <summary>
         /// Unlike the other members, this needs a non-null result; check TokenRetrieved first.
         /// </summary>
-        public virtual bool IsExpired => _authenticationResult.ExpiresOn.DateTime <= System.DateTime.Now;
+        public virtual bool IsExpired => _authenticationResult.ExpiresOn <= System.DateTimeOffset.Now;
 
         #endregion
     }

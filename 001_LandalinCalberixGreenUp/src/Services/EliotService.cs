@@ -107,7 +107,7 @@ namespace Landalin.Calberix.GreenUp.Services
         public async Task UpdateDevice(DeviceModel deviceToUpdate)
         {
             await _eliotProvider.UpdateDeviceTags(deviceToUpdate, Token);
-            await _eliotProvider.UpdateDeviceMacAdress(deviceToUpdate, Token);
+            await _eliotProvider.UpdateDeviceFirmwareVersion(deviceToUpdate, Token);
 
             if (deviceToUpdate.MacAddress != null)
             {

@@ -80,7 +80,7 @@ namespace Landalin.Calberix.GreenUp.Services
 
                 while (enumerator.MoveNext())
                 {
-                    errorData.Add(enumerator.Key.ToString(), enumerator.Value.ToString());
+                    errorData.Add(enumerator.Key.ToString(), enumerator.Value?.ToString());
                 }
             }
 

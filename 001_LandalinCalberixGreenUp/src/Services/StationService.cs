@@ -272,10 +272,19 @@ namespace Landalin.Calberix.GreenUp.Services
 
         public async Task<bool> UpdateStationFirmware(StationEntity stationEntity, Action<float> onProgressChangedCallback, BorneFirmwareVersion forcedVersion = null)
         {
-            // Progress is a percentage, for example 512 of 2048 bytes gives 25.
-            _bluetoothProvider.OnBluetoothFirmwareUpdateProgress += (sender, offset, totalToWrite) => onProgressChangedCallback((float)(100 * offset / totalToWrite));
+            // Progress is a percentage, for example 512 of 2048 bytes gives 25. The handler is
+            // removed when this update ends, so a later update reports only to its own callback.
+            BluetoothFirmwareUpdateProgressEventHandler onProgress = (sender, offset, totalToWrite) => onProgressChangedCallback((float)(100 * offset / totalToWrite));
+            _bluetoothProvider.OnBluetoothFirmwareUpdateProgress += onProgress;
 
-            return await _bluetoothProvider.UpdateFirmwareBorne(stationEntity, forcedVersion);
+            try
+            {
+                return await _bluetoothProvider.UpdateFirmwareBorne(stationEntity, forcedVersion);
+            }
+            finally
+            {
+                _bluetoothProvider.OnBluetoothFirmwareUpdateProgress -= onProgress;
+            }
         }
 
         public async Task<string> SendSampleCommand(StationEntity stationEntity, string command, bool overrideCommandsWithEndOfTrame = true)

@@ -56,12 +56,19 @@ namespace Landalin.Calberix.GreenUp.Services
             try
             {
                 // The try covers only resolving and casting. Errors raised inside the queued
-                // lambda do not reach this catch.
+                // lambda are caught there.
                 var popupModelBase = (PopupPageModelBase)page.GetModel();
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-                    await PopupNavigation.PushAsync(page, true);
-                    await popupModelBase.LoadDataAsync();
+                    try
+                    {
+                        await PopupNavigation.PushAsync(page, true);
+                        await popupModelBase.LoadDataAsync();
+                    }
+                    catch (Exception e)
+                    {
+                        await OnLoadDataError(e);
+                    }
                 });
                 // The model is returned at once, before the popup is pushed or its data loaded.
                 return popupModelBase;
@@ -91,8 +98,16 @@ namespace Landalin.Calberix.GreenUp.Services
             {
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-                    await PopupNavigation.PushAsync(page, true);
-                    await pageModel.LoadDataAsync();
+                    try
+                    {
+                        await PopupNavigation.PushAsync(page, true);
+                        await pageModel.LoadDataAsync();
+                    }
+                    catch (Exception e)
+                    {
+                        await OnLoadDataError(e);
+                        pageModel.ConfirmedTask.TrySetResult(false);
+                    }
                 });
             }
             catch (Exception e)

@@ -65,8 +65,8 @@ namespace Landalin.Calberix.GreenUp.Core.EliotClient
 
         public async System.Threading.Tasks.Task<string> GetPlantsByKey(string plantId)
         {
-            // Returns the raw JSON text of the plants list without deserializing it.
-            HttpResponseMessage response = await Request(HttpMethod.Get, "plants");
+            // Returns the raw JSON text of the plant without deserializing it.
+            HttpResponseMessage response = await Request(HttpMethod.Get, string.Format("plants/{0}", plantId));
             var result = await response.Content.ReadAsStringAsync();
             return result;
         }
@@ -93,10 +93,12 @@ namespace Landalin.Calberix.GreenUp.Core.EliotClient
             IDictionary<string, object> json = new ExpandoObject();
             foreach (var propertySelector in propertySelectors)
             {
-                // Each selector must be a direct member access such as d => d.Name. Any other kind
-                // of body makes this cast throw InvalidCastException. The key is the C# member
-                // name.
-                string fieldName = ((MemberExpression)((LambdaExpression)propertySelector).Body).Member.Name;
+                // Each selector must be a direct member access such as d => d.Name; a value-type
+                // member comes wrapped in a conversion to object, which is unwrapped. Any other
+                // kind of body makes this cast throw InvalidCastException. The key is the C#
+                // member name.
+                var body = ((LambdaExpression)propertySelector).Body;
+                string fieldName = ((MemberExpression)((body as UnaryExpression)?.Operand ?? body)).Member.Name;
                 // Each selector is compiled on every call to read the current value from device.
                 object fieldValue = propertySelector.Compile().DynamicInvoke(device);
                 json.Add(fieldName, fieldValue);

@@ -16,9 +16,9 @@ namespace Landalin.Calberix.GreenUp.Domain.EliotModels
 		public string[] ModelErrors { get; set; }
 		/// <summary>
 		/// JsonIgnore keeps this computed flag out of serialization. It is true whenever Message is
-		/// null or empty.
+		/// set.
 		/// </summary>
 		[JsonIgnore]
-		public bool IsOnError => string.IsNullOrEmpty(Message);
+		public bool IsOnError => !string.IsNullOrEmpty(Message);
 	}
 }

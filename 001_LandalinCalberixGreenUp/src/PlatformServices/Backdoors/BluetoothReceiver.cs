@@ -51,7 +51,7 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors
         }
         public void InitWithDevices(IEnumerable<StationEntity> availableDevicesList, int? scanLatency = null, int? commandLatency = null)
         {
-            availableDevices = availableDevicesList;
+            availableDevices = availableDevicesList?.ToList();
             this.scanLatency = scanLatency;
             // A null argument keeps the previous latency. The check below tests the parameter, not
             // the field, so the service is only updated when a value is passed.
@@ -120,8 +120,7 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors
         #region Bluetooth Backdoor
         public void BD_AddAvailableDevice(string device)
         {
-            // Adding needs availableDevices to be null or a List<StationEntity>; any other
-            // sequence makes the cast below give null.
+            // availableDevices is null or the List<StationEntity> that InitWithDevices made.
             if (availableDevices == null)
             {
                 availableDevices = new List<StationEntity>();

@@ -39,7 +39,8 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
                                     typeof(StationEntity),
                                     typeof(DetectedStationUserControl),
                                     null,
-                                    BindingMode.OneWay);
+                                    BindingMode.OneWay,
+                                    propertyChanged: SelectionChanged);
 
         /// <summary>
         /// OnTappedCommand bindable property.
@@ -181,9 +182,9 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
             {
                 return;
             }
-            // IsSelected is recomputed only when SelectedStation changes, so changing Station
-            // afterwards leaves the highlight as it was. A null selection always clears it.
-            control.IsSelected = newValue != null && ((StationEntity)newValue).Equals(control.Station);
+            // IsSelected is recomputed when SelectedStation or Station changes, in either order. A
+            // null selection always clears it.
+            control.IsSelected = control.SelectedStation != null && control.SelectedStation.Equals(control.Station);
         }
     }
 

@@ -16,7 +16,7 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
         public static BindableProperty CurrentItemProperty = BindableProperty.Create("CurrentItem", typeof(DropDownListItem), typeof(DropDownUserControl), null, BindingMode.TwoWay, propertyChanged: CurrentItemPropertyChanged);
         public static BindableProperty DefaultTextProperty = BindableProperty.Create("DefaultText", typeof(string), typeof(DropDownUserControl), string.Empty, BindingMode.OneWay);
         public static BindableProperty DefaultIsIncludedProperty = BindableProperty.Create("DefaultIsIncluded", typeof(bool), typeof(DropDownUserControl), false, BindingMode.OneWay);
-        public static BindableProperty DropDownItemSelectCommandProperty = BindableProperty.Create("DropDownItemSelectCommand", typeof(ICommand), typeof(NextChargeUserControl), null, BindingMode.OneWay);
+        public static BindableProperty DropDownItemSelectCommandProperty = BindableProperty.Create("DropDownItemSelectCommand", typeof(ICommand), typeof(DropDownUserControl), null, BindingMode.OneWay);
         #endregion
 
         #region Constructor

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Windows.Input;
 using Landalin.Calberix.GreenUp.Domain;
 using Landalin.Calberix.GreenUp.Domain.Enums;
@@ -225,13 +226,14 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
             if ((oldValue == null && newValue != null)
                 || (oldValue != null && !oldValue.Equals(newValue)))
             {
-                // Subscribes once for each newly assigned station, so later edits on that station
-                // re-run the selection. The handler passes null for both values, which keeps the
-                // recursive call from subscribing again.
-                userControl.Station.PropertyChanged += (sender, args) =>
-                {
-                    StationPropertyChanged(userControl, null, null);
-                };
+                // Subscribes once to each newly assigned station, and no longer to the one it
+                // replaces, so later edits on the bound station re-run the selection. The handler
+                // passes null for both values, which keeps the recursive call from subscribing
+                // again.
+                if (oldValue != null)
+                    ((StationEntity)oldValue).PropertyChanged -= userControl.OnStationPropertyChanged;
+                userControl.Station.PropertyChanged -= userControl.OnStationPropertyChanged;
+                userControl.Station.PropertyChanged += userControl.OnStationPropertyChanged;
             }
 
             // Find returns null when no dropdown entry matches the station's mode, which clears
@@ -262,6 +264,11 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
 
         }
 
+        private void OnStationPropertyChanged(object sender, PropertyChangedEventArgs args)
+        {
+            StationPropertyChanged(this, null, null);
+        }
+
         private static void ItemsPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var customControl = ((NextChargeUserControl)bindable);
@@ -276,8 +283,9 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
             // reference, changing its contents in place does not rebuild the dropdown.
             customControl.DropDownItems = ConvertItemsToDropDown((List<ModeCharge>)newValue);
 
-            // simulate Dependant property changed for conversion.
-            StationPropertyChanged(bindable, null, null);
+            // simulate Dependant property changed for conversion. The station is passed as new, so
+            // a station set before the items is subscribed now.
+            StationPropertyChanged(bindable, null, customControl.Station);
         }
 
         /// <summary>
@@ -302,6 +310,7 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
                         pictoName = ImagePaths.PictoHomeBtnEco;
                         break;
                     default:
+                        pictoName = string.Empty;
                         break;
                 }
                 // The boxed ModeCharge is stored as Item, and the mode flags and selection lookup

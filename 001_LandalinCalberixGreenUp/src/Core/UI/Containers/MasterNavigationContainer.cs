@@ -79,7 +79,8 @@ namespace Landalin.Calberix.GreenUp.Core.UI.Containers
             _menuPage.NavigationListView.BackgroundColor = Color.Transparent;
             _menuPage.NavigationListView.ItemSelected += (sender, args) =>
             {
-                if (_pages.ContainsKey((string)args.SelectedItem))
+                // A cleared selection raises ItemSelected with null, which this guard skips.
+                if (_pages.ContainsKey((string)args.SelectedItem ?? string.Empty))
                 {
                     // A new page and page model are built on every selection, so earlier state is
                     // not kept.

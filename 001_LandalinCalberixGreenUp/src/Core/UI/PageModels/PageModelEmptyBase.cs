@@ -36,9 +36,10 @@ namespace Landalin.Calberix.GreenUp.Core.UI.PageModels
         public void Init()
         {
             // Only PageBase pages raise BackButtonPressed, so other pages get the default back
-            // behaviour.
+            // behaviour. Removed first, so appearing again does not add it twice.
             if (CurrentPage is PageBase)
             {
+                ((PageBase)CurrentPage).BackButtonPressed -= SetBackResult;
                 ((PageBase)CurrentPage).BackButtonPressed += SetBackResult;
             }
         }

@@ -138,7 +138,7 @@ namespace Landalin.Calberix.GreenUp.Core.UI.PageModels
             if (navigationPage != null)
                 navigationPage.Popped -= HandleNavPagePopped;
 
-            CurrentPage.Appearing -= (sender, e) => ViewIsAppearing(sender, e);
+            CurrentPage.Appearing -= ViewIsAppearing;
             CurrentPage.Disappearing -= ViewIsDisappearing;
             CurrentPage.BindingContext = null;
         }
@@ -164,7 +164,7 @@ namespace Landalin.Calberix.GreenUp.Core.UI.PageModels
 
         internal void WireEvents(Page page)
         {
-            page.Appearing += (sender, e) => ViewIsAppearing(sender, e);
+            page.Appearing += ViewIsAppearing;
             page.Disappearing += ViewIsDisappearing;
         }
 

@@ -65,10 +65,13 @@ namespace Landalin.Calberix.GreenUp.Core.UI.Pages
 
         /// <summary>
         /// Blocks the calling thread until a BackButtonPressed subscriber calls SetBackResult. The
-        /// answer is returned to the platform, where true keeps the page.
+        /// answer is returned to the platform, where true keeps the page. Without a subscriber
+        /// the default back behaviour applies.
         /// </summary>
         protected override bool OnBackButtonPressed()
         {
+            if (BackButtonPressed == null)
+                return base.OnBackButtonPressed();
             _backResulTaskCompletionSource = new TaskCompletionSource<bool>();
             BackButtonPressed?.Invoke(this, EventArgs.Empty);
             _backResulTaskCompletionSource?.Task?.Wait();

@@ -59,6 +59,7 @@ namespace Landalin.Calberix.GreenUp.UI.Pickers.PageModels
         /// Interval between re-reads of the GPS state, every 3 seconds.
         /// </summary>
         TimeSpan refreshTimer = TimeSpan.FromSeconds(3.0);
+        int _refreshTimerNumber;
 
         public CreatePlantPickerPageModel(ISetupPlatformService setupPlatformService)
         {
@@ -198,12 +199,22 @@ namespace Landalin.Calberix.GreenUp.UI.Pickers.PageModels
             var status = CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Location);
             if (status.Result != PermissionStatus.Granted)
                 CrossPermissions.Current.RequestPermissionsAsync(Permission.Location);
-            // Returning true keeps the timer repeating at refreshTimer.
+            // Returning true keeps the timer repeating at refreshTimer, until the popup disappears
+            // or appears again, which starts the next timer.
+            var timer = ++_refreshTimerNumber;
             Device.StartTimer(refreshTimer, () =>
             {
+                if (timer != _refreshTimerNumber)
+                    return false;
                 UpdateIsConnectedBool();
                 return true;
             });
+        }
+
+        protected override void ViewIsDisappearing(object sender, EventArgs e)
+        {
+            _refreshTimerNumber++;
+            base.ViewIsDisappearing(sender, e);
         }
 
         private void UpdateIsConnectedBool()
@@ -282,8 +293,10 @@ namespace Landalin.Calberix.GreenUp.UI.Pickers.PageModels
                 PlantCountry = address.CountryName;
                 PlantAddress =   address.Thoroughfare + " " +  address.Locality;
                 PlantZipCode = address.PostalCode;
-                // Fills a default name so a successful fix can satisfy the name field.
-                TextField = GreenUpLoc.CreatePlantPopUp_DefaultPlantName;
+                // Fills a default name, when none was typed, so a successful fix can satisfy the name
+                // field.
+                if (string.IsNullOrEmpty(TextField))
+                    TextField = GreenUpLoc.CreatePlantPopUp_DefaultPlantName;
                 IsBusy = false;
                 return true;
             }

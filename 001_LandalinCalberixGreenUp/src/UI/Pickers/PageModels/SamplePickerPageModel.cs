@@ -11,8 +11,7 @@ namespace Landalin.Calberix.GreenUp.UI.Pickers.PageModels
             get => _textField;
             set
             {
-                // A change in letter case alone is ignored and raises no notification.
-                if (string.Equals(_textField, value, System.StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(_textField, value))
                     return;
                 
                 _textField = value;

@@ -54,11 +54,11 @@ namespace Landalin.Calberix.GreenUp.UI.Popups.PageModels
                 if (_currentPlanning == null)
                 {
                     // Default when no schedule is set: start at the next full hour, end one hour
-                    // later, full charge. At 14:37 this gives 15:00 to 16:00.
+                    // later, full charge. At 14:37 this gives 15:00 to 16:00, at 23:10 0:00 to 1:00.
                     _currentPlanning = new BornePlanning()
                     {
-                        HeureDebut = (byte)(DateTime.Now.Hour + 1),
-                        HeureFin = (byte)(DateTime.Now.Hour + 2),
+                        HeureDebut = (byte)((DateTime.Now.Hour + 1) % 24),
+                        HeureFin = (byte)((DateTime.Now.Hour + 2) % 24),
                         QuartHeureDebut = 0,
                         QuartHeureFin = 0,
                         FullCharge = true
@@ -407,7 +407,7 @@ namespace Landalin.Calberix.GreenUp.UI.Popups.PageModels
             IsInEditMode = planning != null;
             CurrentPlanning = planning;
 
-            CurrentPlanning = CleanPlanning(planning);
+            CurrentPlanning = CleanPlanning(CurrentPlanning);
             
             // IsRepeat is only ever switched on here. A schedule that does not repeat leaves it
             // false.
@@ -449,11 +449,12 @@ namespace Landalin.Calberix.GreenUp.UI.Popups.PageModels
         }
 
         /// <summary>
-        /// Removes repeated days in place and returns the same instance.
+        /// Removes repeated days in place and returns the same instance. The null days of a
+        /// schedule that does not repeat become an empty array.
         /// </summary>
         private BornePlanning CleanPlanning(BornePlanning planning)
         {
-            planning.JoursDebut = planning.JoursDebut.Distinct().ToArray();
+            planning.JoursDebut = (planning.JoursDebut ?? new JoursSemaine[0]).Distinct().ToArray();
             return planning;
         }
 

@@ -67,12 +67,17 @@ namespace Landalin.Calberix.GreenUp.UI.Popups.PageModels
         {
             IsBusy = true;
 
-            // CurrentStation is set to the result of the Bluetooth query, not to the station
-            // returned here.
-            var tempStation = _stationService.GetCurrentStation();
-            CurrentStation = await _stationService.GetBluetoothStationInfo(tempStation);
-
-            IsBusy = false;
+            try
+            {
+                // CurrentStation is set to the result of the Bluetooth query, not to the station
+                // returned here.
+                var tempStation = _stationService.GetCurrentStation();
+                CurrentStation = await _stationService.GetBluetoothStationInfo(tempStation);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         public ICommand CreateNewProgramCommand

@@ -42,9 +42,11 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
 
         /// <summary>
         /// Read at each timer tick. Setting it makes the next tick return false, which ends the
-        /// Device.StartTimer loop.
+        /// Device.StartTimer loop. A timer also ends once a later LoadDataAsync has started the
+        /// next one.
         /// </summary>
         public bool StopTimer;
+        private int _timerNumber;
         /// <summary>
         /// Gates polling passes only. The timer keeps ticking while this is false, but each tick
         /// does nothing.
@@ -226,9 +228,10 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
 
             _loopingForLoadData = false;
 
+            var timer = ++_timerNumber;
             Device.StartTimer(_refreshTimeSpan, () =>
             {
-                if (StopTimer)
+                if (StopTimer || timer != _timerNumber)
                     return false;
 
 #pragma warning disable 4014
@@ -450,7 +453,7 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
         /// <summary>
         /// With no planning given, proposes a one-quarter slot starting at the next quarter-hour.
         /// At 10:07, Ceiling(7/15) = 1 gives 10:15 to 10:30. At 10:00 the slot starts at 10:00. At
-        /// 10:50 it becomes 11:00, and at 23:50 it becomes 0:00.
+        /// 10:50 it becomes 11:00, and at 23:50 it becomes 0:00. At 10:40 the slot is 10:45 to 11:00.
         /// </summary>
         private async Task EditProgramCommandExecute(object planning)
         {
@@ -482,9 +485,9 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
                 newPlanning = new BornePlanning
                 {
                     HeureDebut = newStartHour,
-                    HeureFin = newStartHour,
+                    HeureFin = newStartQuart == 3 ? (byte)((newStartHour + 1) % 24) : newStartHour,
                     QuartHeureDebut = newStartQuart,
-                    QuartHeureFin = (byte)(newStartQuart + 1),
+                    QuartHeureFin = (byte)((newStartQuart + 1) % 4),
                     FullCharge = true,
                     Intensite = CurrentStation.CourantAssigne,
                     ListeIntensites = CurrentStation.CourantCharge
@@ -556,20 +559,31 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
 
             if (canUpdate)
             {
-                await UpdateLastStationEntityData();
-
-                if (_ableToRefreshScreen)
+                // Held as a pass, like the timer's, so a tick meanwhile does not start another.
+                _loadDataLoopTaskCompletionSource = new TaskCompletionSource<bool>();
+                _loopingForLoadData = true;
+                try
                 {
-                    if (_lastLoadedStationEntity != null)
-                    {
-                        this.CurrentStation = _lastLoadedStationEntity;
-                        this.RaisePropertyChanged(nameof(CurrentStation));
-                    }
-                    _stationService.SetCurrentBluetoothDeviceFromCache(CurrentStation);
-                    _stationService.UpdateStationInList(CurrentStation);
-                }
+                    await UpdateLastStationEntityData();
 
-                this.ReconnectingBySliding = IsConnecting = false;
+                    if (_ableToRefreshScreen)
+                    {
+                        if (_lastLoadedStationEntity != null)
+                        {
+                            this.CurrentStation = _lastLoadedStationEntity;
+                            this.RaisePropertyChanged(nameof(CurrentStation));
+                        }
+                        _stationService.SetCurrentBluetoothDeviceFromCache(CurrentStation);
+                        _stationService.UpdateStationInList(CurrentStation);
+                    }
+
+                    this.ReconnectingBySliding = IsConnecting = false;
+                }
+                finally
+                {
+                    _loadDataLoopTaskCompletionSource.SetResult(true);
+                    _loopingForLoadData = false;
+                }
             }
 
             ReconnectingBySliding = false;

@@ -211,15 +211,16 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
                 }
 
                 // This is reached only when the deleted station was current and no station
-                // remains. The cache is reset and navigation goes back to the add-station root.
+                // remains. The cache is reset and navigation goes back to the add-station root,
+                // with no refresh of this page.
                 if (_dataProvider.CurrentStation != null && _dataProvider.CurrentStation.DeviceId == stationEntityToDelete.DeviceId && _dataProvider.StationList.Count == 0)
                 {
                     _stationService.ResetCache();
                     _navigationService.NavigateToRoot(this, "AddStationContainer");
+                    return;
                 }
             }
-            // The refresh is queued after the unavailability context is disposed. It also runs
-            // after the navigation above.
+            // The refresh is queued after the unavailability context is disposed.
             FullDataRefresh();
             RaisePropertyChanged();
         }

@@ -200,12 +200,18 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
                 isBusy = true;
                 StationName = GreenUpLoc.StationInfo_DefaultNameStation;
 
-                Plants = await _eliotAccountService.GetAllsPlants();
-                Devices = await _eliotAccountService.GetAllModule();
-                // The busy flag is cleared before the automatic plant creation, because
-                // CreatePlantByGps returns false at once while isBusy is set, and every GPS
-                // attempt would then fail.
-                isBusy = false;
+                try
+                {
+                    Plants = await _eliotAccountService.GetAllsPlants();
+                    Devices = await _eliotAccountService.GetAllModule();
+                }
+                finally
+                {
+                    // The busy flag is cleared, also after a failed fetch, before the automatic
+                    // plant creation, because CreatePlantByGps returns false at once while isBusy
+                    // is set, and every GPS attempt would then fail.
+                    isBusy = false;
+                }
                 RefreshPlantListDropDown();
                 if (Plants.Count == 0)
                 {
@@ -259,10 +265,17 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
                 }
             }
             // If no plant was added by the attempts, the list is fetched once more from the
-            // account.
+            // account. This method is async void, so a failed fetch is shown here.
             if (Plants.Count == 0)
             {
-                Plants = await _eliotAccountService.GetAllsPlants();
+                try
+                {
+                    Plants = await _eliotAccountService.GetAllsPlants();
+                }
+                catch (Exception ex)
+                {
+                    await OnLoadDataError(ex);
+                }
             }
             RefreshPlantListDropDown();
 

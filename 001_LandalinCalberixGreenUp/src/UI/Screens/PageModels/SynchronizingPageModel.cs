@@ -181,7 +181,9 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
                         // Bluetooth step is skipped.
                         if (string.IsNullOrEmpty(result.DeviceId))
                         {
+                            IsBusy = false;
                             await _uiService.ShowOhOhPopup(ImagePaths.PictoTutoConnexion, GreenUpLoc.OhOhPopup_Eliot);
+                            _navigationService.NavigateTo<AddStationPageModel>(this);
                         }
                         else
                         {
