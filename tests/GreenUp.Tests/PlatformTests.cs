@@ -12,6 +12,8 @@ using Landalin.Calberix.GreenUp.Domain;
 using Landalin.Calberix.GreenUp.Droid;
 using Landalin.Calberix.GreenUp.Droid.PlatformServices;
 using Landalin.Calberix.GreenUp.Droid.Queue;
+using Landalin.Calberix.GreenUp.Droid.Service;
+using Landalin.Calberix.GreenUp.Helpers;
 using Landalin.Calberix.GreenUp.PlatformServices.Backdoors;
 using Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories;
 using Landalin.Calberix.GreenUp.PlatformServices.Backdoors.MockedData;
@@ -47,6 +49,62 @@ namespace GreenUp.Tests
             Assert.Equal(new[] { "0:01", "1:01", "0:02", "2:02" }, taken);
             Assert.Equal(0, queue.HasItems());
             Assert.Null(queue.GetLastItem());
+        }
+
+        private static readonly byte[] NomWifiHu = HexadecimalHelper.HexStringToByteArray("0105254875FF0020"), NomWifiHi = HexadecimalHelper.HexStringToByteArray("0105254869FFC028");
+
+        /// <summary>A queued operation that gets no callback (a notification without its descriptor) does not hold up the next.</summary>
+        [Fact]
+        public async Task TheGattQueueGoesOnPastAnOperationWithoutCallback()
+        {
+            var station = new ChargingStation("059012-000902", "D4:CA:6E:AA:09:02", new Version(1, 1, 44), 902, 59012);
+            station.PutInReach();
+            var gatt = new BluetoothLeService();
+            var connected = new SemaphoreSlim(0);
+            gatt.OnBluetoothDeviceConnected += (s, d) => connected.Release();
+            BluetoothAdapter.DefaultAdapter.GetRemoteDevice(station.Address).ConnectGatt(null, false, gatt);
+            Assert.True(await connected.WaitAsync(5000));
+            var fifo = gatt.GetSupportedGattServices().GetCharacteristic(ChargingStation.Fifo);
+
+            gatt.WriteCharacteristic(fifo, NomWifiHu);
+            gatt.SetCharacteristicNotification(new BluetoothGattCharacteristic(Java.Util.UUID.FromString(Guid.NewGuid().ToString()), GattProperty.Notify, GattPermission.Read), true);
+            gatt.WriteCharacteristic(fifo, NomWifiHi);
+
+            Assert.True(SpinWait.SpinUntil(() => station.Text(ChargingStation.NomWifi) == "Hi", 5000));
+            gatt.Close();
+        }
+
+        /// <summary>
+        /// Connecting to another station while linked to one, with a write to it still in flight, links to the other and
+        /// sends to it; Dispose needs no station.
+        /// </summary>
+        [Fact]
+        public async Task ConnectingToAnotherStationLinksToItInsteadOfTheFirst()
+        {
+            var bluetooth = new BluetoothAndroidService();
+            bluetooth.Dispose(); // nothing connected yet
+            var first = new ChargingStation("059012-000903", "D4:CA:6E:AA:09:03", new Version(1, 1, 44), 903, 59012) { ConnectionInterval = 300 };
+            var second = new ChargingStation("059012-000904", "D4:CA:6E:AA:09:04", new Version(1, 1, 44), 904, 59012);
+            first.PutInReach();
+            second.PutInReach();
+            StationEntity Entity(ChargingStation station) => new StationEntity
+            {
+                ScanningName = station.Name, DeviceName = station.Name, DeviceAddress = HexadecimalHelper.HexStringToByteArray(station.Address.Replace(":", ""))
+            };
+            var connected = new SemaphoreSlim(0);
+            bluetooth.OnBluetoothDeviceConnected += (s, d) => connected.Release();
+
+            bluetooth.ConnectToDevice(Entity(first));
+            Assert.True(await connected.WaitAsync(5000));
+            bluetooth.SendCommandToDevice(NomWifiHu); // in flight when the next connection starts
+            bluetooth.ConnectToDevice(Entity(second));
+            Assert.True(await connected.WaitAsync(5000));
+            Assert.True(second.IsConnected);
+            Assert.False(first.IsConnected);
+
+            bluetooth.SendCommandToDevice(NomWifiHi);
+            Assert.True(SpinWait.SpinUntil(() => second.Text(ChargingStation.NomWifi) == "Hi", 5000));
+            bluetooth.Dispose();
         }
 
         /// <summary>Typed values live in the shared preferences file until the test tool's export clears it.</summary>
@@ -139,6 +197,15 @@ namespace GreenUp.Tests
             Assert.Equal(8, held.Count);
             Assert.DoesNotContain(false, held);
             Assert.False(power.IsAnyWakeLockHeld);
+
+            // Taken twice, it is let go by one release; a release more, or Dispose after it, does nothing.
+            var application = FreshIOC.Container.Resolve<IApplicationService>();
+            application.ForceNotShuttingDown(true);
+            application.ForceNotShuttingDown(true);
+            application.ForceNotShuttingDown(false);
+            Assert.False(power.IsAnyWakeLockHeld);
+            application.ForceNotShuttingDown(false);
+            ((IDisposable)application).Dispose();
         }
 
         [Fact]

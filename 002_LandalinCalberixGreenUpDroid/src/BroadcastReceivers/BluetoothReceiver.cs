@@ -50,9 +50,10 @@ namespace Landalin.Calberix.GreenUp.Droid.BroadcastReceivers
             handler?.Invoke(this, device);
         }
 
+        // The Java handle of this callback, which the adapter hands to Java for the scan.
         public IntPtr Handle
         {
-            get;
+            get { return base.Handle; }
         }
     }
 }

@@ -9,7 +9,7 @@ using Android.Widget;
 namespace Landalin.Calberix.GreenUp.Droid.Effects
 {
     /// <summary>
-    /// OnAttached is not overridden here, so attaching this effect does not change the slider.
+    /// OnAttached does nothing here, so attaching this effect does not change the slider.
     /// </summary>
     public class WhiteSliderEffect : PlatformEffect
     {

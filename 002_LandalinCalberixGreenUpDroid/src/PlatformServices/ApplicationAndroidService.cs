@@ -31,16 +31,18 @@ namespace Landalin.Calberix.GreenUp.Droid.PlatformServices
             if (force)
             {
                 var powerManager = (PowerManager)CrossCurrentActivity.Current.Activity.GetSystemService(Context.PowerService);
-                // Each call with true replaces the static reference, so a lock taken earlier can
-                // no longer be released through this class.
+                // Each call with true replaces the static reference, so a lock taken earlier is
+                // released first.
+                wakeLock?.Release();
                 wakeLock = powerManager.NewWakeLock(WakeLockFlags.ScreenDim, "My Tag");
                 wakeLock.Acquire();
             }
             else
             {
-                // Android throws if a non-reference-counted-off wake lock is released more times
-                // than acquired, so a second release or a release after Dispose can fail.
+                // Android throws if a wake lock is released more times than acquired, so the
+                // reference is cleared once the lock is released.
                 wakeLock?.Release();
+                wakeLock = null;
             }
             return force;
         }
@@ -67,8 +69,7 @@ namespace Landalin.Calberix.GreenUp.Droid.PlatformServices
         }
 
         /// <summary>
-        /// Finalizers run on the finalizer thread, and the release there can meet the same
-        /// over-release case described above.
+        /// Finalizers run on the finalizer thread; the release there only meets a lock still held.
         /// </summary>
         ~ApplicationAndroidService() {
             ReleaseUnmanagedResources();
@@ -77,6 +78,7 @@ namespace Landalin.Calberix.GreenUp.Droid.PlatformServices
         private void ReleaseUnmanagedResources()
         {
             wakeLock?.Release();
+            wakeLock = null;
         }
 
         public void Dispose()

@@ -126,8 +126,16 @@ namespace Landalin.Calberix.GreenUp.Droid.PlatformServices
             }
             else
             {
-                // While the GATT link is up, no new connection is made: the connected event is
-                // re-raised once the FIFO is known, or service discovery runs again.
+                // A link up to another station is closed first, so the station asked for is
+                // connected.
+                if (!_gattCallback.IsDisonnected && !_bluetoothAdapter.GetRemoteDevice(device.DeviceAddress).Equals(_remoteDevice))
+                {
+                    _gattCallback.Close();
+                    fifoCharacteristic = null;
+                }
+                // While the GATT link to this station is up, no new connection is made: the
+                // connected event is re-raised once the FIFO is known, or service discovery runs
+                // again.
                 if (_gattCallback.IsDisonnected)
                 {
                     _remoteDevice = _bluetoothAdapter.GetRemoteDevice(device.DeviceAddress);
@@ -151,12 +159,12 @@ namespace Landalin.Calberix.GreenUp.Droid.PlatformServices
 
 
         /// <summary>
-        /// With null, the station is rebuilt from _remoteDevice, so calling it twice in a row fails
-        /// because _remoteDevice is null.
+        /// With null, the station is rebuilt from _remoteDevice; with no remote device stored the
+        /// listeners are told with null.
         /// </summary>
         public void DisconnectDevice(StationEntity device)
         {
-            device = device ?? CastToBluetoothDevice(_remoteDevice);
+            device = device ?? (_remoteDevice == null ? null : CastToBluetoothDevice(_remoteDevice));
             // Listeners are told before the GATT close, so they can still see the connected state
             // while handling it.
             OnBluetoothDeviceDisconnected?.Invoke(this, device);

@@ -18,8 +18,9 @@ namespace Landalin.Calberix.GreenUp.Droid.PlatformServices
             {
                 Thread.CurrentThread.CurrentCulture = ci;
                 Thread.CurrentThread.CurrentUICulture = ci;
-                // Java locale tags use an underscore, for example "pt-BR" becomes "pt_BR".
-                Locale.Default = new Locale(ci.ToString().Replace("-", "_"));
+                // Java takes the language and the region apart, for example "pt-BR" gives pt and BR.
+                var parts = ci.ToString().Split('-');
+                Locale.Default = new Locale(parts[0], parts.Length > 1 ? parts[parts.Length - 1] : "");
             }
         }
     }

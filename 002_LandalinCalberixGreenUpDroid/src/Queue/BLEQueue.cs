@@ -45,7 +45,7 @@ namespace Landalin.Calberix.GreenUp.Droid.Queue
         }
 
         /// <summary>
-        /// The enabled flag is not stored in the item, so callers cannot tell an enable request
+        /// The enabled flag is stored in the item, so the executor can tell an enable request
         /// from a disable request.
         /// </summary>
         public void AddNotification(BluetoothGattCharacteristic characteristic, bool enabled)
@@ -53,7 +53,8 @@ namespace Landalin.Calberix.GreenUp.Droid.Queue
             var writeQueueItem = new QueueItem()
             {
                 ItemType = ITEM_TYPE_NOTIFICATION,
-                Characteristic = characteristic
+                Characteristic = characteristic,
+                Enabled = enabled
             };
             queueItems.AddLast(writeQueueItem);
         }

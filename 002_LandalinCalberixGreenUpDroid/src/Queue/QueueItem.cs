@@ -10,5 +10,7 @@ namespace Landalin.Calberix.GreenUp.Droid.Queue
     {
         public int ItemType = -1;
         public BluetoothGattCharacteristic Characteristic;
+        // For a notification item: true enables, false disables.
+        public bool Enabled;
     }
 }

@@ -53,9 +53,9 @@ namespace Landalin.Calberix.GreenUp.Droid.Renderers
         }
 
         /// <summary>
-        /// File sources are looked up by name as fields of Resource.Drawable. The name has to match
-        /// a drawable exactly. An unknown name makes GetField return null, which throws on
-        /// GetValue.
+        /// File sources are looked up by name as fields of Resource.Drawable. The name without its
+        /// extension has to match a drawable exactly. An unknown name makes GetField return null,
+        /// which throws on GetValue.
         /// </summary>
         private async Task ChangeGif()
         {

@@ -62,8 +62,7 @@ namespace Landalin.Calberix.GreenUp.Droid.Renderers
         }
 
         /// <summary>
-        /// Only labels marked as HTML are converted. Empty text is skipped, which also keeps
-        /// RemoveLastChar from deleting at index -1.
+        /// Only labels marked as HTML are converted. Empty text is skipped.
         /// </summary>
         private void UpdateText()
         {
@@ -97,8 +96,9 @@ namespace Landalin.Calberix.GreenUp.Droid.Renderers
         public ISpanned RemoveLastChar(ISpanned text)
         {
             SpannableStringBuilder tmp = new SpannableStringBuilder(text);
-            // The text must not be empty, or the start index becomes -1.
-            tmp.Delete(text.Length() - 1, text.Length());
+            // Empty text has no last character; the start index would be -1.
+            if (text.Length() > 0)
+                tmp.Delete(text.Length() - 1, text.Length());
             return tmp;
         }
     }

@@ -24,19 +24,23 @@ namespace Landalin.Calberix.GreenUp.Droid.Renderers
         {
             base.OnElementChanged(e);
 
-            var numberPicker = new NumberPicker(Context);
-            // The divider drawable is a private field of the platform NumberPicker, so it is
-            // reached by reflection; GetDeclaredField throws if a platform build does not declare
-            // that name.
-            var dividerField = Java.Lang.Class.FromType(typeof(NumberPicker)).GetDeclaredField("mSelectionDivider");
-            dividerField.Accessible = true;
-            var dividerDrawable = new ColorDrawable(Color.White);
-            dividerField.Set(numberPicker, dividerDrawable);
-            // The ValueChanged handler and styling below need Control, which only exists after
-            // SetNativeControl.
-            SetNativeControl(numberPicker);
-            Control.ValueChanged += NumberPicker_ValueChanged;
-            FindMinuteNumberPicker(numberPicker, e.NewElement);
+            // A removed element (null) gets no native picker.
+            if (e.NewElement != null)
+            {
+                var numberPicker = new NumberPicker(Context);
+                // The divider drawable is a private field of the platform NumberPicker, so it is
+                // reached by reflection; GetDeclaredField throws if a platform build does not declare
+                // that name.
+                var dividerField = Java.Lang.Class.FromType(typeof(NumberPicker)).GetDeclaredField("mSelectionDivider");
+                dividerField.Accessible = true;
+                var dividerDrawable = new ColorDrawable(Color.White);
+                dividerField.Set(numberPicker, dividerDrawable);
+                // The ValueChanged handler and styling below need Control, which only exists after
+                // SetNativeControl.
+                SetNativeControl(numberPicker);
+                Control.ValueChanged += NumberPicker_ValueChanged;
+                FindMinuteNumberPicker(numberPicker, e.NewElement);
+            }
             // Moving the SourceChanged subscription from the old element to the new one stops a
             // replaced element from still driving this control.
             if (e.OldElement != null)
@@ -58,6 +62,8 @@ namespace Landalin.Calberix.GreenUp.Droid.Renderers
         {
             if (Element.Items != null && Element.Items.Any())
             {
+                // The old labels are dropped first, as a wider range than they cover throws.
+                Control.SetDisplayedValues(null);
                 // Indices run from 0 to Count - 1, so three items give MinValue 0 and MaxValue 2.
                 Control.MaxValue = Element.Items.Count - 1;
                 Control.MinValue = 0;

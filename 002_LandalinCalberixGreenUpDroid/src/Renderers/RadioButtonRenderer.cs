@@ -27,6 +27,9 @@ namespace Landalin.Calberix.GreenUp.Droid.Renderers
         {
             base.OnElementChanged(e);
 
+            if (e.NewElement == null) // removed
+                return;
+
             if (Control == null)
             {
                 var radButton = new AppCompatRadioButton(Context);

@@ -26,11 +26,14 @@ namespace Landalin.Calberix.GreenUp.Droid.Renderers
         Color greenColor = new Color(32, 156, 68);
 
         /// <summary>
-        /// The handler is detached before the base dispose. This throws if Control is null.
+        /// The handler is detached before the base dispose, when there is a Control.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            Control.CheckedChange -= OnCheckedChange;
+            if (Control != null)
+            {
+                Control.CheckedChange -= OnCheckedChange;
+            }
             base.Dispose(disposing);
         }
         protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.Switch> e)

@@ -147,7 +147,8 @@ namespace Landalin.Calberix.GreenUp.Droid.Service
         /// <summary>
         /// Starts the next queued operation only when none is in flight. The flag is cleared before
         /// the item is dispatched, and it is set again only when the call reports that no callback
-        /// will come. Otherwise the queue stays blocked until the matching callback.
+        /// will come, and then the next item is started. Otherwise the queue stays blocked until
+        /// the matching callback, or until Close.
         /// </summary>
         private void ProcessQueue()
         {
@@ -173,14 +174,14 @@ namespace Landalin.Calberix.GreenUp.Droid.Service
                         break;
                     case 2: // notify
                         // Start the notify; need to setup the descriptor for notify and wait for callback
-                        mBluetoothGatt.SetCharacteristicNotification(myItem.Characteristic, true);
+                        mBluetoothGatt.SetCharacteristicNotification(myItem.Characteristic, myItem.Enabled);
                         // Notifications reach OnCharacteristicChanged only after the client
                         // configuration descriptor is also written. Setting the characteristic
                         // flag alone is not enough.
                         BluetoothGattDescriptor descriptor = myItem.Characteristic.GetDescriptor(Java.Util.UUID.FromString(GattAttributes.CLIENT_CHARACTERISTIC_CONFIG));
                         if (descriptor != null)
                         {
-                            descriptor.SetValue(BluetoothGattDescriptor.EnableNotificationValue.ToArray());
+                            descriptor.SetValue((myItem.Enabled ? BluetoothGattDescriptor.EnableNotificationValue : BluetoothGattDescriptor.DisableNotificationValue).ToArray());
                             willCallBack = mBluetoothGatt.WriteDescriptor(descriptor);
                         }
                         else
@@ -194,6 +195,7 @@ namespace Landalin.Calberix.GreenUp.Droid.Service
                 if (!willCallBack)
                 {
                     bleQueueIsFree = true;
+                    ProcessQueue();
                 }
             }
         }
@@ -215,10 +217,13 @@ namespace Landalin.Calberix.GreenUp.Droid.Service
             }
 
             // After Close the next connection sets mBluetoothGatt again in
-            // OnConnectionStateChange.
+            // OnConnectionStateChange. No callback follows Close, so the operation in flight and
+            // those queued for this link are dropped here, and the queue is free for the next one.
             mBluetoothGatt.Close();
             mBluetoothGatt = null;
             mConnectionState = STATE_DISCONNECTED;
+            bleQueue = new BLEQueue();
+            bleQueueIsFree = true;
         }
 
         public void ReadCharacteristic(BluetoothGattCharacteristic characteristic)
@@ -234,8 +239,8 @@ namespace Landalin.Calberix.GreenUp.Droid.Service
 
         public void SetCharacteristicNotification(BluetoothGattCharacteristic characteristic, bool enabled)
         {
-            // The queue receives the enabled flag, but the dispatch code always writes
-            // EnableNotificationValue.
+            // The queue keeps the enabled flag, and the dispatch code writes the matching
+            // descriptor value.
             if (((int)characteristic.Properties & (int)GattProperty.Notify) > 0)
             {
                 bleQueue.AddNotification(characteristic, enabled);
@@ -245,7 +250,7 @@ namespace Landalin.Calberix.GreenUp.Droid.Service
 
         /// <summary>
         /// Only characteristics with the Write property are queued. The data goes to the queue
-        /// item, and the write sends whatever value that item's characteristic holds.
+        /// item and is put on its characteristic when the item is sent.
         /// </summary>
         public void WriteCharacteristic(BluetoothGattCharacteristic characteristic, byte[] data)
         {
