@@ -25,8 +25,6 @@ namespace Landalin.Calberix.GreenUp.Domain
         public float HC_NombreHeureTotal => HC_NombreHeure + (HC_NombreMinutes / 60f);
         public double HC_ConsommationHoraire => Math.Round(HC_Consommation * HC_NombreHeureTotal, 3); //KWh
 
-        private float NombreHeureTotal => HP_NombreHeure + HC_NombreHeure + ((HP_NombreMinutes + HC_NombreMinutes) / 60f);
-        private double ConsommationTotal => HC_Consommation + HP_Consommation;
         /// <summary>
         /// Each power times its own duration, summed. With 3.1 kW for 2 h 30 and 2.0 kW for 1 h 15,
         /// 7.75 + 2.5 = 10.25 gives 10.2, and Co2 is 10.2 × 336 = 3427.2, rounded to 3427.
