@@ -33,16 +33,13 @@ namespace Landalin.Calberix.GreenUp.Droid.PlatformServices
                 var powerManager = (PowerManager)CrossCurrentActivity.Current.Activity.GetSystemService(Context.PowerService);
                 // Each call with true replaces the static reference, so a lock taken earlier is
                 // released first.
-                wakeLock?.Release();
+                ReleaseUnmanagedResources();
                 wakeLock = powerManager.NewWakeLock(WakeLockFlags.ScreenDim, "My Tag");
                 wakeLock.Acquire();
             }
             else
             {
-                // Android throws if a wake lock is released more times than acquired, so the
-                // reference is cleared once the lock is released.
-                wakeLock?.Release();
-                wakeLock = null;
+                ReleaseUnmanagedResources();
             }
             return force;
         }
@@ -75,6 +72,10 @@ namespace Landalin.Calberix.GreenUp.Droid.PlatformServices
             ReleaseUnmanagedResources();
         }
 
+        /// <summary>
+        /// Android throws if a wake lock is released more times than acquired, so the reference
+        /// is cleared once the lock is released.
+        /// </summary>
         private void ReleaseUnmanagedResources()
         {
             wakeLock?.Release();
