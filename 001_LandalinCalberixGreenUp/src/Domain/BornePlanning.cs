@@ -48,7 +48,7 @@ namespace Landalin.Calberix.GreenUp.Domain
 
                 var days = JoursDebut.OrderBy(item => item).ToArray();
 
-                if (days.Any(j => j == dayOfTodayJourSemaine) && timeOfToday <= GetTimeSpan())
+                if (days.Any(j => j == dayOfTodayJourSemaine) && timeOfToday <= GetHeureDebutTimeSpan())
                     return days.First(j => j == dayOfTodayJourSemaine);
 
                 if (!days.Any(j => j > dayOfTodayJourSemaine))
@@ -73,15 +73,15 @@ namespace Landalin.Calberix.GreenUp.Domain
 
             var planning = new BornePlanning { };
 
-            var liste = new List<JoursSemaine>();
+            var joursDebut = new List<JoursSemaine>();
             var i = 0;
             while (data[i] != Separator)
             {
-                liste.Add((JoursSemaine)data[i]);
+                joursDebut.Add((JoursSemaine)data[i]);
                 i++;
             }
 
-            planning.JoursDebut = liste.ToArray();
+            planning.JoursDebut = joursDebut.ToArray();
 
             planning.HeureDebut = data[++i];
             planning.QuartHeureDebut = data[++i];
@@ -94,41 +94,41 @@ namespace Landalin.Calberix.GreenUp.Domain
                 planning.QuartHeureDebut = 0;
 
 
-            var liste2 = new List<JoursSemaine>();
+            var joursFin = new List<JoursSemaine>();
             i++;
             // Reads one end day per start day. If the data ends or the separator comes early, it
             // pads with Full and holds i on the separator, so a single Full stands for all days.
-            while (liste2.Count < liste.Count)
+            while (joursFin.Count < joursDebut.Count)
             {
                 if (data.Length - 1 < i || data[i] == Separator)
                 {
-                    liste2.Add(JoursSemaine.Full);
+                    joursFin.Add(JoursSemaine.Full);
                     i--;
                 }
                 else
                 {
-                    liste2.Add((JoursSemaine)data[i]);
+                    joursFin.Add((JoursSemaine)data[i]);
                 }
                 i++;
             }
 
             // A full charge has no end time. The two steps keep i aligned with the time bytes, so
             // intensity is read from the same offset either way.
-            if (liste2.All(jour => jour == JoursSemaine.Full))
+            if (joursFin.All(jour => jour == JoursSemaine.Full))
             {
                 planning.FullCharge = true;
                 planning.HeureFin = 0;
                 i++;
                 planning.QuartHeureFin = 0;
                 i++;
-                planning.JoursFin = liste2.ToArray();
+                planning.JoursFin = joursFin.ToArray();
             }
             else
             {
                 planning.FullCharge = false;
                 planning.HeureFin = data.Length - 1 < (i += 1) ? (byte)0 : data[i];
                 planning.QuartHeureFin = data.Length - 1 < (i += 1) ? (byte)0 : data[i];
-                planning.JoursFin = liste2.ToArray();
+                planning.JoursFin = joursFin.ToArray();
             }
 
             if (planning.HeureFin > 23)
@@ -183,13 +183,13 @@ namespace Landalin.Calberix.GreenUp.Domain
             var result = new List<byte>();
             result.AddRange(JoursDebut.Select(j => (byte)j));
             result.Add(Separator);
-            result.Add(Convert.ToByte(HeureDebut));
-            result.Add(Convert.ToByte(QuartHeureDebut));
+            result.Add(HeureDebut);
+            result.Add(QuartHeureDebut);
             result.AddRange(JoursFin.Select(j => (byte)j));
             result.Add(Separator);
-            result.Add(Convert.ToByte(HeureFin));
-            result.Add(Convert.ToByte(QuartHeureFin));
-            result.Add(Convert.ToByte(Intensite));
+            result.Add(HeureFin);
+            result.Add(QuartHeureFin);
+            result.Add(Intensite);
             return result.ToArray();
         }
 
@@ -216,7 +216,7 @@ namespace Landalin.Calberix.GreenUp.Domain
             return JoursSemaine.Full;
         }
 
-        private TimeSpan GetTimeSpan()
+        private TimeSpan GetHeureDebutTimeSpan()
         {
             // Hour 22 with quarter 2 gives 22:30.
             return new TimeSpan(HeureDebut, QuartHeureDebut * 15, 0);

@@ -48,12 +48,12 @@ namespace Landalin.Calberix.GreenUp.Domain
 
             // Bytes are swapped before BitConverter, so on a little-endian host 0x0C,0x1C reads as
             // 3100 W, which becomes 3.1 kW.
-            var HP_2 = BitConverter.ToUInt16(new[] { data[5], data[4] }, 0);
-            var HC_2 = BitConverter.ToUInt16(new[] { data[7], data[6] }, 0);
+            var hpWatts = BitConverter.ToUInt16(new[] { data[5], data[4] }, 0);
+            var hcWatts = BitConverter.ToUInt16(new[] { data[7], data[6] }, 0);
 
 
-            HP_Consommation = HP_2 == 0 ? 0 : (double)HP_2 / WtoKwRation;
-            HC_Consommation = HC_2 == 0 ? 0 : (double)HC_2 / WtoKwRation;
+            HP_Consommation = hpWatts == 0 ? 0 : (double)hpWatts / WtoKwRation;
+            HC_Consommation = hcWatts == 0 ? 0 : (double)hcWatts / WtoKwRation;
 
             return this;
         }

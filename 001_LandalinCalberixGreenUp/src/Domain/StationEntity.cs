@@ -241,15 +241,15 @@ namespace Landalin.Calberix.GreenUp.Domain
             }
         }
 
-        private string _ResponseCode;
+        private string _associationCode;
         public string AssociationCode
         {
-            get { return _ResponseCode; }
+            get { return _associationCode; }
             set
             {
-                if (string.Equals(_ResponseCode, value))
+                if (string.Equals(_associationCode, value))
                     return;
-                _ResponseCode = value;
+                _associationCode = value;
                 OnPropertyChanged();
             }
         }

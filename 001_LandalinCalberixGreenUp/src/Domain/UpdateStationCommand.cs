@@ -24,45 +24,45 @@ namespace Landalin.Calberix.GreenUp.Domain
 
         public byte[] BuildOpenProgramModeCommand()
         {
-            return new byte[] { 0x10 };
+            return new byte[] { (byte)STK_Command.CMD_ENTER_PROGRMODE_ISP };
         }
 
         public byte[] BuildSignOnModeCommand()
         {
-            return new byte[] { 0x01 };
+            return new byte[] { (byte)STK_Command.CMD_SIGN_ON };
         }
 
         public byte[] BuildCloseProgramModeCommand()
         {
-            return new byte[] { 0x11, 0x01,0x01 };
+            return new byte[] { (byte)STK_Command.CMD_LEAVE_PROGMODE_ISP, 0x01, 0x01 };
         }
 
         /// <summary>
         /// The frame is: start byte, sequence, two-byte big-endian body length, token, body, then
         /// checksum. For example, a 3-byte body gives a 9-byte frame with length bytes 0x00 0x03.
         /// </summary>
-        private byte[] PrepareSTKv2Cmd(byte[] CommandByte, byte sequence)
+        private byte[] PrepareSTKv2Cmd(byte[] commandBytes, byte sequence)
         {
             try
             {
-                var command_length = CommandByte.Length;
+                var command_length = commandBytes.Length;
                 var allocation_length = command_length + 6;
-                var TempByte = new byte[allocation_length];
+                var frame = new byte[allocation_length];
 
-                TempByte[0] = STK_Constants.MESSAGE_START;
-                TempByte[1] = sequence;
-                TempByte[2] = (byte)(command_length >> 8);
-                TempByte[3] = (byte)(command_length & 0xFF);
-                TempByte[4] = STK_Constants.TOKEN;
-                for (var i = 0; i < CommandByte.Length; i++)
+                frame[0] = STK_Constants.MESSAGE_START;
+                frame[1] = sequence;
+                frame[2] = (byte)(command_length >> 8);
+                frame[3] = (byte)(command_length & 0xFF);
+                frame[4] = STK_Constants.TOKEN;
+                for (var i = 0; i < commandBytes.Length; i++)
                 {
-                    TempByte[i + 5] = CommandByte[i];
+                    frame[i + 5] = commandBytes[i];
                 }
                 // The checksum is computed over the whole buffer while its last slot is still
                 // zero.
-                TempByte[allocation_length - 1] = CRCHelper.STKChecksum(TempByte);
+                frame[allocation_length - 1] = CRCHelper.STKChecksum(frame);
 
-                return TempByte;
+                return frame;
             }
             catch (Exception)
             {

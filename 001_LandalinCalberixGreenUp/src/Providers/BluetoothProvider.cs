@@ -726,7 +726,7 @@ namespace Landalin.Calberix.GreenUp.Providers
                     var commandResult =
                         await SendCommand(stationEntity, command.BuildTrameCommand((value) => new[] { (byte)value }), true, null, useQueue);
 
-                    return (PingValue)command.GetDataFromTrameResult(commandResult, (@byte) => @byte[0]);
+                    return (PingValue)command.GetDataFromTrameResult(commandResult, bytes => bytes[0]);
                 }
                 catch (Exception)
                 {
@@ -744,12 +744,12 @@ namespace Landalin.Calberix.GreenUp.Providers
         /// </summary>
         public async Task<bool> ResetBorne(StationEntity stationEntity, bool useQueue = true)
         {
-            BluetoothCommand<byte> command = new BluetoothCommand<byte>(CodesFonction.Special, (CodesRegistre)CodeSpecialRegistre.Reset, (byte)1);
+            BluetoothCommand<byte> command = new BluetoothCommand<byte>(CodesFonction.Special, (CodesRegistre)CodeSpecialRegistre.Reset, 1);
             var commandResult = await SendCommand(stationEntity, command.BuildTrameCommand((value) => new[] { value }), true, null, useQueue);
 
             await Task.Delay(_waitAfterReset);
 
-            return command.GetDataFromTrameResult(commandResult, @byte => @byte[0] == 1);
+            return command.GetDataFromTrameResult(commandResult, bytes => bytes[0] == 1);
         }
 
         /// <summary>
@@ -766,7 +766,7 @@ namespace Landalin.Calberix.GreenUp.Providers
 
             await Task.Delay(_waitAfterReset);
 
-            if (command.GetDataFromTrameResult(result, @byte => @byte[0]) != 1)
+            if (command.GetDataFromTrameResult(result, bytes => bytes[0]) != 1)
             {
                 throw new BluetoothDecommissionningError();
             }
@@ -1151,7 +1151,7 @@ namespace Landalin.Calberix.GreenUp.Providers
                 }
                 catch (Exception ex)
                 {
-                    _outputService.Info("STK Command", $"Error envoie command {leaveWriteModeCommand.ToArray<byte>().ToHexString()} : {ex}");
+                    _outputService.Info("STK Command", $"Error envoie command {leaveWriteModeCommand.ToArray().ToHexString()} : {ex}");
                     errorOnTry = ex;
                     continue;
                 }
@@ -1196,17 +1196,16 @@ namespace Landalin.Calberix.GreenUp.Providers
             trame[0x102] = checksum;
             trame[0x103] = STK_Constants.TOKEN;
 
-            var command = trame;
             bool returnValue = false;
             Exception errorOnTry = null;
             for (var index = 0; index < _commandSTKRetryLimit; index++)
             {
                 try
                 {
-                    _outputService.Info("STK", "Envoie data pour MaJ : " + command.ToHexString());
+                    _outputService.Info("STK", "Envoie data pour MaJ : " + trame.ToHexString());
 
-                    var result = await SendCommand(stationEntity, command,
-                        defaultTimeOut: 5000, waitForQueue: true);
+                    var result = await SendCommand(stationEntity, trame,
+                        defaultTimeOut: _stkCommandTimeout, waitForQueue: true);
 
                     // Byte 2 of the acknowledgement is the station's verdict. 0x01 or 0x02 returns
                     // false so the caller can resend more slowly, 0x04 and 0x03 raise the matching
@@ -1243,7 +1242,7 @@ namespace Landalin.Calberix.GreenUp.Providers
                 }
                 catch (Exception ex)
                 {
-                    _outputService.Info("STK Command", $"Error envoie command {command.ToHexString()} : {ex}");
+                    _outputService.Info("STK Command", $"Error envoie command {trame.ToHexString()} : {ex}");
                     errorOnTry = ex;
                     continue;
                 }
@@ -1287,9 +1286,7 @@ namespace Landalin.Calberix.GreenUp.Providers
             fullCommand[fullCommand.Length - 1] = checksum;
             command = fullCommand;
 
-            var sendBytes = fullCommand;
-            var sendDataLength = sendBytes.Length;
-            _outputService.Info("trace", $"Sending {sendDataLength} bytes: {Environment.NewLine}{BitConverter.ToString(sendBytes)}");
+            _outputService.Info("trace", $"Sending {fullCommand.Length} bytes: {Environment.NewLine}{BitConverter.ToString(fullCommand)}");
 
             _stkFirstHeaderBytes = null;
             _stkLastResults = null;
@@ -1483,9 +1480,9 @@ namespace Landalin.Calberix.GreenUp.Providers
                 // Frames are written in 20-byte chunks with a pause of 5 ms plus
                 // deviceDelayForTrameLattency between them. A 45-byte frame goes out as 20, 20 and
                 // 5 bytes.
-                foreach (var @byte in command.SplitIntoGroup(20))
+                foreach (var chunk in command.SplitIntoGroup(20))
                 {
-                    _bluetoothService.SendCommandToDevice(@byte.ToArray());
+                    _bluetoothService.SendCommandToDevice(chunk.ToArray());
                     await Task.Delay(_splitTrameLattency + deviceDelayForTrameLattency);
                 }
 

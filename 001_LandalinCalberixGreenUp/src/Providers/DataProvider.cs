@@ -67,9 +67,9 @@ namespace Landalin.Calberix.GreenUp.Providers
 
                 // The file is chosen by the current culture but read only once; a later culture
                 // change keeps the cached version unless it is set explicitly.
-                var message = typeof(DataProvider).GetTypeInfo().Assembly.GetManifestResourceStream(GetFileStringFromLocalCulture());
-                _currentCguVersion = CguParser.GetVersion(message);
-                message.Dispose();
+                var cguStream = typeof(DataProvider).GetTypeInfo().Assembly.GetManifestResourceStream(GetFileStringFromLocalCulture());
+                _currentCguVersion = CguParser.GetVersion(cguStream);
+                cguStream.Dispose();
 
                 return _currentCguVersion;
             }
@@ -179,18 +179,17 @@ namespace Landalin.Calberix.GreenUp.Providers
             set
             {
                 // Copies any ICollection into the stored shape; null saves an empty list.
-                var stationToAdd = new SerializableList
+                var storedList = new SerializableList
                 {
                     value = new ObservableRangeCollection<StationEntity>()
                 };
 
                 if (value != null)
                 {
-                    stationToAdd.value.AddRange(value);
+                    storedList.value.AddRange(value);
                 }
 
-                var jsonnedList = JsonConvert.SerializeObject(stationToAdd);
-                _settingsService?.AddOrUpdateValue("StationList", jsonnedList);
+                _settingsService?.AddOrUpdateValue("StationList", JsonConvert.SerializeObject(storedList));
             }
         }
 

@@ -156,8 +156,7 @@ namespace Landalin.Calberix.GreenUp.Providers
         {
             await EnsureConnection(eliotToken);
 
-            RemoveDeviceResponse removedDeviceResult = await _deviceManagmentClient.RemoveDevice(deviceId);
-            return removedDeviceResult;
+            return await _deviceManagmentClient.RemoveDevice(deviceId);
         }
 
         public async Task<GetCguConsentResponse> GetTermsOfUseConsentStatus(CGUApiParamModel param, string token, string cguToken)

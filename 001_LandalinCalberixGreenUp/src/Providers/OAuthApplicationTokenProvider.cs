@@ -84,8 +84,7 @@ namespace Landalin.Calberix.GreenUp.Providers
 
             if (response.IsSuccessStatusCode)
             {
-                var result = await response.Content.ReadAsStringAsync();
-                return result;
+                return await response.Content.ReadAsStringAsync();
             }
 
             // Any non-success status becomes an HttpResponseException carrying only the status
@@ -105,9 +104,7 @@ namespace Landalin.Calberix.GreenUp.Providers
                 requestMessage.Content = new FormUrlEncodedContent(param);
             }
 
-            var response = await ExecuteRequest(requestMessage, callFilePath, callMemberName, callLineNumber);
-
-            return response;
+            return await ExecuteRequest(requestMessage, callFilePath, callMemberName, callLineNumber);
         }
         
         private async Task<HttpResponseMessage> ExecuteRequest(HttpRequestMessage requestMessage, string callFilePath, string callMemberName, int callLineNumber)

@@ -104,7 +104,7 @@ namespace Landalin.Calberix.GreenUp.Services
             });
         }
 
-        public void NavigateToFreshPage<E>(FreshBasePageModel pageModel, object initData = null) where E : FreshBasePageModel
+        public void NavigateToFreshPage<TPageModel>(FreshBasePageModel pageModel, object initData = null) where TPageModel : FreshBasePageModel
         {
             if (pageModel.CoreMethods == null)
             {
@@ -113,7 +113,7 @@ namespace Landalin.Calberix.GreenUp.Services
             Device.BeginInvokeOnMainThread(() =>
             {
                 // Pushed non-modal and animated, for page models outside PageModelBase.
-                pageModel.CoreMethods.PushPageModel<E>(initData, false, true);
+                pageModel.CoreMethods.PushPageModel<TPageModel>(initData, false, true);
             });
         }
     }

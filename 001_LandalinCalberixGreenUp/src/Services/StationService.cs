@@ -30,9 +30,9 @@ namespace Landalin.Calberix.GreenUp.Services
         public const string StationNameRegexString = @"^([0-9]{6})-([0-9]{6})(-(Right|Left))*$";
         readonly Regex StationNameRegex = new Regex(StationNameRegexString);
 
-        public StationService(IBluetoothProvider bluetoothSynchronisation, IDataProvider dataProvider)
+        public StationService(IBluetoothProvider bluetoothProvider, IDataProvider dataProvider)
         {
-            _bluetoothProvider = bluetoothSynchronisation;
+            _bluetoothProvider = bluetoothProvider;
             _dataProvider = dataProvider;
             NearStationsList = new ObservableCollection<StationEntity>();
         }
@@ -185,22 +185,21 @@ namespace Landalin.Calberix.GreenUp.Services
 
         public async Task<StationEntity> GetBluetoothStationInfo(StationEntity stationEntity)
         {
-            var updatedStation = stationEntity;
-            updatedStation.VersionLogicielle = await RequestCommand(_bluetoothProvider.GetNumeroVersionBorne, stationEntity);
-            updatedStation.VersionMaterielle = await RequestCommand(_bluetoothProvider.GetNumeroVersionMaterielleBorne, stationEntity);
-            updatedStation.NumeroSerie = await RequestCommand(_bluetoothProvider.GetNumeroSerieBorne, stationEntity);
-            updatedStation.ReferenceBorne = await RequestCommand(_bluetoothProvider.GetReferenceBorne, stationEntity);
-            updatedStation.NumeroTracabilite = await RequestCommand(_bluetoothProvider.GetTracabilityBorne, stationEntity);
-            updatedStation.ChargeStatus = await RequestCommand(_bluetoothProvider.GetStatusChargeBorne, stationEntity);
-            updatedStation.EtatBorne = await RequestCommand(_bluetoothProvider.GetStatusBorne, stationEntity);
-            updatedStation.PresenceKitCom = await RequestCommand(_bluetoothProvider.GetKitComStatusBorne, stationEntity);
-            updatedStation.LancerCharge = await RequestCommand(_bluetoothProvider.GetLancerChargeBorne, stationEntity);
-            updatedStation.AutomationCapacity = await RequestCommand(_bluetoothProvider.GetNumeroAutomationCapacity, stationEntity);
-            updatedStation.ErrorCodification = await RequestCommand(_bluetoothProvider.GetErrorCodificationBorne, stationEntity);
-            updatedStation.ModeCharge = await RequestCommand(_bluetoothProvider.GetChargingModeBorne, stationEntity);
-            updatedStation.RapportDerniereCharge = await RequestCommand(_bluetoothProvider.GetLastChargeReport, stationEntity);
-            updatedStation.DeviceAddress = await RequestCommand(_bluetoothProvider.GetMacAdresse, stationEntity);
-            updatedStation.HardwareId = await RequestCommand(_bluetoothProvider.GetHardwareId, stationEntity);
+            stationEntity.VersionLogicielle = await RequestCommand(_bluetoothProvider.GetNumeroVersionBorne, stationEntity);
+            stationEntity.VersionMaterielle = await RequestCommand(_bluetoothProvider.GetNumeroVersionMaterielleBorne, stationEntity);
+            stationEntity.NumeroSerie = await RequestCommand(_bluetoothProvider.GetNumeroSerieBorne, stationEntity);
+            stationEntity.ReferenceBorne = await RequestCommand(_bluetoothProvider.GetReferenceBorne, stationEntity);
+            stationEntity.NumeroTracabilite = await RequestCommand(_bluetoothProvider.GetTracabilityBorne, stationEntity);
+            stationEntity.ChargeStatus = await RequestCommand(_bluetoothProvider.GetStatusChargeBorne, stationEntity);
+            stationEntity.EtatBorne = await RequestCommand(_bluetoothProvider.GetStatusBorne, stationEntity);
+            stationEntity.PresenceKitCom = await RequestCommand(_bluetoothProvider.GetKitComStatusBorne, stationEntity);
+            stationEntity.LancerCharge = await RequestCommand(_bluetoothProvider.GetLancerChargeBorne, stationEntity);
+            stationEntity.AutomationCapacity = await RequestCommand(_bluetoothProvider.GetNumeroAutomationCapacity, stationEntity);
+            stationEntity.ErrorCodification = await RequestCommand(_bluetoothProvider.GetErrorCodificationBorne, stationEntity);
+            stationEntity.ModeCharge = await RequestCommand(_bluetoothProvider.GetChargingModeBorne, stationEntity);
+            stationEntity.RapportDerniereCharge = await RequestCommand(_bluetoothProvider.GetLastChargeReport, stationEntity);
+            stationEntity.DeviceAddress = await RequestCommand(_bluetoothProvider.GetMacAdresse, stationEntity);
+            stationEntity.HardwareId = await RequestCommand(_bluetoothProvider.GetHardwareId, stationEntity);
             var courant = await RequestCommand(_bluetoothProvider.GetChargingCourantBorne, stationEntity);
             // The last value is the assigned current and the rest are the charge currents. For
             // example, [6, 10, 16, 32] gives CourantCharge [6, 10, 16] and CourantAssigne 32, and
@@ -210,14 +209,14 @@ namespace Landalin.Calberix.GreenUp.Services
                 stationEntity.CourantCharge = courant.GetRange(0, courant.Count - 1);
                 stationEntity.CourantAssigne = courant.Last();
             }
-            updatedStation.Planning = await RequestCommand(_bluetoothProvider.GetPlanning, stationEntity);
+            stationEntity.Planning = await RequestCommand(_bluetoothProvider.GetPlanning, stationEntity);
 
             // Only the first identifier pair is taken, and it never overwrites an existing key.
-            var tmp = _bluetoothProvider.LastIosIdentifier?.ToList();
-            if (tmp != null && tmp.Any())
+            var iosIdentifiers = _bluetoothProvider.LastIosIdentifier?.ToList();
+            if (iosIdentifiers != null && iosIdentifiers.Any())
             {
-                if (!stationEntity.PlatformiOsDeviceIdentifiers.ContainsKey(tmp[0].Key))
-                    stationEntity.PlatformiOsDeviceIdentifiers.Add(tmp[0].Key, tmp[0].Value);
+                if (!stationEntity.PlatformiOsDeviceIdentifiers.ContainsKey(iosIdentifiers[0].Key))
+                    stationEntity.PlatformiOsDeviceIdentifiers.Add(iosIdentifiers[0].Key, iosIdentifiers[0].Value);
             }
 
             CacheHelper.UpdateStation(stationEntity);
@@ -228,19 +227,18 @@ namespace Landalin.Calberix.GreenUp.Services
         {
             try
             {
-                var updatedStation = stationEntity;
                 // Passing true makes any unsupported read abort the whole call rather than leave a
                 // default value.
-                updatedStation.VersionLogicielle = await RequestCommand(_bluetoothProvider.GetNumeroVersionBorne, stationEntity, true);
-                updatedStation.VersionMaterielle = await RequestCommand(_bluetoothProvider.GetNumeroVersionMaterielleBorne, stationEntity, true);
-                updatedStation.ReferenceBorne = await RequestCommand(_bluetoothProvider.GetReferenceBorne, stationEntity, true);
-                updatedStation.NumeroSerie = await RequestCommand(_bluetoothProvider.GetNumeroSerieBorne, stationEntity, true);
-                updatedStation.NumeroTracabilite = await RequestCommand(_bluetoothProvider.GetTracabilityBorne, stationEntity, true);
-                updatedStation.PresenceKitCom = await RequestCommand(_bluetoothProvider.GetKitComStatusBorne, stationEntity, true);
-                updatedStation.AutomationCapacity = await RequestCommand(_bluetoothProvider.GetNumeroAutomationCapacity, stationEntity, true);
-                updatedStation.DeviceAddress = await RequestCommand(_bluetoothProvider.GetMacAdresse, stationEntity, true);
-                updatedStation.PointSide = await RequestCommand(_bluetoothProvider.GetChargingPointSide, stationEntity, true);
-                updatedStation.HardwareId = await RequestCommand(_bluetoothProvider.GetHardwareId, stationEntity, true);
+                stationEntity.VersionLogicielle = await RequestCommand(_bluetoothProvider.GetNumeroVersionBorne, stationEntity, true);
+                stationEntity.VersionMaterielle = await RequestCommand(_bluetoothProvider.GetNumeroVersionMaterielleBorne, stationEntity, true);
+                stationEntity.ReferenceBorne = await RequestCommand(_bluetoothProvider.GetReferenceBorne, stationEntity, true);
+                stationEntity.NumeroSerie = await RequestCommand(_bluetoothProvider.GetNumeroSerieBorne, stationEntity, true);
+                stationEntity.NumeroTracabilite = await RequestCommand(_bluetoothProvider.GetTracabilityBorne, stationEntity, true);
+                stationEntity.PresenceKitCom = await RequestCommand(_bluetoothProvider.GetKitComStatusBorne, stationEntity, true);
+                stationEntity.AutomationCapacity = await RequestCommand(_bluetoothProvider.GetNumeroAutomationCapacity, stationEntity, true);
+                stationEntity.DeviceAddress = await RequestCommand(_bluetoothProvider.GetMacAdresse, stationEntity, true);
+                stationEntity.PointSide = await RequestCommand(_bluetoothProvider.GetChargingPointSide, stationEntity, true);
+                stationEntity.HardwareId = await RequestCommand(_bluetoothProvider.GetHardwareId, stationEntity, true);
 
                 // The station must support all five registers that CommissionDevice writes, or
                 // commissioning is refused up front.
@@ -251,11 +249,11 @@ namespace Landalin.Calberix.GreenUp.Services
                     !CodeRegistreExtensions.IsSupportedByStation(CodesRegistre.SecondaryKey, stationEntity))
                     throw new BluetoothCommandNotSupportedException();
 
-                var tmp = _bluetoothProvider.LastIosIdentifier?.ToList();
-                if (tmp != null && tmp.Any())
+                var iosIdentifiers = _bluetoothProvider.LastIosIdentifier?.ToList();
+                if (iosIdentifiers != null && iosIdentifiers.Any())
                 {
-                    if (!stationEntity.PlatformiOsDeviceIdentifiers.ContainsKey(tmp[0].Key))
-                        stationEntity.PlatformiOsDeviceIdentifiers.Add(tmp[0].Key, tmp[0].Value);
+                    if (!stationEntity.PlatformiOsDeviceIdentifiers.ContainsKey(iosIdentifiers[0].Key))
+                        stationEntity.PlatformiOsDeviceIdentifiers.Add(iosIdentifiers[0].Key, iosIdentifiers[0].Value);
                 }
             }
             catch (BluetoothBornInUpdateFirmwareMode)

@@ -249,7 +249,7 @@ namespace Landalin.Calberix.GreenUp.Domain.EliotModels
 			// A null list counts as having no tags, so every lookup returns null.
 			if (tags == null)
 				return null;
-			return tags.FirstOrDefault((TagModel tag) => tag.Key == tagName)?.Value;
+			return tags.FirstOrDefault(tag => tag.Key == tagName)?.Value;
 		}
 
 		public static DeviceModel ToDeviceModel(this StationEntity stationEntity, string plantId = null)

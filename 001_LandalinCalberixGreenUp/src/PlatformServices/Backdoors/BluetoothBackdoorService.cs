@@ -60,7 +60,7 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors
             // Avoid two times the same connexion in a row
             if (_connectedDevice != null && device.Equals(_connectedDevice))
             {
-                var task = Task.Run(RespondToConnect);
+                Task.Run(RespondToConnect);
                 return;
             }
 
@@ -102,7 +102,7 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors
 
             // The response is not awaited, so this returns at once and the FIFO events arrive
             // later, off the caller's thread.
-            var task = Task.Run(RespondToCommand);
+            Task.Run(RespondToCommand);
         }
 
         public void StartSanBluetooth()

@@ -23,6 +23,6 @@ namespace Landalin.Calberix.GreenUp.Services.Contracts
 
         void NavigateTo<T>(FreshBasePageModel pageModel, object initData = null) where T : PageModelBase;
 
-        void NavigateToFreshPage<E>(FreshBasePageModel pageModel, object initData = null) where E : FreshBasePageModel;
+        void NavigateToFreshPage<TPageModel>(FreshBasePageModel pageModel, object initData = null) where TPageModel : FreshBasePageModel;
     }
 }

@@ -20,7 +20,6 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
     {
         private const int TrameDataStartingIndex = 3;
         private const int TrameNondataSize = 6;
-        private const byte KitComWriteRegistre = 36;
         protected readonly byte[] _lastCommand;
         protected readonly StationEntity _stationEntityForGetResult;
 
@@ -88,12 +87,10 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
                       ? (byte)TransfertTerminalCode.Success
                       : (byte)TransfertTerminalCode.Fail;
 
-                    var functionCode = (byte)CodesFonction.Write;
-                    // Same byte as key; the reply echoes the register that was requested.
-                    var key2 = _lastCommand[2];
+                    // The reply echoes the register that was requested.
                     return new BluetoothCommand<List<byte>>(
-                        (CodesFonction)functionCode,
-                        (CodesRegistre)key2,
+                        CodesFonction.Write,
+                        (CodesRegistre)key,
                         new List<byte> { codeTransfertTerminal }).BuildTrameCommand(data => data.ToArray());
 
                 case (byte)CodesRegistre.EtatBorne:
@@ -138,7 +135,7 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
                     return new BluetoothCommand<bool>(
                         CodesFonction.Write,
                         CodesRegistre.Charge,
-                        _stationEntityForGetResult.LancerCharge).BuildTrameCommand(numero => new[] { Convert.ToByte(numero) });
+                        _stationEntityForGetResult.LancerCharge).BuildTrameCommand(data => new[] { Convert.ToByte(data) });
 
                 case (byte)CodesRegistre.DerogationCharge:
                     // Stored as LancerChargeDiffere, which the reply echoes.
@@ -146,10 +143,10 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
                     return new BluetoothCommand<bool>(
                         CodesFonction.Write,
                         CodesRegistre.DerogationCharge,
-                        _stationEntityForGetResult.LancerChargeDiffere).BuildTrameCommand(numero => new[] { Convert.ToByte(numero) });
+                        _stationEntityForGetResult.LancerChargeDiffere).BuildTrameCommand(data => new[] { Convert.ToByte(data) });
 
                 // The network kit chosen is echoed; the stored PresenceKitCom is left untouched.
-                case KitComWriteRegistre:
+                case (byte)CodesRegistre.ReseauKitComUtilise:
                     return new BluetoothCommand<byte>(
                         CodesFonction.Write,
                         CodesRegistre.ReseauKitComUtilise, GetLastDataBytes()[0])
@@ -232,13 +229,13 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
                     return new BluetoothCommand<bool>(
                         CodesFonction.Read,
                         CodesRegistre.PresenceKitCom, _stationEntityForGetResult.PresenceKitCom)
-                        .BuildTrameCommand(numero => new[] { Convert.ToByte(numero) });
+                        .BuildTrameCommand(data => new[] { Convert.ToByte(data) });
 
                 case (byte)CodesRegistre.AutoModePossibilite:
                     return new BluetoothCommand<AutomationModeCapacities>(
                         CodesFonction.Read,
                         CodesRegistre.AutoModePossibilite, _stationEntityForGetResult.AutomationCapacity)
-                        .BuildTrameCommand(data => BitConverter.GetBytes((int)((byte)data)).Take(1).ToArray());
+                        .BuildTrameCommand(data => BitConverter.GetBytes((int)data).Take(1).ToArray());
 
                 case (byte)CodesRegistre.EtatCharge:
                     return new BluetoothCommand<ChargeStatus>(
@@ -269,7 +266,7 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
                     return new BluetoothCommand<List<byte>>(
                         CodesFonction.Read,
                         CodesRegistre.CourantCharge,
-                        curent).BuildTrameCommand(data => data.ToArray()).ToArray();
+                        curent).BuildTrameCommand(data => data.ToArray());
 
                 case (byte)CodesRegistre.ModeCharge:
                     return new BluetoothCommand<ModeCharge>(
@@ -301,7 +298,7 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.Factories
                         CodesFonction.Read,
                         CodesRegistre.Charge,
                         _stationEntityForGetResult.LancerCharge)
-                        .BuildTrameCommand(numero => new[] { Convert.ToByte(numero) });
+                        .BuildTrameCommand(data => new[] { Convert.ToByte(data) });
 
                 case (byte)CodesRegistre.LancerMiseAJour:
                     // Flags the exchange as STK; the reply carries no data.

@@ -21,7 +21,7 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.MockedData
             // DeviceId is a new Guid on every call, so two calls never yield the same id.
             // DeviceAddress differs between the three fault stations, while HardwareId is the same
             // for all of them.
-            var model = new StationEntity()
+            return new StationEntity()
             {
                 DeviceId = Guid.NewGuid().ToString(),
                 DeviceName = "[Mock] Reset",
@@ -62,7 +62,6 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.MockedData
                     HP_Consommation = 16.42
                 }
             };
-            return model;
         }
 
         /// <summary>
@@ -72,7 +71,7 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.MockedData
         /// </summary>
         public static StationEntity ProblemNonReset()
         {
-            var model = new StationEntity()
+            return new StationEntity()
             {
                 DeviceId = Guid.NewGuid().ToString(),
                 DeviceName = "[Mock] Non Reset",
@@ -113,7 +112,6 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.MockedData
                     HP_Consommation = 16.42
                 }
             };
-            return model;
         }
 
         /// <summary>
@@ -122,7 +120,7 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.MockedData
         /// </summary>
         public static StationEntity ProblemFirmwareUpdate()
         {
-            var model = new StationEntity()
+            return new StationEntity()
             {
                 DeviceId = Guid.NewGuid().ToString(),
                 DeviceName = "[Mock] Erreur Firmware Update",
@@ -163,7 +161,6 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.MockedData
                     HP_Consommation = 16.42
                 }
             };
-            return model;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.MockedData
             // DeviceId is left null here, while every other sample gets a new Guid on each call.
             // CourantAssigne 13 and planning Intensite 10 are both values from the CourantCharge
             // list {10, 13, 14, 19}.
-            var model = new StationEntity()
+            return new StationEntity()
             {
                 DeviceId = null,
                 DeviceName = "[MOCK] 059003-000001",
@@ -61,7 +61,6 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.MockedData
                     HP_Consommation = 16.42
                 }
             };
-            return model;
         }
 
         /// <summary>
@@ -70,7 +69,7 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.MockedData
         public static StationEntity BuildSampleData2()
         {
             // DeviceAddress is equal to HardwareId here, unlike in the other samples.
-            var model = new StationEntity()
+            return new StationEntity()
             {
                 DeviceId = Guid.NewGuid().ToString(),
                 DeviceName = "[MOCK] 059003-000002",
@@ -111,7 +110,6 @@ namespace Landalin.Calberix.GreenUp.PlatformServices.Backdoors.MockedData
                     HP_Consommation = 0.000
                 }
             };
-            return model;
         }
     }
 }
