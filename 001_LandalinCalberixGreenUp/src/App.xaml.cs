@@ -48,7 +48,7 @@ namespace Landalin.Calberix.GreenUp
         /// Counts calls to TryBeginTestSession. It goes back to zero only when the confirmation is
         /// cancelled.
         /// </summary>
-        private short executeCounter = 0;
+        private short testSessionRequestCount = 0;
 
         #endregion
 
@@ -84,8 +84,8 @@ namespace Landalin.Calberix.GreenUp
         /// </summary>
         public async Task<bool> TryBeginTestSession()
         {
-            executeCounter++;
-            if (executeCounter < 10)
+            testSessionRequestCount++;
+            if (testSessionRequestCount < 10)
             {
                 return false;
             }
@@ -116,7 +116,7 @@ namespace Landalin.Calberix.GreenUp
             // Cancelling restarts the count, so ten more calls are needed before the prompt shows
             // again. A confirmed session leaves the counter as it is, so every later call prompts
             // at once.
-            executeCounter = 0;
+            testSessionRequestCount = 0;
 
             return false;
         }

@@ -152,11 +152,11 @@ namespace Landalin.Calberix.GreenUp
             var loadCurrentStationPage = FreshPageModelResolver.ResolvePageModel<LoadCurrentStationPageModel>();
             var loadCurrentStationContainer = new FreshNavigationContainer(loadCurrentStationPage, NavigationContainerName.LoadCurrentStationContainer);
 
-            var addStationPageModel = FreshPageModelResolver.ResolvePageModel<AddStationPageModel>();
-            var addStationContainer = new FreshNavigationContainer(addStationPageModel, NavigationContainerName.AddStationContainer);
+            var addStationPage = FreshPageModelResolver.ResolvePageModel<AddStationPageModel>();
+            var addStationContainer = new FreshNavigationContainer(addStationPage, NavigationContainerName.AddStationContainer);
 
-            var errorPageModel = FreshPageModelResolver.ResolvePageModel<ErrorPageModel>(new ErrorModel() { Title = GreenUpLoc.ErrPage_SupportBle_Title, Content = GreenUpLoc.ErrPage_SupportBle_Content });
-            var errorContainer = new FreshNavigationContainer(errorPageModel, NavigationContainerName.ErrorContainer);
+            var errorPage = FreshPageModelResolver.ResolvePageModel<ErrorPageModel>(new ErrorModel() { Title = GreenUpLoc.ErrPage_SupportBle_Title, Content = GreenUpLoc.ErrPage_SupportBle_Content });
+            var errorContainer = new FreshNavigationContainer(errorPage, NavigationContainerName.ErrorContainer);
 
             var mainContainer = new MasterNavigationContainer(NavigationContainerName.MainContainer);
             mainContainer.Init(GreenUpLoc.Menu_MasterTitle, ImagePaths.PictoBtnNavbarMenu);
@@ -175,8 +175,8 @@ namespace Landalin.Calberix.GreenUp
             mainContainer.AddLink<HelpLink>(GreenUpLoc.Menu_Help);
             mainContainer.AddLink<LogoutLink>(GreenUpLoc.Menu_Logout);
 
-            var cguPageModel = FreshPageModelResolver.ResolvePageModel<CGUPageModel>();
-            var NavigationPage = new FreshNavigationContainer(cguPageModel, NavigationContainerName.ValidateCGUContainer);
+            var cguPage = FreshPageModelResolver.ResolvePageModel<CGUPageModel>();
+            var cguContainer = new FreshNavigationContainer(cguPage, NavigationContainerName.ValidateCGUContainer);
 
             // Blocks until the task finishes. Passing false sends a signed-in user with BLE
             // support to LoadCurrentStationContainer, not to AddStation or Main.
@@ -184,7 +184,7 @@ namespace Landalin.Calberix.GreenUp
             switch (nextNavigation)
             {
                 case NavigationContainerName.ValidateCGUContainer:
-                    return NavigationPage;
+                    return cguContainer;
                 case NavigationContainerName.AddStationContainer:
                     return addStationContainer;
                 case NavigationContainerName.LoginContainer:
@@ -238,7 +238,7 @@ namespace Landalin.Calberix.GreenUp
                     return NavigationContainerName.ErrorContainer;
                 }
 
-                StationEntity last = dataProvider.CurrentStation;
+                StationEntity currentStation = dataProvider.CurrentStation;
 
                 // At first launch (false), the current station is loaded before the app chooses
                 // between adding a station and the main screen.
@@ -249,7 +249,7 @@ namespace Landalin.Calberix.GreenUp
 
                 // A missing current station, or one without a DeviceId, sends the user to add a
                 // station.
-                if (last?.DeviceId == null)
+                if (currentStation?.DeviceId == null)
                 {
                     return NavigationContainerName.AddStationContainer;
                 }
@@ -311,8 +311,6 @@ namespace Landalin.Calberix.GreenUp
 
             plants.Add(new PlantModel() { OwnerId = "ownerIdstring", Address = "1 rue de l'Exemple", Country = "France", ZipCode = "69009", Name = "Default"});
 
-            List<PlantModel> PlantModels = plants;
-
             List<StationEntity> devices = new List<StationEntity>();
 
             // Available stations to list
@@ -328,9 +326,9 @@ namespace Landalin.Calberix.GreenUp
             devices.Add(SampleData.BuildSampleData2());
 
             var eliotProvider =  FreshIOC.Container.Resolve<IEliotProvider>() as EliotMockProvider;
-            eliotProvider?.AddPlants(PlantModels);
+            eliotProvider?.AddPlants(plants);
             // First() picks the single plant added above.
-            eliotProvider?.AddDevicesToPlant(devices, PlantModels.First());
+            eliotProvider?.AddDevicesToPlant(devices, plants.First());
         }
     }
 }

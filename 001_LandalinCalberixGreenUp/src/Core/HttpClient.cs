@@ -156,8 +156,7 @@ namespace Landalin.Calberix.GreenUp.Core
                 requestMessage.Content = new StringContent(serializedRequest, Encoding.UTF8, "application/json");
             }
 
-            var requestResult = await ExecuteRequest(requestMessage, callFilePath, callMemberName, callLineNumber);
-            return requestResult;
+            return await ExecuteRequest(requestMessage, callFilePath, callMemberName, callLineNumber);
         }
 
         private async Task<HttpResponseMessage> ExecuteRequest(HttpRequestMessage requestMessage, string callFilePath, string callMemberName, int callLineNumber)

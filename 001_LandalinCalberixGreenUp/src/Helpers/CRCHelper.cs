@@ -32,7 +32,7 @@ namespace Landalin.Calberix.GreenUp.Helpers
                 }
             }
 
-            return (ushort)crc;
+            return crc;
         }
 
         /// <summary>

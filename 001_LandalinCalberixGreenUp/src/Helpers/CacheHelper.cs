@@ -51,7 +51,7 @@ namespace Landalin.Calberix.GreenUp.Helpers
             {
                 var stationListFromEliot = await _eliotAccountService.GetAllModule();
 
-                UpdateCacheWithListEliot(PrepareAllOneStation(stationListFromEliot));
+                UpdateCacheWithListEliot(ToStationEntities(stationListFromEliot));
             }
             _stationService.CleanCache();
         }
@@ -78,14 +78,13 @@ namespace Landalin.Calberix.GreenUp.Helpers
             }
         }
 
-        private static ObservableRangeCollection<StationEntity> PrepareAllOneStation(ObservableRangeCollection<DeviceModel> devices)
+        private static ObservableRangeCollection<StationEntity> ToStationEntities(ObservableRangeCollection<DeviceModel> devices)
         {
             var stations = new ObservableRangeCollection<StationEntity>();
 
-            foreach (var station in devices)
+            foreach (var device in devices)
             {
-                var newStation = station.ToStationEntity();
-                stations.Add(newStation);
+                stations.Add(device.ToStationEntity());
             }
 
             return stations;

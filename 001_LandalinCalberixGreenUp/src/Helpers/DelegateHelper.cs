@@ -12,7 +12,7 @@ namespace Landalin.Calberix.GreenUp.Helpers
         /// Makes at most triesCount calls and always at least one, so 0 and 1 both mean a single
         /// call. For example, triesCount 3 gives calls numbered 1, 2 and 3.
         /// </summary>
-        public static async Task<Tuple<bool, Exception>> RetryInvoke(Action<byte> action, byte triesCount, TimeSpan? timeToWaitBetweenTriesInMilliseconds)
+        public static async Task<Tuple<bool, Exception>> RetryInvoke(Action<byte> action, byte triesCount, TimeSpan? timeToWaitBetweenTries)
         {
             byte tryNumber = 1;
             // The lambda captures tryNumber, so each call receives the current 1-based attempt
@@ -24,8 +24,8 @@ namespace Landalin.Calberix.GreenUp.Helpers
             while ((result.Item1 == false) && (tryNumber++ < triesCount))
             {
                 // The wait happens only between attempts, never before the first one.
-                if (timeToWaitBetweenTriesInMilliseconds.HasValue)
-                    await Task.Delay(timeToWaitBetweenTriesInMilliseconds.Value);
+                if (timeToWaitBetweenTries.HasValue)
+                    await Task.Delay(timeToWaitBetweenTries.Value);
 
                 result = DelegateHelper.TryInvoke(() => action(tryNumber));
             }
@@ -34,15 +34,15 @@ namespace Landalin.Calberix.GreenUp.Helpers
             return result;
         }
 
-        public static async Task<Tuple<bool, TResult, Exception>> RetryInvoke<TResult>(Func<byte, TResult> func, byte triesCount, TimeSpan? timeToWaitBetweenTriesInMilliseconds)
+        public static async Task<Tuple<bool, TResult, Exception>> RetryInvoke<TResult>(Func<byte, TResult> func, byte triesCount, TimeSpan? timeToWaitBetweenTries)
         {
             byte tryNumber = 1;
             Tuple<bool, TResult, Exception> result = DelegateHelper.TryInvoke<TResult>(() => func(tryNumber));
 
             while ((result.Item1 == false) && (tryNumber++ < triesCount))
             {
-                if (timeToWaitBetweenTriesInMilliseconds.HasValue)
-                    await Task.Delay(timeToWaitBetweenTriesInMilliseconds.Value);
+                if (timeToWaitBetweenTries.HasValue)
+                    await Task.Delay(timeToWaitBetweenTries.Value);
 
                 result = DelegateHelper.TryInvoke<TResult>(() => func(tryNumber));
             }

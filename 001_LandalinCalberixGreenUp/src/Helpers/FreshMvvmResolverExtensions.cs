@@ -34,13 +34,13 @@ namespace Landalin.Calberix.GreenUp.Helpers
 
             // The mapped name must resolve through Type.GetType, otherwise this throws "not
             // found".
-            var fullyQualifiedTypeName = Type.GetType(typeName);
-            if (fullyQualifiedTypeName == null)
+            var pageType = Type.GetType(typeName);
+            if (pageType == null)
             {
                 throw new Exception(typeName + " not found");
             }
 
-            var targetPage = (PopupPageBase)FreshIOC.Container.Resolve(fullyQualifiedTypeName);
+            var targetPage = (PopupPageBase)FreshIOC.Container.Resolve(pageType);
             return BindingPopupPageModel(data, targetPage, pageModel);
         }
 

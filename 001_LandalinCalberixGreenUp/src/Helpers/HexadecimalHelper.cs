@@ -64,9 +64,9 @@ namespace Landalin.Calberix.GreenUp.Helpers
         /// Converts a byte to its hexadecimal representation
         /// </summary>
         /// <returns>The hexadecimal string.</returns>
-        /// <param name="ba">Byte.</param>
-        public static string ToHexString(this byte ba) {
-            return BitConverter.ToString(new[] { ba }).Replace("-", "");
+        /// <param name="value">Byte.</param>
+        public static string ToHexString(this byte value) {
+            return BitConverter.ToString(new[] { value }).Replace("-", "");
         }
 
         public static string ToUTF8String(this byte[] ba) 
@@ -75,9 +75,9 @@ namespace Landalin.Calberix.GreenUp.Helpers
             return UTF8Encoding.UTF8.GetString(ba, 0, ba.Length);
         }
 
-        public static byte[] UTF8StringToByteArray(this string ba)
+        public static byte[] UTF8StringToByteArray(this string text)
         {
-            return UTF8Encoding.UTF8.GetBytes(ba);
+            return UTF8Encoding.UTF8.GetBytes(text);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using FreshMvvm;
 using Landalin.Calberix.GreenUp.Core.UI.PageModels;
+using Landalin.Calberix.GreenUp.Navigation;
 using Landalin.Calberix.GreenUp.Providers.Contracts;
 
 namespace Landalin.Calberix.GreenUp.Helpers
@@ -10,17 +11,16 @@ namespace Landalin.Calberix.GreenUp.Helpers
         /// Opens the main container when a current station is set, otherwise the add-station flow.
         /// Either way the root navigation is replaced.
         /// </summary>
-        public static void FirstNavigation(PageModelBase page)
+        public static void FirstNavigation(PageModelBase pageModel)
         {
             var dataProvider = FreshIOC.Container.Resolve<IDataProvider>();
             // A station saved without a DeviceId (what clearing it saves) counts as none.
             if (dataProvider.CurrentStation?.DeviceId != null)
             {
-                page.CoreMethods.SwitchOutRootNavigation("MainContainer");
+                pageModel.CoreMethods.SwitchOutRootNavigation(NavigationContainerName.MainContainer);
                 return;
             }
-            page.CoreMethods.SwitchOutRootNavigation("AddStationContainer");
-            return;
+            pageModel.CoreMethods.SwitchOutRootNavigation(NavigationContainerName.AddStationContainer);
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Landalin.Calberix.GreenUp.Helpers {
             {
                 AvailableLanguages currentCulture = FreshMvvm.FreshIOC.Container.Resolve<IDataProvider>().CurrentCulture;
 
-                if (currentCulture.Equals(ci == null ? null : (object)(AvailableLanguages)System.Enum.Parse(typeof(AvailableLanguages), ci.Name))) {
+                if (currentCulture.Equals(ci == null ? null : System.Enum.Parse(typeof(AvailableLanguages), ci.Name))) {
                     return;
                 }
 
@@ -82,7 +82,7 @@ namespace Landalin.Calberix.GreenUp.Helpers {
 
             if (translated == null)
             {
-                translated = string.Format("{0}", Text);
+                translated = Text;
             }
 
             return translated;

@@ -9,7 +9,7 @@ namespace Landalin.Calberix.GreenUp.Helpers
         /// Returns null for an empty stream and runs synchronously. CopyTo reads from the current
         /// position to the end.
         /// </summary>
-        public static byte[] GetBytesFromStreamAsync(Stream stream)
+        public static byte[] GetBytesFromStream(Stream stream)
         {
             using (var memoryStream = new MemoryStream())
             {

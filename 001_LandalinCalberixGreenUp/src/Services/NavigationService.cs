@@ -1,5 +1,6 @@
 using Landalin.Calberix.GreenUp.Core.UI.Containers;
 using Landalin.Calberix.GreenUp.Core.UI.PageModels;
+using Landalin.Calberix.GreenUp.Navigation;
 using Landalin.Calberix.GreenUp.Services.Contracts;
 using Landalin.Calberix.GreenUp.UI.Screens.PageModels;
 using FreshMvvm;
@@ -61,7 +62,7 @@ namespace Landalin.Calberix.GreenUp.Services
             }
             // Returns without navigating if "MainContainer" is missing or not a
             // MasterNavigationContainer.
-            var mainContainer = FreshIOC.Container.Resolve<IFreshNavigationService>("MainContainer") as MasterNavigationContainer;
+            var mainContainer = FreshIOC.Container.Resolve<IFreshNavigationService>(NavigationContainerName.MainContainer) as MasterNavigationContainer;
 
             if (mainContainer == null) return;
             

@@ -72,7 +72,7 @@ namespace Landalin.Calberix.GreenUp.Droid.Renderers
                     var stream = await ((StreamImageSource)ImageSource).Stream(new System.Threading.CancellationToken());
 
                     //Save stream as byte array
-                    bytes = Utils.GetBytesFromStreamAsync(stream);
+                    bytes = Utils.GetBytesFromStream(stream);
                 }
                 else if (ImageSource is FileImageSource)
                 {
@@ -81,7 +81,7 @@ namespace Landalin.Calberix.GreenUp.Droid.Renderers
                     //Load resource from file (must be in drawable folder, named without its extension)
                     var resourceID = (int)drawable.GetField(System.IO.Path.GetFileNameWithoutExtension(((FileImageSource)ImageSource).File)).GetValue(null);
                     //Save stream as byte array
-                    bytes = Utils.GetBytesFromStreamAsync(this.Resources.OpenRawResource(resourceID));
+                    bytes = Utils.GetBytesFromStream(this.Resources.OpenRawResource(resourceID));
                 }
                 else 
                 {

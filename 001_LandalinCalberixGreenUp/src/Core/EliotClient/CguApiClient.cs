@@ -79,7 +79,7 @@ namespace Landalin.Calberix.GreenUp.Core.EliotClient
             {
                 // On traduit la langue au format GreenUp en format CultureIso.
                 result = await RequestWithResult<GetCguConsentResponse>(HttpMethod.Get,
-                string.Format("consent?appId={0}&documentType={1}&language={2}", cguApiParamModel.AppId, cguApiParamModel.DocumentType, ((AvailableLanguages)System.Enum.Parse(typeof(AvailableLanguages), cguApiParamModel.Language).GetHashCode()).ToCultureIso()));
+                string.Format("consent?appId={0}&documentType={1}&language={2}", cguApiParamModel.AppId, cguApiParamModel.DocumentType, ((AvailableLanguages)System.Enum.Parse(typeof(AvailableLanguages), cguApiParamModel.Language)).ToCultureIso()));
             }
             else
             {

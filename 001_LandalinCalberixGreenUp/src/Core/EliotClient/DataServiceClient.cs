@@ -35,18 +35,14 @@ namespace Landalin.Calberix.GreenUp.Core.EliotClient
         {
             // A null plant is rejected before any request is made.
             if (plant == null) throw new NullReferenceException();
-            PlantModel result = await RequestWithResult<PlantModel>(HttpMethod.Post, "plants", plant);
-
-            return result;
+            return await RequestWithResult<PlantModel>(HttpMethod.Post, "plants", plant);
         }
 
         public async Task<RemovePlantResponse> RemovePlant(string plantId)
         {
             // Only null is rejected here. An empty id still builds the path "plants/".
             if (plantId == null) throw new NullReferenceException();
-            RemovePlantResponse jsonResult = await RequestWithResult<RemovePlantResponse>(HttpMethod.Delete, string.Format("plants/{0}", plantId));
-
-            return jsonResult;
+            return await RequestWithResult<RemovePlantResponse>(HttpMethod.Delete, string.Format("plants/{0}", plantId));
         }
 
         public async System.Threading.Tasks.Task<MvvmHelpers.ObservableRangeCollection<PlantModel>> GetAllPlants()
@@ -67,8 +63,7 @@ namespace Landalin.Calberix.GreenUp.Core.EliotClient
         {
             // Returns the raw JSON text of the plant without deserializing it.
             HttpResponseMessage response = await Request(HttpMethod.Get, string.Format("plants/{0}", plantId));
-            var result = await response.Content.ReadAsStringAsync();
-            return result;
+            return await response.Content.ReadAsStringAsync();
         }
 
         public async System.Threading.Tasks.Task<MvvmHelpers.ObservableRangeCollection<DeviceModel>> GetAllModule()

@@ -29,8 +29,7 @@ namespace Landalin.Calberix.GreenUp.Core.EliotClient
             // trace.
             try
             {
-                DeviceCommissioningResponse result = await RequestWithResult<DeviceCommissioningResponse>(HttpMethod.Post, "device", device);
-                return result;
+                return await RequestWithResult<DeviceCommissioningResponse>(HttpMethod.Post, "device", device);
             }
             catch (HttpResponseException httpRespException)
             {
@@ -47,8 +46,7 @@ namespace Landalin.Calberix.GreenUp.Core.EliotClient
             // Both null and empty ids are rejected, so the path is never "device/".
             if (string.IsNullOrEmpty(deviceId)) throw new NullReferenceException();
 
-            RemoveDeviceResponse result = await RequestWithResult<RemoveDeviceResponse>(HttpMethod.Delete, $"device/{deviceId}");
-            return result;
+            return await RequestWithResult<RemoveDeviceResponse>(HttpMethod.Delete, $"device/{deviceId}");
         }
 
         public async Task<string> SendCommandToDevice(string deviceId, string command)
@@ -63,8 +61,7 @@ namespace Landalin.Calberix.GreenUp.Core.EliotClient
             };
 
             // Returns the raw response text.
-            var result = await RequestWithResult(HttpMethod.Post, $"device/{deviceId}/commands", cmd);
-            return result;
+            return await RequestWithResult(HttpMethod.Post, $"device/{deviceId}/commands", cmd);
         }
 
         #endregion

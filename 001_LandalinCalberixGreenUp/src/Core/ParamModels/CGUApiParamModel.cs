@@ -21,14 +21,14 @@ namespace Landalin.Calberix.GreenUp.Core.ParamModels
         /// Builds the consent-terms request parameters. Values are read on each call, so a culture
         /// change takes effect on the next request.
         /// </summary>
-        public static CGUApiParamModel GetNewParamForConsent(IAppSettingsProvider _appSettings, IDataProvider _dataProvider)
+        public static CGUApiParamModel GetNewParamForConsent(IAppSettingsProvider appSettings, IDataProvider dataProvider)
         {
            return new CGUApiParamModel()
             {
-                AppId = _appSettings.Get().Azure.ClientId,
-                DocumentType = _appSettings.Get().Api.CguParamDocType,
-                Extension = _appSettings.Get().Api.CguParamExtension,
-                Language = _dataProvider.CurrentCulture.ToString(),
+                AppId = appSettings.Get().Azure.ClientId,
+                DocumentType = appSettings.Get().Api.CguParamDocType,
+                Extension = appSettings.Get().Api.CguParamExtension,
+                Language = dataProvider.CurrentCulture.ToString(),
                 Version = "0"
             };
         }

@@ -39,7 +39,7 @@ namespace Landalin.Calberix.GreenUp.Core.UI.Containers
         {
             // Titles are dictionary keys, so a duplicate title throws. The first page added
             // becomes the initial Detail.
-            _pages.Add(title, Type.GetType(typeof(T).AssemblyQualifiedName));
+            _pages.Add(title, typeof(T));
             _pageNames.Add(title);
             if (_pages.Count == 1)
             {
@@ -84,7 +84,7 @@ namespace Landalin.Calberix.GreenUp.Core.UI.Containers
                 {
                     // A new page and page model are built on every selection, so earlier state is
                     // not kept.
-                    Detail = Detail = CreatePageWithContainer(_pages[(string)args.SelectedItem]);
+                    Detail = CreatePageWithContainer(_pages[(string)args.SelectedItem]);
                 }
                 IsPresented = false;
             };
@@ -101,14 +101,14 @@ namespace Landalin.Calberix.GreenUp.Core.UI.Containers
                     var linkToOpen = _links[(string)args.SelectedItem];
                     // Detail must be a NavigationPage whose current page model derives from
                     // PageModelBase.
-                    var masterPageModelBase = (PageModelBase)((NavigationPage)this.Detail).CurrentPage.GetModel();
-                    masterPageModelBase.SetLinkOpened();
-                    linkToOpen.CurrentPageModel = masterPageModelBase;
+                    var detailPageModel = (PageModelBase)((NavigationPage)this.Detail).CurrentPage.GetModel();
+                    detailPageModel.SetLinkOpened();
+                    linkToOpen.CurrentPageModel = detailPageModel;
                     // Detail data is reloaded only when the link reports true. The reload is not
                     // awaited.
                     if (await linkToOpen.LoadLink())
                     {
-                        masterPageModelBase.LoadDataAsync();
+                        detailPageModel.LoadDataAsync();
                     }
                 }
                 // Cleared so the same link can be tapped again.
@@ -116,17 +116,17 @@ namespace Landalin.Calberix.GreenUp.Core.UI.Containers
                 IsPresented = false;
             };
 
-            var menuPage = new NavigationPage(_menuPage);
-            menuPage.Title = "Menu";
-            menuPage.BackgroundColor = Color.Transparent;
+            var menuNavigationPage = new NavigationPage(_menuPage);
+            menuNavigationPage.Title = "Menu";
+            menuNavigationPage.BackgroundColor = Color.Transparent;
             if (!string.IsNullOrEmpty(menuIcon))
             {
-                menuPage.Icon = menuIcon;
+                menuNavigationPage.Icon = menuIcon;
             }
 
             // Keeps the menu closed while the current PageBase is loading.
             IsPresentedChanged += OnIsPresentedChanged;
-            Master = menuPage;
+            Master = menuNavigationPage;
         }
 
         private void OnIsPresentedChanged(object sender, EventArgs eventArgs)

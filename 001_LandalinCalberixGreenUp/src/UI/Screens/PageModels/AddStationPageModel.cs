@@ -13,6 +13,7 @@ using Landalin.Calberix.GreenUp.UI.Popups.PageModels;
 using Landalin.Calberix.GreenUp.UI.Screens.Models;
 using MvvmHelpers;
 using Landalin.Calberix.GreenUp.Core;
+using Landalin.Calberix.GreenUp.Navigation;
 
 namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
 {
@@ -203,7 +204,7 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
                     _eliotAccountService.DisconnectUser(this);
             }
             else
-                _navigationService.NavigateToRoot(this, "MainContainer");
+                _navigationService.NavigateToRoot(this, NavigationContainerName.MainContainer);
         }
 
         public ICommand ValidateBtnCommand => new SafeCommand().Async(new Func<Task>(ValidateBtnCommandExecute));

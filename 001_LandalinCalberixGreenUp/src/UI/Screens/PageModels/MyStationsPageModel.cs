@@ -12,6 +12,7 @@ using Landalin.Calberix.GreenUp.Domain;
 using Landalin.Calberix.GreenUp.Domain.EliotModels;
 using Landalin.Calberix.GreenUp.Helpers;
 using Landalin.Calberix.GreenUp.Helpers.SafeFormsCommand;
+using Landalin.Calberix.GreenUp.Navigation;
 using Landalin.Calberix.GreenUp.Providers.Contracts;
 using Landalin.Calberix.GreenUp.Services;
 using Landalin.Calberix.GreenUp.Services.Contracts;
@@ -147,7 +148,7 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
 
         private void AddStationCmdExecute()
         {
-            _navigationService.NavigateToContainer(this, "AddStationContainer", true);
+            _navigationService.NavigateToContainer(this, NavigationContainerName.AddStationContainer, true);
         }
 
         /// <summary>
@@ -216,7 +217,7 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
                 if (_dataProvider.CurrentStation != null && _dataProvider.CurrentStation.DeviceId == stationEntityToDelete.DeviceId && _dataProvider.StationList.Count == 0)
                 {
                     _stationService.ResetCache();
-                    _navigationService.NavigateToRoot(this, "AddStationContainer");
+                    _navigationService.NavigateToRoot(this, NavigationContainerName.AddStationContainer);
                     return;
                 }
             }

@@ -25,6 +25,7 @@ using Xamarin.Forms;
 using Plugin.Settings.Abstractions;
 
 using Landalin.Calberix.GreenUp.Core.UI;
+using Landalin.Calberix.GreenUp.Navigation;
 using Landalin.Calberix.GreenUp.UI.Resources.Other;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
@@ -93,7 +94,7 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
         /// Command called when back button is pressed.
         /// </summary>
         public ICommand BackCommand => new SafeCommand(
-            () => { _navigationService.NavigateToRoot(this, "AddStationContainer"); });
+            () => { _navigationService.NavigateToRoot(this, NavigationContainerName.AddStationContainer); });
 
         /// <summary>
         /// Command called when a plant is selected from the dropdown list.
