@@ -118,12 +118,12 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.Models
         /// The constructor writes the fields directly, so no PropertyChanged is raised while the
         /// object is built.
         /// </summary>
-        public CGUTemplateModel(string TitleText, string contentText, string checkBoxText, bool defaultValidate, int positionId)
+        public CGUTemplateModel(string titleText, string contentText, string checkBoxText, bool defaultValidate, int positionId)
         {
             _isValidated = defaultValidate;
             _contentText = contentText;
             _checkBoxText = checkBoxText;
-            _titleText = TitleText;
+            _titleText = titleText;
             // For example, positionId 3 gives "Checkbox_Id_3". Each position needs its own number
             // to keep the ids distinct.
             _dynamicAutomationId = "Checkbox_Id_" + positionId;

@@ -177,7 +177,7 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
             StopScanDevicesCommandExecute();
         }
 
-        public ICommand SelectStationCommand => new SafeCommand().Async(new Func<object, Task>(SelectStationCommandExecute));
+        public ICommand SelectStationCommand => new SafeCommand().Async(SelectStationCommandExecute);
 
         private async Task SelectStationCommandExecute(object parameter)
         {
@@ -185,7 +185,7 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
             await Task.FromResult(true);
         }
 
-        public ICommand ReturnBtnCommand => new SafeCommand().Async(new Func<Task>(ReturnBtnCommandExecute));
+        public ICommand ReturnBtnCommand => new SafeCommand().Async(ReturnBtnCommandExecute);
 
         private async Task ReturnBtnCommandExecute()
         {
@@ -207,7 +207,7 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
                 _navigationService.NavigateToRoot(this, NavigationContainerName.MainContainer);
         }
 
-        public ICommand ValidateBtnCommand => new SafeCommand().Async(new Func<Task>(ValidateBtnCommandExecute));
+        public ICommand ValidateBtnCommand => new SafeCommand().Async(ValidateBtnCommandExecute);
 
         private async Task ValidateBtnCommandExecute()
         {
@@ -242,7 +242,7 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
             }
         }
         
-        public ICommand ScanDevicesCommand => new SafeCommand().Async(new Func<Task>(ScanDevicesCommandExecute));
+        public ICommand ScanDevicesCommand => new SafeCommand().Async(ScanDevicesCommandExecute);
 
         private async Task ScanDevicesCommandExecute()
         {

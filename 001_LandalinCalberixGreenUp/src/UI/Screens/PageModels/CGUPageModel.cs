@@ -107,10 +107,10 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
                 var consentParameters = CGUApiParamModelExtensions.GetNewParamForConsent(_appSettingsProvider, _dataProvider);
                 // RequiredAction is compared, ignoring case, with the name of RequiredAction.None.
                 // Any other value leads to showing the documents.
-                var tempCGUConsample = await _eliotService.GetTermsOfUseConsentStatus(consentParameters);
+                var consentStatus = await _eliotService.GetTermsOfUseConsentStatus(consentParameters);
 
                 //if ConsentStatus Required Action is not None => show CGU screen
-                if (!tempCGUConsample.RequiredAction.ToLower().Equals(RequiredAction.None.ToString().ToLower()))
+                if (!consentStatus.RequiredAction.ToLower().Equals(RequiredAction.None.ToString().ToLower()))
                 {
                     _dataProvider.CguAccepted = false;
                 }
@@ -136,26 +136,26 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
                 };
 
                 // recuperation des donnnées CGU
-                cguParameters.DocumentType = "ToU";
+                cguParameters.DocumentType = DocumentTypeEnum.ToU.ToString();
                 // The same parameter object is reused with DocumentType overwritten, so the two
                 // requests must stay sequential.
                 var resultTou = await _eliotService.GetTermsOfUseConsentStatus(cguParameters);
 
                 // recuperation des donnnées PP
-                cguParameters.DocumentType = "Privacy_Policy";
+                cguParameters.DocumentType = DocumentTypeEnum.Privacy_Policy.ToString();
                 var resultPp = await _eliotService.GetTermsOfUseConsentStatus(cguParameters);
 
 
                 // Each status response carries a Url whose content is loaded as the document HTML.
                 var cguTou = await new HttpClient().GetStringAsync(resultTou.Url);
-                var fr = await new HttpClient().GetStringAsync(resultPp.Url);
+                var cguPp = await new HttpClient().GetStringAsync(resultPp.Url);
 
                 // Both entries start unvalidated, so acceptance stays blocked until each checkbox
                 // is ticked.
                 ListCgu = new ObservableRangeCollection<CGUTemplateModel>
                 {
                     new CGUTemplateModel(GreenUpLoc.CGU_Title_TOU, cguTou, GreenUpLoc.CGU_CheckBoxText_ValidationTOU, false, 0),
-                    new CGUTemplateModel(GreenUpLoc.CGU_Title_PP, fr, GreenUpLoc.CGU_CheckBoxText_ValidationPP, false, 0)
+                    new CGUTemplateModel(GreenUpLoc.CGU_Title_PP, cguPp, GreenUpLoc.CGU_CheckBoxText_ValidationPP, false, 0)
                 };
 
                 foreach (var cguTemplateModel in ListCgu)

@@ -385,12 +385,12 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
         {
             _continueRefreshData = false;
 
-            var showConfirmPopup = await this._uiService.ShowConfirmPopup<FirmwareUpdateAvailablePageModel>(null);
-            if (showConfirmPopup)
+            var updateAccepted = await this._uiService.ShowConfirmPopup<FirmwareUpdateAvailablePageModel>(null);
+            if (updateAccepted)
             {
-                var showPopupFirmwareUpdate = await this._uiService.ShowConfirmPopup<FirmwareUpdatePageModel>(this.CurrentStation);
+                var updateConfirmed = await this._uiService.ShowConfirmPopup<FirmwareUpdatePageModel>(this.CurrentStation);
 
-                if (showPopupFirmwareUpdate)
+                if (updateConfirmed)
                 {
                     var newVersion = _appSettingsProvider.Get().Borne.BorneFirmwareVersion;
                     CurrentStation.VersionLogicielle = newVersion;

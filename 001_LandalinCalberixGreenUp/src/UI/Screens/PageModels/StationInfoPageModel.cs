@@ -157,10 +157,10 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
                         // The expected firmware version is read before the station info is
                         // refreshed. The update counts as done only if the station now reports
                         // exactly this version.
-                        var stationVersion = _appSettingsProvider.Get().Borne.BorneFirmwareVersion;
+                        var expectedFirmwareVersion = _appSettingsProvider.Get().Borne.BorneFirmwareVersion;
 
                         SelectedStation = await _stationService.GetCommissionningStationInfo(SelectedStation);
-                        if (stationVersion == SelectedStation.VersionLogicielle)
+                        if (expectedFirmwareVersion == SelectedStation.VersionLogicielle)
                         {
                             // The flag changes on the same object, so the SelectedStation setter
                             // does not notify. The dependent properties are raised by hand to
@@ -189,15 +189,15 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
         }
         #endregion
 
-        private bool _isFirstDataAsync = true;
+        private bool _isFirstLoad = true;
 
         public override async Task LoadDataAsync()
         {
             // Only the first load fetches plants and devices. Later calls skip the fetch but still
             // default the selection below.
-            if (_isFirstDataAsync && !isBusy)
+            if (_isFirstLoad && !isBusy)
             {
-                _isFirstDataAsync = false;
+                _isFirstLoad = false;
                 isBusy = true;
                 StationName = GreenUpLoc.StationInfo_DefaultNameStation;
 
@@ -236,7 +236,7 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
             var status = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Location);
             if (status != PermissionStatus.Granted)
             {
-                var results = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Location);
+                await CrossPermissions.Current.RequestPermissionsAsync(Permission.Location);
 
             }
             // The status is read again after the request, so the check below reflects the user's
@@ -245,13 +245,14 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
 
             if (status == PermissionStatus.Granted && _setupProvider.IsGpsActivated())
             {
-                // GetGps is async void and is not awaited, so AutomaticPlantCreator and
-                // LoadDataAsync carry on while the GPS attempts are still running.
-                GetGps();
+                // CreatePlantByGpsWithRetries is async void and is not awaited, so
+                // AutomaticPlantCreator and LoadDataAsync carry on while the GPS attempts are
+                // still running.
+                CreatePlantByGpsWithRetries();
             }
         }
 
-        private async void GetGps()
+        private async void CreatePlantByGpsWithRetries()
         {
             // Up to three attempts (i = 1, 2, 3), stopping at the first one that returns true. An
             // attempt made while another operation holds isBusy counts as a failed attempt.
@@ -380,8 +381,8 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
         }
 
         public string DropDownIcon => IsPlantsListVisible
-            ? "picto_btn_small_up.png"
-            : "picto_btn_small_down.png";
+            ? ImagePaths.PictoBtnSmallUp
+            : ImagePaths.PictoBtnSmallDown;
 
         private string _stationName;
         public string StationName
@@ -557,7 +558,7 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
             {
                 // Desired accuracy is 50 metres and the position request times out after 15
                 // seconds. A timeout or lookup failure lands in the catch and returns false, which
-                // GetGps retries.
+                // CreatePlantByGpsWithRetries retries.
                 CrossGeolocator.Current.DesiredAccuracy = 50;
 
                 Position userPosition;

@@ -295,23 +295,20 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.PageModels
                 loading = true;
                 using (new ScreenUnavailabilityContext(this, true))
                 {
-                    var currentStation = _stationService.GetCurrentStation();
-
-
-                    CurrentStation = await _stationService.GetBluetoothStationInfo(currentStation);
+                    CurrentStation = await _stationService.GetBluetoothStationInfo(_stationService.GetCurrentStation());
 
                     // Let's download the station from server
                     await CacheHelper.CacheStationsRefresh(_navigationService, _eliotAccountService, _dataProvider, _stationService);
                     // The slider range follows the station's list of allowed currents.
                     MaximumPower = CurrentStation.CourantCharge.Count - 1;
-                    int currentpower = CurrentStation.CourantCharge.FindIndex(data =>
+                    int currentPowerIndex = CurrentStation.CourantCharge.FindIndex(data =>
                     {
                         return data == CurrentStation.CourantAssigne;
                     });
                     // An assigned current that is missing from the list falls back to the first
                     // entry.
-                    currentpower = currentpower < 0 ? 0 : currentpower;
-                    PowerValue = currentpower;
+                    currentPowerIndex = currentPowerIndex < 0 ? 0 : currentPowerIndex;
+                    PowerValue = currentPowerIndex;
                     // The setter ignores this empty list once a station is set and rebuilds from
                     // the station's currents.
                     CourantChargeListToString = new List<CourantChargeString>();

@@ -16,10 +16,10 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.Pages
             NavigationPage.SetHasNavigationBar (this, false);
             // IDs are renumbered whenever the repeater's data updates, so blocks added later also
             // get their index.
-            CguContentWrapper.OnDataUpdate += ListCguOnItemAppearing;
+            CguContentWrapper.OnDataUpdate += CguContentWrapperOnDataUpdate;
         }
 
-        private void ListCguOnItemAppearing(object sender, EventArgs itemVisibilityEventArgs)
+        private void CguContentWrapperOnDataUpdate(object sender, EventArgs e)
         {
             IList<View> wrapperChildren = CguContentWrapper.Children;
 	        
@@ -85,8 +85,8 @@ namespace Landalin.Calberix.GreenUp.UI.Screens.Pages
                     {
                         // A match is any item whose type declares a field with the given text in
                         // its name, ignoring case.
-                        var internalItem = item.GetType().GetRuntimeFields().Where(w => w.Name.ToLower().Contains(containsStringName.ToLower())).ToList();
-                        if (internalItem.Any())
+                        var matchingFields = item.GetType().GetRuntimeFields().Where(w => w.Name.ToLower().Contains(containsStringName.ToLower())).ToList();
+                        if (matchingFields.Any())
                             result.Add((T)item);
                     }
                 }
