@@ -154,13 +154,13 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
                 // A new SafeCommand is built on every read. Raising "ChangeSelectedItem" in the
                 // CurrentItem and DropDownItemSelectCommand setters makes the list binding fetch a
                 // fresh instance.
-                return new SafeCommand(new Action<object>(Execute));
+                return new SafeCommand(ChangeSelectedItemExecute);
             }
         }
         #endregion
 
         #region Methods
-        private void Execute(object selectedItem)
+        private void ChangeSelectedItemExecute(object selectedItem)
         {
             // Anything that is not a DropDownListItem becomes null here, and the bound command
             // then receives null.

@@ -15,15 +15,15 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
         /// </summary>
         void InitializeComponent()
         {
-            var stackStyle = new StackLayout();
-            stackStyle.Style = (Style)Application.Current.Resources["StackLayoutStyle"];
-            stackStyle.Padding = new Thickness(0d, 15d);
+            var rootLayout = new StackLayout();
+            rootLayout.Style = (Style)Application.Current.Resources["StackLayoutStyle"];
+            rootLayout.Padding = new Thickness(0d, 15d);
 
             var tapGesture = new TapGestureRecognizer();
             tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("TapView", source: this));
-            stackStyle.GestureRecognizers.Add(tapGesture);
+            rootLayout.GestureRecognizers.Add(tapGesture);
 
-            stackStyle.Triggers.Add(new DataTrigger(typeof(StackLayout))
+            rootLayout.Triggers.Add(new DataTrigger(typeof(StackLayout))
             {
                 Binding = new Binding("ChargeStatus"),
                 Value = Domain.Enums.ChargeStatus.ErreurResetable,
@@ -32,7 +32,7 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
                     new Setter { Property = VisualElement.StyleProperty, Value = Application.Current.Resources["ErrorLayoutStyle"] },
                 },
             });
-            stackStyle.Triggers.Add(new DataTrigger(typeof(StackLayout))
+            rootLayout.Triggers.Add(new DataTrigger(typeof(StackLayout))
             {
                 Binding = new Binding("ChargeStatus"),
                 Value = Domain.Enums.ChargeStatus.ErreurNonResetable,
@@ -41,7 +41,7 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
                     new Setter { Property = VisualElement.StyleProperty, Value = Application.Current.Resources["ErrorLayoutStyle"] },
                 },
             });
-            stackStyle.Triggers.Add(new DataTrigger(typeof(StackLayout))
+            rootLayout.Triggers.Add(new DataTrigger(typeof(StackLayout))
             {
                 Binding = new Binding("ChargeStatus"),
                 Value = Domain.Enums.ChargeStatus.ChargeTerminee,
@@ -54,7 +54,7 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
             var nameLabel = new Label();
             nameLabel.SetBinding(Label.TextProperty, new Binding("DeviceName"));
             nameLabel.Style = (Style)Application.Current.Resources["TitleLabelStyle"];
-            stackStyle.Children.Add(nameLabel);
+            rootLayout.Children.Add(nameLabel);
 
             var etatGrid = new Grid();
 
@@ -76,11 +76,11 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
             waitingImage.WidthRequest = 55d;
             etatGrid.Children.Add(waitingImage);
 
-            var EtatIcon = new Image();
-            EtatIcon.HorizontalOptions = LayoutOptions.Center;
-            EtatIcon.SetValue(Image.SourceProperty, new ImageSourceConverter().ConvertFromInvariantString(""));
-            EtatIcon.IsVisible = true;
-            EtatIcon.Triggers.Add(new MultiTrigger(typeof(Image))
+            var etatIcon = new Image();
+            etatIcon.HorizontalOptions = LayoutOptions.Center;
+            etatIcon.SetValue(Image.SourceProperty, new ImageSourceConverter().ConvertFromInvariantString(""));
+            etatIcon.IsVisible = true;
+            etatIcon.Triggers.Add(new MultiTrigger(typeof(Image))
             {
                 Conditions =
                 {
@@ -92,7 +92,7 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
                     new Setter { Property = VisualElement.IsVisibleProperty, Value = false },
                 },
             });
-            EtatIcon.Triggers.Add(new MultiTrigger(typeof(Image))
+            etatIcon.Triggers.Add(new MultiTrigger(typeof(Image))
             {
                 Conditions =
                 {
@@ -104,7 +104,7 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
                     new Setter { Property = Image.SourceProperty, Value = ImagePaths.PictoBattery },
                 },
             });
-            EtatIcon.Triggers.Add(new MultiTrigger(typeof(Image))
+            etatIcon.Triggers.Add(new MultiTrigger(typeof(Image))
             {
                 Conditions =
                 {
@@ -115,7 +115,7 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
                     new Setter { Property = Image.SourceProperty, Value = ImagePaths.PictoMystationsProblem },
                 },
             });
-            EtatIcon.Triggers.Add(new MultiTrigger(typeof(Image))
+            etatIcon.Triggers.Add(new MultiTrigger(typeof(Image))
             {
                 Conditions =
                 {
@@ -126,7 +126,7 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
                     new Setter { Property = Image.SourceProperty, Value = ImagePaths.PictoMystationsProblem },
                 },
             });
-            EtatIcon.Triggers.Add(new MultiTrigger(typeof(Image))
+            etatIcon.Triggers.Add(new MultiTrigger(typeof(Image))
             {
                 Conditions =
                 {
@@ -137,7 +137,7 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
                     new Setter { Property = Image.SourceProperty, Value = ImagePaths.PictoOffLarge },
                 },
             });
-            EtatIcon.Triggers.Add(new MultiTrigger(typeof(Image))
+            etatIcon.Triggers.Add(new MultiTrigger(typeof(Image))
             {
                 Conditions =
                 {
@@ -149,7 +149,7 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
                     new Setter { Property = Image.SourceProperty, Value = ImagePaths.PictoReadyLarge },
                 },
             });
-            EtatIcon.Triggers.Add(new MultiTrigger(typeof(Image))
+            etatIcon.Triggers.Add(new MultiTrigger(typeof(Image))
             {
                 Conditions =
                 {
@@ -161,7 +161,7 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
                     new Setter { Property = Image.SourceProperty, Value = ImagePaths.PictoWaitingLarge },
                 },
             });
-            EtatIcon.Triggers.Add(new MultiTrigger(typeof(Image))
+            etatIcon.Triggers.Add(new MultiTrigger(typeof(Image))
             {
                 Conditions =
                 {
@@ -173,7 +173,7 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
                     new Setter { Property = Image.SourceProperty, Value = ImagePaths.PictoWaitingLarge },
                 },
             });
-            EtatIcon.Triggers.Add(new MultiTrigger(typeof(Image))
+            etatIcon.Triggers.Add(new MultiTrigger(typeof(Image))
             {
                 Conditions =
                 {
@@ -185,8 +185,8 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
                     new Setter { Property = Image.SourceProperty, Value = ImagePaths.PictoCarLarge },
                 },
             });
-            etatGrid.Children.Add(EtatIcon);
-            stackStyle.Children.Add(etatGrid);
+            etatGrid.Children.Add(etatIcon);
+            rootLayout.Children.Add(etatGrid);
 
             var actionLabel = new Label();
             actionLabel.Text = "";
@@ -298,9 +298,9 @@ namespace Landalin.Calberix.GreenUp.UI.UserControls
                     new Setter { Property = Label.TextProperty, Value = new TranslateExtension { Text = "StationState_EnCharge" }.ProvideValue(null) },
                 },
             });
-            stackStyle.Children.Add(actionLabel);
+            rootLayout.Children.Add(actionLabel);
 
-            Content = stackStyle;
+            Content = rootLayout;
         }
     }
 }

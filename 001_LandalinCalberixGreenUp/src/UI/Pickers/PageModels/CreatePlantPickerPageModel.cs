@@ -58,7 +58,7 @@ namespace Landalin.Calberix.GreenUp.UI.Pickers.PageModels
         /// <summary>
         /// Interval between re-reads of the GPS state, every 3 seconds.
         /// </summary>
-        TimeSpan refreshTimer = TimeSpan.FromSeconds(3.0);
+        TimeSpan refreshInterval = TimeSpan.FromSeconds(3.0);
         int _refreshTimerNumber;
 
         public CreatePlantPickerPageModel(ISetupPlatformService setupPlatformService)
@@ -194,19 +194,19 @@ namespace Landalin.Calberix.GreenUp.UI.Pickers.PageModels
         protected override void ViewIsAppearing(object sender, EventArgs e)
         {
             base.ViewIsAppearing(sender, e);
-            UpdateIsConnectedBool();
+            UpdateIsGpsActivated();
             // Location permission is requested only when not already granted.
             var status = CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Location);
             if (status.Result != PermissionStatus.Granted)
                 CrossPermissions.Current.RequestPermissionsAsync(Permission.Location);
-            // Returning true keeps the timer repeating at refreshTimer, until the popup disappears
+            // Returning true keeps the timer repeating at refreshInterval, until the popup disappears
             // or appears again, which starts the next timer.
             var timer = ++_refreshTimerNumber;
-            Device.StartTimer(refreshTimer, () =>
+            Device.StartTimer(refreshInterval, () =>
             {
                 if (timer != _refreshTimerNumber)
                     return false;
-                UpdateIsConnectedBool();
+                UpdateIsGpsActivated();
                 return true;
             });
         }
@@ -217,7 +217,7 @@ namespace Landalin.Calberix.GreenUp.UI.Pickers.PageModels
             base.ViewIsDisappearing(sender, e);
         }
 
-        private void UpdateIsConnectedBool()
+        private void UpdateIsGpsActivated()
         {
             IsGpsActivated = _setupPlateformService.IsGpsActivated();
         }

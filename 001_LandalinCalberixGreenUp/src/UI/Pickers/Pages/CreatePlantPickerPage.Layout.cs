@@ -75,7 +75,7 @@ namespace Landalin.Calberix.GreenUp.UI.Pickers.Pages
             {
                 HeightRequest = 24,
                 WidthRequest = 24,
-                Image = (FileImageSource)ImagePaths.PictoGps,
+                Image = ImagePaths.PictoGps,
                 AutomationId = "CreatePlantPopUp_Geoloc_Btn",
                 BorderColor = Color.Transparent,
                 BackgroundColor = Color.Transparent,
@@ -291,7 +291,7 @@ namespace Landalin.Calberix.GreenUp.UI.Pickers.Pages
         private static string Translate(string key)
         {
             // Passes a null service provider, so TranslateExtension must not need one.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
     }
 }

@@ -520,16 +520,16 @@ namespace Landalin.Calberix.GreenUp.UI.Popups.PageModels
             }
             else
             {
-                var startWDLst = new List<JoursSemaine>(_weekDayDictionary.Count);
-                foreach (var dpValue in _weekDayDictionary)
+                var selectedDays = new List<JoursSemaine>(_weekDayDictionary.Count);
+                foreach (var dayFlag in _weekDayDictionary)
                 {
-                    if (dpValue.Value)
+                    if (dayFlag.Value)
                     {
-                        startWDLst.Add(dpValue.Key);
+                        selectedDays.Add(dayFlag.Key);
                     }
                 }
 
-                CurrentPlanning.JoursDebut = startWDLst.ToArray();
+                CurrentPlanning.JoursDebut = selectedDays.ToArray();
             }
 
             // Maps the slider index back to an amperage. A CurrentLevel of 2 takes the third entry

@@ -9,7 +9,7 @@ namespace Landalin.Calberix.GreenUp.UI.Popups.Pages
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CreateNewProgramPage : PopupPageBase
     {
-        private double StepValue = 1f;
+        private double StepValue = 1d;
         public CreateNewProgramPage()
 		{
             InitializeComponent();
