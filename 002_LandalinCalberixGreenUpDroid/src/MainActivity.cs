@@ -47,7 +47,7 @@ namespace Landalin.Calberix.GreenUp.Droid
 		}
 
 		[Java.Interop.Export("SettingsBackdoor_ClearCache")]
-		public void BluetoothBackdoorCleanCache()
+		public void SettingsBackdoorClearCache()
 		{
 			FreshIOC.Container.Resolve<Landalin.Calberix.GreenUp.PlatformServices.Contracts.ISettingsService>().ClearAllSettings();
 		}

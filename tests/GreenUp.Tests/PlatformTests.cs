@@ -41,13 +41,13 @@ namespace GreenUp.Tests
             queue.AddRead(fifo);
             queue.AddWrite(fifo, new byte[] { 2 });
             queue.AddNotification(fifo, true);
-            Assert.Equal(4, queue.HasItems());
+            Assert.Equal(4, queue.GetItemCount());
 
             var taken = new List<string>();
             for (QueueItem item; (item = queue.GetNextItem()) != null;)
                 taken.Add(item.ItemType + ":" + BitConverter.ToString(fifo.GetValue()));
             Assert.Equal(new[] { "0:01", "1:01", "0:02", "2:02" }, taken);
-            Assert.Equal(0, queue.HasItems());
+            Assert.Equal(0, queue.GetItemCount());
             Assert.Null(queue.GetLastItem());
         }
 
@@ -64,7 +64,7 @@ namespace GreenUp.Tests
             gatt.OnBluetoothDeviceConnected += (s, d) => connected.Release();
             BluetoothAdapter.DefaultAdapter.GetRemoteDevice(station.Address).ConnectGatt(null, false, gatt);
             Assert.True(await connected.WaitAsync(5000));
-            var fifo = gatt.GetSupportedGattServices().GetCharacteristic(ChargingStation.Fifo);
+            var fifo = gatt.GetSerialPortService().GetCharacteristic(ChargingStation.Fifo);
 
             gatt.WriteCharacteristic(fifo, NomWifiHu);
             gatt.SetCharacteristicNotification(new BluetoothGattCharacteristic(Java.Util.UUID.FromString(Guid.NewGuid().ToString()), GattProperty.Notify, GattPermission.Read), true);
@@ -122,7 +122,7 @@ namespace GreenUp.Tests
                 other.GetValueOrDefault("t.float", 0f), other.GetValueOrDefault<string>("t.string")));
             Assert.Equal(3, other.GetValueOrDefault("t.string", 3)); // read as another type: the default
 
-            new MainActivity().BluetoothBackdoorCleanCache(); // exported as SettingsBackdoor_ClearCache
+            new MainActivity().SettingsBackdoorClearCache(); // exported as SettingsBackdoor_ClearCache
             Assert.Equal((false, 0, (string)null), (other.GetValueOrDefault("t.bool", false), other.GetValueOrDefault("t.int", 0), other.GetValueOrDefault<string>("t.string")));
         }
 

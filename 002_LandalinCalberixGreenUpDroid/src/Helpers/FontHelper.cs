@@ -10,13 +10,13 @@ namespace Landalin.Calberix.GreenUp.Droid.Helpers
     /// </summary>
     public class FontHelper
     {
-        static public Typeface TrySetFont(string fontName, Context Context)
+        static public Typeface TrySetFont(string fontName, Context context)
         {
             var typeFace = Typeface.Default;
 
             try
             {
-                typeFace = Typeface.CreateFromAsset(Context.Assets, fontName);
+                typeFace = Typeface.CreateFromAsset(context.Assets, fontName);
             }
             catch (Exception e)
             {

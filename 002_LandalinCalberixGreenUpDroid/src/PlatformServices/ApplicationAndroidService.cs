@@ -94,8 +94,7 @@ namespace Landalin.Calberix.GreenUp.Droid.PlatformServices
             var clipboardManager = (ClipboardManager)Forms.Context.GetSystemService(Context.ClipboardService);
             // The first argument is only the clip label shown to the user; the text to copy is the
             // second.
-            ClipData ourClipData = ClipData.NewPlainText("Token Eliot", textToCopy);
-            clipboardManager.PrimaryClip = ourClipData;
+            clipboardManager.PrimaryClip = ClipData.NewPlainText("Token Eliot", textToCopy);
         }
     }
 }

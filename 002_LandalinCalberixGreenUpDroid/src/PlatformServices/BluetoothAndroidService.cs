@@ -56,7 +56,7 @@ namespace Landalin.Calberix.GreenUp.Droid.PlatformServices
             // OnBluetoothFifoReceived.
             _gattCallback.OnBluetoothDeviceConnected += (object sender, BluetoothDevice device) => OnBluetoothDeviceConnection(device);
             _gattCallback.OnBluetoothDeviceDisconnected += (object sender, BluetoothDevice device) => OnBluetoothDeviceDisconnection(device);
-            _gattCallback.OnBluetoothCharacteristicChanged += (object sender, BluetoothGattCharacteristic device) => OnFifoRead(device);
+            _gattCallback.OnBluetoothCharacteristicChanged += (object sender, BluetoothGattCharacteristic characteristic) => OnFifoRead(characteristic);
 
             _bluetoothReceiver = new BluetoothReceiver();
             // OnBluetoothDeviceFound is static, so each instance adds another handler and all of
@@ -164,7 +164,7 @@ namespace Landalin.Calberix.GreenUp.Droid.PlatformServices
         /// </summary>
         public void DisconnectDevice(StationEntity device)
         {
-            device = device ?? (_remoteDevice == null ? null : CastToBluetoothDevice(_remoteDevice));
+            device = device ?? (_remoteDevice == null ? null : ToStationEntity(_remoteDevice));
             // Listeners are told before the GATT close, so they can still see the connected state
             // while handling it.
             OnBluetoothDeviceDisconnected?.Invoke(this, device);
@@ -216,13 +216,13 @@ namespace Landalin.Calberix.GreenUp.Droid.PlatformServices
             
             // Stops at the first characteristic whose UUID string equals the FIFO UUID and turns
             // on its notifications, so replies arrive through OnFifoRead.
-            foreach (var service in _gattCallback.GetSupportedGattServices().Characteristics)
+            foreach (var characteristic in _gattCallback.GetSerialPortService().Characteristics)
             {
                 // A plain string comparison, so the casing of the constant must match
                 // UUID.ToString, which gives lower case.
-                if (service.Uuid.ToString().Equals(GattAttributes.UUID_CHARACTERISTIC_FIFO))
+                if (characteristic.Uuid.ToString().Equals(GattAttributes.UUID_CHARACTERISTIC_FIFO))
                 {
-                    fifoCharacteristic = service;
+                    fifoCharacteristic = characteristic;
                     _gattCallback.SetCharacteristicNotification(fifoCharacteristic, true);
                     return true;
                 }
@@ -231,7 +231,7 @@ namespace Landalin.Calberix.GreenUp.Droid.PlatformServices
             return false;
         }
 
-        private StationEntity CastToBluetoothDevice(BluetoothDevice androidBluetoothDevice)
+        private StationEntity ToStationEntity(BluetoothDevice androidBluetoothDevice)
         {
             return new StationEntity()
             {
@@ -243,14 +243,14 @@ namespace Landalin.Calberix.GreenUp.Droid.PlatformServices
 
         private void OnBluetoothDeviceFound(BluetoothDevice bluetoothDevice)
         {
-            var device = CastToBluetoothDevice(bluetoothDevice);
+            var device = ToStationEntity(bluetoothDevice);
 
             OnBluetoothDeviceDetected?.Invoke(this, device);
         }
 
         private void OnBluetoothDeviceConnection(BluetoothDevice bluetoothDevice)
         {
-            var device = CastToBluetoothDevice(bluetoothDevice);
+            var device = ToStationEntity(bluetoothDevice);
 
             OnBluetoothDeviceConnected?.Invoke(this, device);
         }

@@ -97,7 +97,7 @@ namespace Landalin.Calberix.GreenUp.Droid.PlatformServices
             {
                 if (!forceLocation)
                 {
-                    var results = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Location);
+                    await CrossPermissions.Current.RequestPermissionsAsync(Permission.Location);
                 }
                 else
                 {

@@ -36,12 +36,12 @@ namespace Landalin.Calberix.GreenUp.Droid.Queue
 
         public void AddRead(BluetoothGattCharacteristic characteristic)
         {
-            var writeQueueItem = new QueueItem()
+            var readQueueItem = new QueueItem()
             {
                 ItemType = ITEM_TYPE_READ,
                 Characteristic = characteristic
             };
-            queueItems.AddLast(writeQueueItem);
+            queueItems.AddLast(readQueueItem);
         }
 
         /// <summary>
@@ -50,13 +50,13 @@ namespace Landalin.Calberix.GreenUp.Droid.Queue
         /// </summary>
         public void AddNotification(BluetoothGattCharacteristic characteristic, bool enabled)
         {
-            var writeQueueItem = new QueueItem()
+            var notificationQueueItem = new QueueItem()
             {
                 ItemType = ITEM_TYPE_NOTIFICATION,
                 Characteristic = characteristic,
                 Enabled = enabled
             };
-            queueItems.AddLast(writeQueueItem);
+            queueItems.AddLast(notificationQueueItem);
         }
 
         /// <summary>
@@ -81,9 +81,9 @@ namespace Landalin.Calberix.GreenUp.Droid.Queue
         }
 
         /// <summary>
-        /// Returns the number of pending items, not a bool; zero means the queue is empty.
+        /// Returns the number of pending items; zero means the queue is empty.
         /// </summary>
-        public int HasItems()
+        public int GetItemCount()
         {
             return queueItems.Count;
         }

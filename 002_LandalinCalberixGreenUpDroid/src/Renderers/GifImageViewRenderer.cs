@@ -61,25 +61,25 @@ namespace Landalin.Calberix.GreenUp.Droid.Renderers
         {
             byte[] bytes = null;
 
-            var ImageSource = Element.Source;
-            var fileImageSource = ImageSource as FileImageSource;
+            var imageSource = Element.Source;
+            var fileImageSource = imageSource as FileImageSource;
             // Other source types, and file sources with a blank name, leave the view empty.
-            if (ImageSource is StreamImageSource || !string.IsNullOrWhiteSpace(fileImageSource?.File))
+            if (imageSource is StreamImageSource || !string.IsNullOrWhiteSpace(fileImageSource?.File))
             {
                 //Look to see if its a streamImageSource or FileimageSource
-                if (ImageSource is StreamImageSource)
+                if (imageSource is StreamImageSource)
                 {
-                    var stream = await ((StreamImageSource)ImageSource).Stream(new System.Threading.CancellationToken());
+                    var stream = await ((StreamImageSource)imageSource).Stream(new System.Threading.CancellationToken());
 
                     //Save stream as byte array
                     bytes = Utils.GetBytesFromStream(stream);
                 }
-                else if (ImageSource is FileImageSource)
+                else if (imageSource is FileImageSource)
                 {
                     //Load as Type Drawable
-                    var drawable = typeof(Resource.Drawable);
+                    var drawableType = typeof(Resource.Drawable);
                     //Load resource from file (must be in drawable folder, named without its extension)
-                    var resourceID = (int)drawable.GetField(System.IO.Path.GetFileNameWithoutExtension(((FileImageSource)ImageSource).File)).GetValue(null);
+                    var resourceID = (int)drawableType.GetField(System.IO.Path.GetFileNameWithoutExtension(fileImageSource.File)).GetValue(null);
                     //Save stream as byte array
                     bytes = Utils.GetBytesFromStream(this.Resources.OpenRawResource(resourceID));
                 }

@@ -81,7 +81,7 @@ namespace Landalin.Calberix.GreenUp.Droid.Renderers
             // LinkMovementMethod makes links in the HTML respond to taps.
             Control.MovementMethod = LinkMovementMethod.Instance;
 
-            ISpanned spanned = Html.FromHtml(((object)(new LabelRendererHelper(Element, convertedText))).ToString());
+            ISpanned spanned = Html.FromHtml(new LabelRendererHelper(Element, convertedText).ToString());
             //to avoid padding on top
             Control.SetIncludeFontPadding(false);
 

@@ -39,7 +39,7 @@ namespace Landalin.Calberix.GreenUp.Droid.Renderers
                 // SetNativeControl.
                 SetNativeControl(numberPicker);
                 Control.ValueChanged += NumberPicker_ValueChanged;
-                FindMinuteNumberPicker(numberPicker, e.NewElement);
+                StyleNumberPicker(numberPicker, e.NewElement);
             }
             // Moving the SourceChanged subscription from the old element to the new one stops a
             // replaced element from still driving this control.
@@ -88,7 +88,7 @@ namespace Landalin.Calberix.GreenUp.Droid.Renderers
                 case nameof(Element.FontSize):
                     // Font changes re-run the styling pass so the visible text picks up the new
                     // size and typeface.
-                    FindMinuteNumberPicker(Control, Element);
+                    StyleNumberPicker(Control, Element);
                     break;
             }
         }
@@ -98,14 +98,14 @@ namespace Landalin.Calberix.GreenUp.Droid.Renderers
             // Pushes the user's choice back to the element; styling is reapplied because scrolling
             // redraws the children.
             Element.SelectedIndex = e.NewVal;
-            FindMinuteNumberPicker(Control, Element);
+            StyleNumberPicker(Control, Element);
         }
 
         /// <summary>
         /// Styles every child as a white EditText and sets the wheel paint to the same colour, face
         /// and a size 2 dp smaller, for example FontSize 18 gives 16 dp. Always returns null.
         /// </summary>
-        private NumberPicker FindMinuteNumberPicker(Android.Views.ViewGroup viewGroup, Landalin.Calberix.GreenUp.UI.Renderers.NumberPicker e)
+        private NumberPicker StyleNumberPicker(Android.Views.ViewGroup viewGroup, Landalin.Calberix.GreenUp.UI.Renderers.NumberPicker element)
         {
             // The loop counts the children of Control but reads them from viewGroup, so both must
             // be the same picker.
@@ -121,14 +121,14 @@ namespace Landalin.Calberix.GreenUp.Droid.Renderers
                 {
                     child.SetTextColor(Color.White);
                     // Zero or a negative FontSize keeps the platform text size.
-                    if (e.FontSize > 0)
+                    if (element.FontSize > 0)
                     {
-                        child.TextSize = (float)e.FontSize;
+                        child.TextSize = (float)element.FontSize;
                     }
 
-                    if (!string.IsNullOrEmpty(e.FontName))
+                    if (!string.IsNullOrEmpty(element.FontName))
                     {
-                        child.Typeface = FontHelper.TrySetFont(e.FontName, Context);
+                        child.Typeface = FontHelper.TrySetFont(element.FontName, Context);
                     }
                 }
 
@@ -138,7 +138,7 @@ namespace Landalin.Calberix.GreenUp.Droid.Renderers
                 wheelPaintField.Accessible = true;
                 Paint paint = (Paint)wheelPaintField.Get(Control);
 
-                paint.TextSize = TypedValue.ApplyDimension(ComplexUnitType.Dip, (float)e.FontSize - 2, Control.Resources.DisplayMetrics);
+                paint.TextSize = TypedValue.ApplyDimension(ComplexUnitType.Dip, (float)element.FontSize - 2, Control.Resources.DisplayMetrics);
                 paint.Color = Color.White;
                 // Takes the typeface from the last child read; this line runs even when that child
                 // is null.

@@ -54,9 +54,9 @@ namespace Landalin.Calberix.GreenUp.Droid.Renderers
                 Android.Graphics.Color.White
                 };
 
-                var myList = new ColorStateList(states, colors);
+                var buttonTintList = new ColorStateList(states, colors);
 
-                radButton.SupportButtonTintList = myList;
+                radButton.SupportButtonTintList = buttonTintList;
 
                 // Copies user taps back to the Forms element, keeping both sides in step.
                 radButton.CheckedChange += radButton_CheckedChange;

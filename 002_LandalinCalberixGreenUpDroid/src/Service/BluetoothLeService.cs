@@ -164,15 +164,15 @@ namespace Landalin.Calberix.GreenUp.Droid.Service
                 bool willCallBack = false;
                 switch (myItem.ItemType)
                 {
-                    case 1: // read
+                    case BLEQueue.ITEM_TYPE_READ:
                         // Throws if mBluetoothGatt is null, which is the case before a connection
                         // and after Close.
                         willCallBack = mBluetoothGatt.ReadCharacteristic(myItem.Characteristic);
                         break;
-                    case 0: // write
+                    case BLEQueue.ITEM_TYPE_WRITE:
                         willCallBack = mBluetoothGatt.WriteCharacteristic(myItem.Characteristic);
                         break;
-                    case 2: // notify
+                    case BLEQueue.ITEM_TYPE_NOTIFICATION:
                         // Start the notify; need to setup the descriptor for notify and wait for callback
                         mBluetoothGatt.SetCharacteristicNotification(myItem.Characteristic, myItem.Enabled);
                         // Notifications reach OnCharacteristicChanged only after the client
@@ -265,7 +265,7 @@ namespace Landalin.Calberix.GreenUp.Droid.Service
         /// Returns only the serial port service. Throws before a connection and returns null if the
         /// device lacks that service.
         /// </summary>
-        public BluetoothGattService GetSupportedGattServices()
+        public BluetoothGattService GetSerialPortService()
         {
             return mBluetoothGatt.GetService(Java.Util.UUID.FromString(GattAttributes.UUID_SERVICE_SERIAL_PORT));
         }
