@@ -1,6 +1,5 @@
 using Landalin.Calberix.GreenUp.Helpers.SafeFormsCommand;
 using Landalin.Calberix.GreenUp.UI.UserControls.Model;
-using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using Xamarin.Forms;

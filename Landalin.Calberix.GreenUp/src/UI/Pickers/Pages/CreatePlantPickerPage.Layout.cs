@@ -5,7 +5,6 @@ using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Enums;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using Xamarin.Forms.Xaml;
 
 namespace Landalin.Calberix.GreenUp.UI.Pickers.Pages
 {
